@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class ParticleDestroyer : MonoBehaviour {
+
+	public GameObject toDestroy;
+
+	private float destroyTime;
+
+	private float timer;
+
+	void Start(){
+		ParticleSystem ps = GetComponent<ParticleSystem>();
+		// Looping or missing particle systems have no natural end, so they fall back to five
+		// seconds.
+		if (ps != null && !ps.loop) {
+			destroyTime = ps.duration;
+		} else {
+			destroyTime = 5;
+		}
+	}
+
+	void Update(){
+		timer += Time.deltaTime;
+		if (timer > destroyTime) {
+			if (toDestroy == null) {
+				Destroy (this.gameObject);
+			} else {
+				Destroy (toDestroy);
+			}
+		}
+	}
+
+}
