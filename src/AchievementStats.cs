@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Tracks progress toward Steam achievements; most counters live in Steam stats, not in these

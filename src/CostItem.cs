@@ -31,7 +31,7 @@ public class CostItem : MonoBehaviour {
     {
         // Equipment or item lookup chosen by the price's isEquip flag; the result is used
         // unchecked below.
-        resource = DataBaseManager.GetElement(prc.ResourceId, prc.isEquip ? DataType.EQUIPMENT : DataType.ITEM, false) as Item;
+        resource = DataBaseManager.GetElement(prc.ResourceId, prc.isEquip ? DataType.Equipment : DataType.Resources, false) as Item;
 
         cnt = prc.Count;
 

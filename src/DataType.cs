@@ -28,15 +28,6 @@ public enum BattleBackEnum
 /// NONE is pinned to 0, so an unset field means no reward; the others follow as 1 to 3.
 /// </summary>
 public enum CharacterReward { NONE = 0, RESOLVE, INSIGHT, GOODWILL }
-/// <summary>
-/// Numbered 1 to 3, so an unset value of 0 is not a chapter part.
-/// </summary>
-public enum ChapterPart
-{
-    chapterStart = 1,
-    chapterMiddle = 2,
-    chapterEnd = 3
-}
 public enum ConfirmType { NewGame, Exit}
 
 public enum CraftState

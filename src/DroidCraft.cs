@@ -55,7 +55,7 @@ public class DroidCraft : ModuleBase
 
     void AddAvaliableReciepes()
     {
-        IDataBase[] reciepes = DataBaseManager.GetElements(DataType.Reciepe);
+        List<IDataBase> reciepes = DataBaseManager.GetElements(DataType.Reciepe);
         foreach(var it in reciepes)
         {
             Reciepe rec = it as Reciepe;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CoTAPIs;
 using UnityEngine.UI;
 using UnityEngine.Audio;
 

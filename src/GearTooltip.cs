@@ -1,5 +1,3 @@
-using CoTAPIs;
-using QuestT;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

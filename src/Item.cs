@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum DataType
-{
-    Resources,
-    Equipment
-}
-
 [System.Serializable]
 public class Item : IDataBase
 {

@@ -607,7 +607,7 @@ public class PostgreManager
 			// still see the failure.
 			command.ExecuteReader();
 		}
-		catch (Npgsql.NpgsqlException ex)
+		catch (Npgsql.PostgresException ex)
 		{
 			Debug.Log("ex line:" + ex.Line);
 			Debug.Log("ex mess:" + ex.Message);

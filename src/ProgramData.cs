@@ -1,4 +1,3 @@
-using _JalroNix;
 using UnityEngine;
 
 [System.Serializable]

@@ -1,4 +1,3 @@
-using _JalroNix;
 
 [System.Serializable]
 public class ReciepeData

@@ -1,4 +1,3 @@
-using _JalroNix;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

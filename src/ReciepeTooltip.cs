@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using TbsFramework.UI.Tooltips;
 
 /// <summary>
 /// Tooltip for a recipe: shows the produced element's name and description and, in the lobby scene
@@ -67,7 +66,7 @@ public class ReciepeTooltip : MonoBehaviour
             {
                 Resource resource = DataBaseManager.GetElement(rec.ItemID, DataType.Resources) as Resource;
                 // Among resources, only equipment-mod special items get a stock line.
-                if (resource.specialItem && resource.specialType == Resource.SpecialResourceType.equipmentmod)
+                if (resource.specialItem && resource.specialType == ResourceSpecialType.equipmentmod)
                 {
                     inStock.gameObject.SetActive(true);
                     int inStockAmount = 0;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TbsFramework.UI.Tooltips;
 
 /// <summary>
 /// Small tooltip showing a required resource's name and icon, following the mouse every frame.

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TbsFramework.UI.Tooltips;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -19,7 +18,7 @@ public class ResourceTooltip : MonoBehaviour
     {
         name.text = res.GetName();
         description.text = res.GetDescription();
-        if (res.specialItem && res.specialType == Resource.SpecialResourceType.equipmentmod)
+        if (res.specialItem && res.specialType == ResourceSpecialType.equipmentmod)
         {
             usedIn.SetActive(true);
         }
@@ -28,7 +27,7 @@ public class ResourceTooltip : MonoBehaviour
             inStock.gameObject.SetActive(true);
             int inStockAmount = GameObject.Find("Clock").GetComponent<Clock>().inventory.GetResourceCount(res.External_id);
             // Only equipment mods add journey items; other resources show the home count alone.
-            if (res.specialItem && res.specialType == Resource.SpecialResourceType.equipmentmod)
+            if (res.specialItem && res.specialType == ResourceSpecialType.equipmentmod)
             {
                 foreach (ItemData data in SaveController.Instance.CurrentInfo.TravelItems)
                 {

@@ -1,7 +1,9 @@
 public enum ResourceSpecialType
 {
 	gadget,
-	character
+	character,
+	artefact,
+	equipmentmod
 }
 
 

@@ -1432,7 +1432,7 @@ public class SQLiteManager
                             addItem.External_id = int.Parse(reader[4].ToString());
                             // Type comes from the set row's is_equip flag, which the WHERE clause
                             // has already made agree with it.
-                            addItem.Type = (bool)reader[5] ? Item.ItemType.Equip : Item.ItemType.Resource;
+                            addItem.Type = (bool)reader[5] ? Item.ItemType.Equipment : Item.ItemType.Resource;
                             addItem.ImagePath = reader[6].ToString();
                             // count is the amount required. An unknown set_id gives an empty
                             // dictionary, and callers then add no costs.

@@ -21,12 +21,12 @@ public class TooltipRemover : MonoBehaviour
 		// The HUD references below are used only in this scene.
 		if (SceneManager.GetActiveScene().name == "GlobalMapMobile")
 		{
-			ItemElement[] items = EventMapController.Instance.Items;
+			System.Collections.Generic.List<ItemElement> items = EventMapController.Instance.Items;
 			foreach (ItemElement itemElement in items)
 			{
 				itemElement.HideApproveButton();
 			}
-			EquipElement[] playerEquipments = DialogController.Instance.DialogHud.battleController.PlayerEquipments;
+			System.Collections.Generic.List<EquipElement> playerEquipments = DialogController.Instance.DialogHud.battleController.PlayerEquipments;
 			foreach (EquipElement equipElement in playerEquipments)
 			{
 				equipElement.HideApproveButton();

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Generics;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

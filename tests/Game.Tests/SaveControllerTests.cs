@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class SaveControllerTests : TestEngine
+{
+	[Fact]
+	public void TravelItemsStackByIdAndType()
+	{
+		var save = new GameObject("SaveController").AddComponent<SaveController>();
+		save.CurrentInfo = new PlayerSaveInfo();
+		save.CurrentInfo.TravelItems = new List<ItemData>();
+
+		save.AddTravelItem(new ItemData { ItemId = 7, Type = Item.ItemType.Resource, Count = 2 });
+		save.AddTravelItem(new ItemData { ItemId = 7, Type = Item.ItemType.Resource, Count = 3 });
+		save.AddTravelItem(new ItemData { ItemId = 7, Type = Item.ItemType.Equipment, Count = 1 });
+
+		List<ItemData> bag = save.GetTravelItems();
+		Assert.Equal(2, bag.Count);
+		Assert.Equal(5, bag[0].Count);
+		Assert.Equal(Item.ItemType.Equipment, bag[1].Type);
+	}
+}
