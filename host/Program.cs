@@ -1,16 +1,74 @@
 using System;
+using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The start command: boots the game at its first scene and runs frames at a fixed step until the
-/// game quits or the frame count given on the command line is reached.
+/// The start command: boots the game at the main menu and runs frames at a fixed step until the game
+/// quits or the frame count given first on the command line is reached. What follows it is the
+/// player's input, taken in order: "click:Name" clicks the active button of that name (or path) once
+/// it is on screen, "key:Escape" presses a key, "wait:N" lets N frames pass.
+/// Usage: Host.exe [frames] [click:Name | key:KeyCode | wait:N ...]
 /// </summary>
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		int frames = args.Length > 0 ? int.Parse(args[0]) : int.MaxValue;
-		Console.WriteLine("Host: no scenes registered yet");
-		return 0;
+		int frames = args.Length > 0 ? int.Parse(args[0]) : 600;
+		string persistent = Environment.GetEnvironmentVariable("GAME_PERSISTENT_PATH")
+			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-host");
+		Directory.CreateDirectory(persistent);
+		GameHost.Setup(persistent);
+		EngineHost.LoadScene("MainMeny");
+
+		int step = 1;
+		int waitUntil = 0;
+		int frame = 0;
+		for (; frame < frames && !EngineHost.QuitRequested; frame++)
+		{
+			if (step < args.Length && frame >= waitUntil && Perform(args[step], frame, ref waitUntil))
+			{
+				Console.WriteLine("Host: frame " + frame + ": " + args[step]);
+				step++;
+				waitUntil = Math.Max(waitUntil, frame + 15);
+			}
+			EngineHost.RunFrame();
+		}
+		Console.WriteLine("Host: " + frame + " frames, scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name
+			+ ", " + (args.Length - step > 0 ? (args.Length - step) + " inputs not taken, " : "")
+			+ EngineHost.Exceptions.Count + " exceptions");
+		return EngineHost.Exceptions.Count == 0 && step >= args.Length ? 0 : 1;
+	}
+
+	static bool Perform(string input, int frame, ref int waitUntil)
+	{
+		int colon = input.IndexOf(':');
+		string verb = colon < 0 ? input : input.Substring(0, colon);
+		string arg = colon < 0 ? "" : input.Substring(colon + 1);
+		switch (verb)
+		{
+			case "click":
+				GameObject target = GameObject.Find(arg);
+				Button button = target == null ? null : target.GetComponent<Button>();
+				if (button == null || !button.interactable)
+					return false;
+				try
+				{
+					button.onClick.Invoke();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+				return true;
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
+				return true;
+			case "wait":
+				waitUntil = frame + int.Parse(arg);
+				return true;
+			default:
+				throw new ArgumentException("Unknown input " + input);
+		}
 	}
 }

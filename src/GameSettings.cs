@@ -60,7 +60,7 @@ public class GameSettings : MonoBehaviour
 
 			if (PlayerPrefs.HasKey ("music")) {
 				musicSlider.value = float.Parse (PlayerPrefs.GetString ("music"));
-				mixer.SetFloat ("JourneyMusic", musicSlider.value);
+				UpdateValueMusic ();
 			}
 			if(PlayerPrefs.HasKey("mute"))
 			{
@@ -158,7 +158,8 @@ public class GameSettings : MonoBehaviour
 		// Audio settings are saved here as well, so they persist only when video settings are
 		// applied.
 		PlayerPrefs.SetString ("volume", volSlider.value.ToString ());
-		PlayerPrefs.SetString ("music", musicSlider.value.ToString ());
+		// Music at the slider minimum is off, kept as -80 as MobileMenu keeps it.
+		PlayerPrefs.SetString ("music", (musicSlider.value == -20 ? -80 : musicSlider.value).ToString ());
 		PlayerPrefs.SetString ("mute", ((mute.isOn)?"true":"false"));
 
 		PlayerPrefs.SetString("scr_width",  w.ToString() );

@@ -474,10 +474,11 @@ public class SaveController : MonoBehaviour
 
 	/// <summary>
 	/// An existing key loads that slot and jumps to its stored scene. An unknown key starts a new
-	/// game and records the name in the list.
+	/// game under that name and records the name in the list.
 	/// </summary>
 	public void Load (string saveName)
 	{
+		escShown = false;
 		if (PlayerPrefs.HasKey (saveName))
 		{
 			string info = PlayerPrefs.GetString (saveName);
@@ -492,7 +493,6 @@ public class SaveController : MonoBehaviour
 		else
 		{
 			List<string> saveNames = GetAllSaves();
-			string name = System.DateTime.Now.ToString();
 			saveNames.Add(saveName);
 			XmlSerializer xmlS = new XmlSerializer(typeof(List<string>));
 			StringWriter textWr = new StringWriter();
@@ -501,9 +501,7 @@ public class SaveController : MonoBehaviour
 			
 			GlobalGameSettings gameSettings = GlobalGameSettings.Load ();
 			CurrentInfo = gameSettings.Player;
-			// The new game stores itself under a timestamp name, not under the requested saveName
-			// that was added to the list.
-			CurrentInfo.SaveName = name;
+			CurrentInfo.SaveName = saveName;
 			Instance.CurrentInfo.isFirstRun = true;
 			SceneController.Instance.sceneToLoad = SceneToLoad.globalMap;
 			SceneManager.LoadScene ("LoadingScene");

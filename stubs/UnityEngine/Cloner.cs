@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 
 namespace UnityEngine
@@ -229,6 +230,19 @@ namespace UnityEngine
 			return result;
 		}
 
+		/// <summary>A lambda's captured objects that lie inside the clone point at their copies.</summary>
+		static object CopyClosure(object closure, Dictionary<object, object> map)
+		{
+			object copy = FormatterServices.GetUninitializedObject(closure.GetType());
+			foreach (FieldInfo f in closure.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				object value = f.GetValue(closure);
+				object mapped;
+				f.SetValue(copy, value is Object && map.TryGetValue(value, out mapped) ? mapped : value);
+			}
+			return copy;
+		}
+
 		internal static Delegate RemapDelegate(Delegate d, Dictionary<object, object> map)
 		{
 			Delegate result = null;
@@ -238,6 +252,8 @@ namespace UnityEngine
 				Delegate mapped = single;
 				if (single.Target != null && map.TryGetValue(single.Target, out target))
 					mapped = Delegate.CreateDelegate(single.GetType(), target, single.Method);
+				else if (single.Target != null && single.Target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false))
+					mapped = Delegate.CreateDelegate(single.GetType(), CopyClosure(single.Target, map), single.Method);
 				result = Delegate.Combine(result, mapped);
 			}
 			return result;

@@ -80,6 +80,9 @@ namespace UnityEngine
 		{
 			if (type == typeof(RectTransform) && !(transformComponent is RectTransform))
 				return ReplaceTransform();
+			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+				if (GetComponent(req.m_Type0) == null)
+					AddComponent(req.m_Type0);
 			return AttachComponent(type, true);
 		}
 
