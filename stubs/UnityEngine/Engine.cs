@@ -62,8 +62,15 @@ namespace UnityEngine
 		internal static bool LoadingScene;
 		internal static string PendingScene;
 
+		/// <summary>A fresh start: whatever the last run left behind is gone, and compares equal to null.</summary>
 		internal static void Reset()
 		{
+			foreach (GameObject go in live)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components)
+					c.destroyed = true;
+			}
 			live.Clear();
 			states.Clear();
 			coroutines.Clear();

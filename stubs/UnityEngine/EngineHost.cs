@@ -30,6 +30,8 @@ namespace UnityEngine
 			SceneManager.builders.Clear();
 			SceneManager.buildOrder.Clear();
 			Exceptions.Clear();
+			Display.displays = new[] { new Display(1920, 1080) };
+			Screen.SetResolution(1920, 1080, true);
 			Application.dataPath = dataPath;
 			Application.persistentDataPath = persistentDataPath;
 		}
