@@ -33,5 +33,6 @@ public static class GameHost
 		EngineHost.RegisterScene("LobbyScene", LobbyScene.Build);
 		EngineHost.RegisterScene("EndingHall", EndingHallScene.Build);
 		MenuScenes.Prefabs();
+		GlobalMapScene.Prefabs();
 	}
 }

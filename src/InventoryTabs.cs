@@ -36,8 +36,8 @@ public class InventoryTabs : MonoBehaviour {
 			tab2Active.SetActive(false);
 			tab3Active.SetActive(false);
 			tab1.GetComponentInChildren<Text>().color = activeTextColor;
-			tab2.GetComponentInChildren<Text>().color = passiveTextColor;
-			tab3.GetComponentInChildren<Text>().color = passiveTextColor;
+			tab2.GetComponentInChildren<Text>(true).color = passiveTextColor;
+			tab3.GetComponentInChildren<Text>(true).color = passiveTextColor;
 		}
 		if(index == 2)
 		{
@@ -47,7 +47,7 @@ public class InventoryTabs : MonoBehaviour {
 			tab3Active.SetActive(false);
 			tab1.GetComponentInChildren<Text>().color = passiveTextColor;
 			tab2.GetComponentInChildren<Text>().color = activeTextColor;
-			tab3.GetComponentInChildren<Text>().color = passiveTextColor;
+			tab3.GetComponentInChildren<Text>(true).color = passiveTextColor;
 		}
 		if (index == 3)
 		{
