@@ -36,6 +36,7 @@ public class MapNode : MonoBehaviour
     public bool isSwitchBack = false;
     public string backPrefab;
 
+    [System.Xml.Serialization.XmlIgnore]
     public Transform basePoint;
     public ChapterPart chapterPart;
     

@@ -14,19 +14,25 @@ using UnityEngine;
 /// </summary>
 public class PostgreManager
 {
-	public string Server { get; set; }
-	public int Port { get; set; }
-	public string Username { get; set; }
-	public string Password { get; set; }
+	public string Server { get; set; } = FromEnvironment("PGHOST", "127.0.0.1");
+	public int Port { get; set; } = int.Parse(FromEnvironment("PGPORT", "5432"));
+	public string Username { get; set; } = FromEnvironment("PGUSER", "postgres");
+	public string Password { get; set; } = FromEnvironment("PGPASSWORD", "");
 	public string Database { get; set; }
 
 	/// <summary>
-	/// Only Database comes from the instance. Host, port, user and password are fixed in this
-	/// format call, so the Server, Port, Username and Password properties set by the five-argument
-	/// constructor have no effect on where queries go. Calling SetDBName redirects every later
-	/// call.
+	/// Queries go to this instance's Server, Port, Username, Password and Database. The five-argument
+	/// constructor sets them all; the others take the first four from the standard PGHOST, PGPORT,
+	/// PGUSER and PGPASSWORD environment (127.0.0.1, 5432, postgres and none when unset). Calling
+	/// SetDBName redirects every later call.
 	/// </summary>
-	private string connectionString { get { return String.Format("Server={0};Port={1};User Id={2};Password={3};Database={4};Encoding=UNICODE", "10.2.16.37", 5432, "master", "<db-password>", Database); } }
+	private string connectionString { get { return String.Format("Server={0};Port={1};User Id={2};Password={3};Database={4};Encoding=UTF8", Server, Port, Username, Password, Database); } }
+
+	static string FromEnvironment(string name, string unset)
+	{
+		string value = Environment.GetEnvironmentVariable(name);
+		return string.IsNullOrEmpty(value) ? unset : value;
+	}
 
 	public PostgreManager()
 	{
@@ -69,8 +75,7 @@ public class PostgreManager
 	/// </summary>
 	public static string CreateDump()
 	{
-		// The backslash separators tie this path to Windows.
-		string path = Application.dataPath + "\\StreamingAssets\\";
+		string path = Application.dataPath + "/StreamingAssets/";
 
 		// Both outputs are removed first so a temp file from an earlier run is never read as fresh
 		// output. If the batch file produces no temp file, ReadAllLines below throws
@@ -470,7 +475,7 @@ public class PostgreManager
 		command.Parameters.AddWithValue("effect_path", equip.EffectPath ?? string.Empty);
 		command.Parameters.AddWithValue("graphics_path", equip.graphicsPath ?? string.Empty);
 		connection.Open();
-		command.ExecuteReader();
+		command.ExecuteNonQuery();
 
 		// The effect links are rebuilt, not merged. Every equip_effect row for this equipment is
 		// deleted first, then one row is inserted for each effect the object holds now. An empty
@@ -478,14 +483,14 @@ public class PostgreManager
 		// would wipe them again.
 		string query1 = String.Format("delete from equip_effect where equip_id = {0}", equip.External_id);
 		var command1 = new Npgsql.NpgsqlCommand(query1, connection);
-		command1.ExecuteReader();
+		command1.ExecuteNonQuery();
 
 		foreach(ActiveEffect eff in equip.GetActiveEffects())
 		{
 				string query2 = String.Format("insert into equip_effect(effect_id, equip_id) VALUES({0}, {1});",
 			                              	eff.EffectID, equip.External_id);
 				var command2 = new Npgsql.NpgsqlCommand(query2, connection);
-				command2.ExecuteReader();
+				command2.ExecuteNonQuery();
 		}
 		
 		return true;
@@ -502,20 +507,20 @@ public class PostgreManager
 		command.Parameters.AddWithValue("name", prog.Name ?? string.Empty);
 		command.Parameters.AddWithValue("icon_path", prog.ImagePath ?? string.Empty);
 		connection.Open();
-		command.ExecuteReader();
+		command.ExecuteNonQuery();
 
 		// The program's cost set is replaced as a whole under its ResourceCostID. The insert below
 		// gives no is_equip value, so every row takes the column's default.
 		string query1 = String.Format("delete from resource_set where set_id = {0}", prog.ResourceCostID);
 		var command1 = new Npgsql.NpgsqlCommand(query1, connection);
-		command1.ExecuteReader();
+		command1.ExecuteNonQuery();
 		
 		foreach(ReciepePrice r in prog.GetResourceCost())
 		{
 			string query2 = String.Format("insert into resource_set(set_id, resource_id, count) VALUES({0}, {1}, {2});",
 			                              prog.ResourceCostID, r.ResourceId, r.Count);
 			var command2 = new Npgsql.NpgsqlCommand(query2, connection);
-			command2.ExecuteReader();
+			command2.ExecuteNonQuery();
 		}
 
 		return true;
@@ -533,13 +538,13 @@ public class PostgreManager
 		command.Parameters.AddWithValue("description", cs.description ?? string.Empty);
 		command.Parameters.AddWithValue("image_path", cs.imagePath ?? string.Empty);
 		connection.Open();
-		command.ExecuteReader();
+		command.ExecuteNonQuery();
 		
 		// Loot entries are replaced as a whole: all case_items rows of this case are deleted, then
 		// the current list is inserted. An empty list leaves the case with no loot.
 		string query1 = String.Format("delete from case_items where case_id = {0}", cs.caseID);
 		var command1 = new Npgsql.NpgsqlCommand(query1, connection);
-		command1.ExecuteReader();
+		command1.ExecuteNonQuery();
 		
 		foreach(CaseItem c in cs.GetCaseItems())
 		{
@@ -547,7 +552,7 @@ public class PostgreManager
 			// exactly as they are held in the object.
 			string query2 = String.Format("insert into case_items(case_id, item_id, item_type, min_count, max_count, chance) VALUES ({0}, {1}, {2}, {3}, {4}, {5});", cs.caseID, c.itemID, (int)c.itemType, c.itemMinCount, c.itemMaxCount, c.chance);
 			var command2 = new Npgsql.NpgsqlCommand(query2, connection);
-			command2.ExecuteReader();
+			command2.ExecuteNonQuery();
 		}
 		
 		return true;
@@ -562,19 +567,19 @@ public class PostgreManager
 		command.Parameters.AddWithValue("name", cs.name ?? string.Empty);
 		command.Parameters.AddWithValue("bubble_text", cs.bubbleText ?? string.Empty);
 		connection.Open();
-		command.ExecuteReader();
+		command.ExecuteNonQuery();
 		
 		// interactive_items stores the owning object's id in a column named case_id. Its rows are
 		// replaced as a whole, in the same way as case loot.
 		string query1 = String.Format("delete from interactive_items where case_id = {0}", cs.interactiveID);
 		var command1 = new Npgsql.NpgsqlCommand(query1, connection);
-		command1.ExecuteReader();
+		command1.ExecuteNonQuery();
 		
 		foreach(InteractiveItem c in cs.GetCaseItems())
 		{
 			string query2 = String.Format("insert into interactive_items(case_id, item_id, item_type, min_count, max_count, chance) VALUES ({0}, {1}, {2}, {3}, {4}, {5});", cs.interactiveID, c.itemID, (int)c.itemType, c.itemMinCount, c.itemMaxCount, c.chance);
 			var command2 = new Npgsql.NpgsqlCommand(query2, connection);
-			command2.ExecuteReader();
+			command2.ExecuteNonQuery();
 		}
 		
 		return true;
@@ -596,7 +601,7 @@ public class PostgreManager
 		Debug.Log("UPDATING DIALOG ID: " + dial.Id + "\n" + desc);
 
 		// {1} is dial.Id. {0} goes unused because the XML goes in as @description.
-		string query = String.Format("update dialog SET (description) = (@description) where id = {1}", desc, dial.Id);
+		string query = String.Format("update dialog SET (description) = ROW(@description) where id = {1}", desc, dial.Id);
 
 		var command = new Npgsql.NpgsqlCommand(query, connection);
 		command.Parameters.AddWithValue("description", desc ?? string.Empty);
@@ -626,7 +631,7 @@ public class PostgreManager
 		// Row id 2 of global_settings holds the settings text and row id 1 holds the global map;
 		// GetGlobalSettings and GetGlobalMap read the same ids. If the row is missing, the update
 		// changes nothing and the method still returns true.
-		string query = String.Format("update global_settings SET (description) = (@description) where id = 2", description);
+		string query = String.Format("update global_settings SET (description) = ROW(@description) where id = 2", description);
 		
 		var command = new Npgsql.NpgsqlCommand(query, connection);
 		command.Parameters.AddWithValue("description", description ?? string.Empty);
@@ -640,7 +645,7 @@ public class PostgreManager
 	{
 		var connection = new Npgsql.NpgsqlConnection(connectionString);
 		
-		string query = String.Format("update global_settings SET (description) = (@description) where id = 1", description);
+		string query = String.Format("update global_settings SET (description) = ROW(@description) where id = 1", description);
 		
 		var command = new Npgsql.NpgsqlCommand(query, connection);
 		command.Parameters.AddWithValue("description", description ?? string.Empty);
@@ -670,20 +675,20 @@ public class PostgreManager
 		                             	(int)rec.ItType, rec.ItemID, rec.KnowledgeCost, unlockRequir, (int)rec.reciepeHolder, rec.ReciepeId);
 		var command = new Npgsql.NpgsqlCommand(query, connection);
 		connection.Open();
-		command.ExecuteReader();
+		command.ExecuteNonQuery();
 		
 		// The recipe's cost set is replaced as a whole. Unlike the program update, each row
 		// carries is_equip, so equipment costs stay distinguishable from resource costs when
 		// GetResourcesSet reads them back.
 		string query1 = String.Format("delete from resource_set where set_id = {0}", rec.ResourceCostID);
 		var command1 = new Npgsql.NpgsqlCommand(query1, connection);
-		command1.ExecuteReader();
+		command1.ExecuteNonQuery();
 		
 		foreach(ReciepePrice r in rec.GetResourceCost())
 		{
 			string query2 = String.Format("insert into resource_set(set_id, resource_id, count, is_equip) VALUES({0}, {1}, {2}, {3});", rec.ResourceCostID, r.ResourceId, r.Count, r.isEquip);
 			var command2 = new Npgsql.NpgsqlCommand(query2, connection);
-			command2.ExecuteReader();
+			command2.ExecuteNonQuery();
 		}
 		
 		return true;

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Xml.Serialization;
 
 namespace UnityEngine
 {
@@ -10,16 +11,22 @@ namespace UnityEngine
 	{
 		internal GameObject owner;
 
+		// As in Unity, where XmlSerializer passes over them, the engine-side properties are not in a
+		// component's XML (a map's MapNode list); name is left out here and in Object.
+		[XmlIgnore]
 		public GameObject gameObject { get { return owner; } }
 
+		[XmlIgnore]
 		public Transform transform { get { return owner.transform; } }
 
+		[XmlIgnore]
 		public override string name
 		{
 			get { return owner.name; }
 			set { owner.name = value; }
 		}
 
+		[XmlIgnore]
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }

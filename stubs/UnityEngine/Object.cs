@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Serialization;
 
 namespace UnityEngine
 {
@@ -11,6 +12,7 @@ namespace UnityEngine
 		string objectName;
 		internal bool destroyed;
 
+		[XmlIgnore]
 		public virtual string name
 		{
 			get { return objectName; }
