@@ -1,7 +1,8 @@
 // Stand-in for the spline follower plugin (SplineController, SplineInterpolator; src/SplineModes.cs holds
 // their enums). The follower moves its object along the points under SplineRoot over Duration seconds at
-// an even speed, scrolls the parallax it is given by the x distance travelled (its UpdateLayers), and
-// calls back at the end.
+// an even speed and calls back at the end. Given a parallax, it scrolls it by the x distance travelled
+// (its UpdateLayers) and keeps its object at the route's start x, following the route's height: the map
+// moves under the traveller, so the stop reached comes to stand where the traveller stands.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -74,9 +75,14 @@ public class SplineInterpolator : MonoBehaviour
 			return;
 		elapsed += Time.deltaTime;
 		float t = duration <= 0 ? 1 : Mathf.Clamp01(elapsed / duration);
-		transform.position = PointAt(t);
+		Vector3 p = PointAt(t);
+		transform.position = p;
 		if (scroll != null)
-			scroll(transform.position.x - points[0].x);
+		{
+			// The map scrolls under the traveller, who keeps the route's start x (the map's view).
+			scroll(p.x - points[0].x);
+			transform.position = new Vector3(points[0].x, p.y, p.z);
+		}
 		if (t >= 1)
 		{
 			IsMoving = false;
