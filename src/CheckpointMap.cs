@@ -31,11 +31,10 @@ public class CheckpointMap : MonoBehaviour {
                 checkpointElement.OnCreate(i);
 
                 // Marks the button added last, the preceding completed checkpoint, not the first
-                // uncompleted node; if the first save node is uncompleted, the list is empty and
-                // indexing fails.
+                // uncompleted node; if the first save node is uncompleted, none is marked.
                 if (!firstOpen && i.State != NodeState.Complete) {
                     firstOpen = true;
-                    checkpointList[checkpointList.Count - 1].MarkLastOpened();
+                    if (checkpointList.Count > 0) checkpointList[checkpointList.Count - 1].MarkLastOpened();
                 }
 
                 if (EventMapController.Instance.CurrentNode.Id == i.Id) {

@@ -430,7 +430,7 @@ public class EventMapController : MonoBehaviour
 				baseMiningTimer = SaveController.Instance.CurrentInfo.baseState.secondsMined;
 
 				parallax.TeleportToCurrentNode(playerSpline.transform as RectTransform);
-				NodeToActivate = parallax.GetCurrentNode();
+				CurrentNode = NodeToActivate = parallax.GetCurrentNode();
 			
 				journeyCharAnimator.StopFlying();
 				parallax.OnNodeActivate();

@@ -233,9 +233,8 @@ public class JourneyObject : MonoBehaviour
 
 	public void TakeResultItem()
 	{
-		// Amount is drawn with the int overload of Random.Range, whose upper bound is exclusive,
-		// e.g. min 1 and max 4 gives 1 to 3.
-		ItemData t = new ItemData((int)randomResult.itemID,Item.DataTypeToItemType(randomResult.itemType),Random.Range((int)randomResult.itemMinCount,(int)randomResult.itemMaxCount));
+		// The int overload of Random.Range excludes its upper bound, hence +1: min 1 and max 4 give 1 to 4.
+		ItemData t = new ItemData((int)randomResult.itemID,Item.DataTypeToItemType(randomResult.itemType),Random.Range((int)randomResult.itemMinCount,(int)randomResult.itemMaxCount + 1));
 		Debug.Log("Case: "+t.ItemId+" "+t.Type.ToString());
 		EventMapController.Instance.Player.Items.AddEquipment(t);
 		SaveController.Instance.CurrentInfo.achievementStats.AddObjectInteraction();

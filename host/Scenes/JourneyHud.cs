@@ -245,8 +245,12 @@ public static class JourneyHud
 		return obj;
 	}
 
+	/// <summary>A prefab that dialogs instantiate on the map (DialogNodeInstantiate): a sand storm.</summary>
+	public const string DialogPrefab = "journeyprefabs/sandstorm";
+
 	public static void Prefabs()
 	{
+		EngineHost.RegisterPrefab(DialogPrefab, EngineHost.BuildPrefab("Sandstorm", go => Rect(go).AddComponent<ParticleSystem>().loop = true));
 		ItemPrefab = EngineHost.BuildPrefab("ItemElement", go => Item(go));
 		CharacterPrefab = EngineHost.BuildPrefab("CharacterElement", go => Item(go).counterBack = global::Build.Add<Image>("CounterBack", go.transform));
 		CasePrefab = EngineHost.BuildPrefab("CaseElement", go => global::Build.Fill(Rect(go).AddComponent<CaseElement>()));

@@ -41,8 +41,7 @@ public static class Scenery
 			Tile(new Stop { Point = 1, Id = 11, Name = "node_dunes", Dialog = SecondDialog }),
 			Tile(new Stop { Point = 0, Id = 12, Name = "node_ruins", Dialog = ThirdDialog }),
 			Tile(new Stop { Point = 2, Id = 13, Name = "node_dunes", Dialog = SecondDialog }));
-		foreach (string path in DialogSceneries)
-			Register(path, JourneyCharacter.walker, "GameObject", "walk",
+		Register(Desert, JourneyCharacter.walker, "GameObject", "desert",
 				Tile(new Stop { Point = 0, Id = 20, Name = "node_dunes", Dialog = SecondDialog }),
 				Tile(new Stop { Point = 2, Id = 21, Name = "node_ruins", Dialog = ThirdDialog }),
 				Tile(new Stop { Point = 1, Id = 22, Name = "node_dunes", Dialog = SecondDialog }),
@@ -54,14 +53,14 @@ public static class Scenery
 		return stops;
 	}
 
-	// The dialogs of the stops, the map objects beside the first stop, and the sceneries that the
-	// shipped dialogs switch to (DialogNodeSwitchParallax): all from the game database.
+	// The dialogs of the stops and the map objects beside the first stop (game database ids), and the
+	// scenery that dialogs switch to (DialogNodeSwitchParallax), walked on foot.
 	public const int StartDialog = 1;
 	public const int SecondDialog = 1;
 	public const int ThirdDialog = 1;
 	public const int NewLineDialog = 1;
 	public static readonly int[] MapObjects = { 1, 2, 3 };
-	public static readonly string[] DialogSceneries = new string[0];
+	public const string Desert = "journeyparallaxprefab/desertparallax";
 
 	/// <summary>
 	/// A scenery: tiles of one background layer and of the trajectory layer, four each (the least

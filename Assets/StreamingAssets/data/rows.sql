@@ -123,3 +123,18 @@ INSERT INTO global_settings (id, description) VALUES
 </UnitParametrs><TravelItems>
 <ItemData><Type>Equipment</Type><ItemId>40</ItemId><Count>2</Count></ItemData>
 </TravelItems></Player><DefaultWeapon>38</DefaultWeapon><DefaultStartNode>0</DefaultStartNode></GlobalGameSettings>');
+
+-- Journey (the map): gadgets, special items that the bag lists with the equipment (enough to fill a
+-- second page of it).
+INSERT INTO item (id, type, external_id, name, description, weight, icon_path) VALUES
+	(601, 1, 601, 'res_lamp', 'res_lamp_desc', 0, 'Icons/Resources/lamp'),
+	(602, 1, 602, 'res_compass', 'res_compass_desc', 0, 'Icons/Resources/compass'),
+	(603, 1, 603, 'res_radio', 'res_radio_desc', 0, 'Icons/Resources/radio'),
+	(604, 1, 604, 'res_scanner', 'res_scanner_desc', 0, 'Icons/Resources/scanner'),
+	(605, 1, 605, 'res_flask', 'res_flask_desc', 0, 'Icons/Resources/flask');
+INSERT INTO resource (id, invisible, special_item, special_type) VALUES
+	(601, FALSE, TRUE, 0),
+	(602, FALSE, TRUE, 0),
+	(603, FALSE, TRUE, 0),
+	(604, FALSE, TRUE, 0),
+	(605, FALSE, TRUE, 0);
