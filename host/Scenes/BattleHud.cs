@@ -21,6 +21,7 @@ public static class BattleHud
 		player.AddComponent<Spine.Unity.SkeletonAnimation>().AnimationName = "idle";
 		battle.playerAnimator = player.AddComponent<AnimatorController>();
 		battle.enemyAdviceButton = global::Build.Button("EnemyAdvice", field.transform, null);
+		battle.advicePrefab = JourneyHud.AdvicePrefab;
 		field.SetActive(false);
 
 		battle.youDiedBack = global::Build.Add<Image>("BattleEndBack", hud.transform);

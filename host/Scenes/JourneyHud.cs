@@ -16,6 +16,8 @@ public static class JourneyHud
 	public static GameObject IntroTextPrefab;
 	public static GameObject MessagePrefab;
 	public static GameObject CheckpointPrefab;
+	/// <summary>A hint that rises and fades (AdvicePopup), for the battle's and the minigame's advice.</summary>
+	public static GameObject AdvicePrefab;
 
 	/// <summary>The personality resources that set the moving replica, and the truth resource.</summary>
 	public const int AngryResource = 172, CleverResource = 174, FriendlyResource = 175, TruthResource = 514;
@@ -268,6 +270,14 @@ public static class JourneyHud
 			message.negativeColor = Color.red;
 			message.effectIcons = EffectIcons();
 			global::Build.Fill(message);
+		});
+		AdvicePrefab = EngineHost.BuildPrefab("Advice", go =>
+		{
+			Rect(go).AddComponent<CanvasGroup>();
+			AdvicePopup advice = go.AddComponent<AdvicePopup>();
+			advice.disappearTime = 1f;
+			advice.disappearHeight = 100f;
+			advice.adviceText = global::Build.Text("Text", go.transform);
 		});
 		CheckpointPrefab = EngineHost.BuildPrefab("Checkpoint", go =>
 		{

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -42,10 +41,10 @@ public static class Scenery
 			Tile(new Stop { Point = 0, Id = 12, Name = "node_ruins", Dialog = ThirdDialog }),
 			Tile(new Stop { Point = 2, Id = 13, Name = "node_dunes", Dialog = SecondDialog }));
 		Register(Desert, JourneyCharacter.walker, "GameObject", "desert",
-				Tile(new Stop { Point = 0, Id = 20, Name = "node_dunes", Dialog = SecondDialog }),
-				Tile(new Stop { Point = 2, Id = 21, Name = "node_ruins", Dialog = ThirdDialog }),
-				Tile(new Stop { Point = 1, Id = 22, Name = "node_dunes", Dialog = SecondDialog }),
-				Tile(new Stop { Point = 3, Id = 23, Name = "node_ruins", Dialog = ThirdDialog }));
+			Tile(new Stop { Point = 0, Id = 20, Name = "node_dunes", Dialog = SecondDialog }),
+			Tile(new Stop { Point = 2, Id = 21, Name = "node_ruins", Dialog = ThirdDialog }),
+			Tile(new Stop { Point = 1, Id = 22, Name = "node_dunes", Dialog = SecondDialog }),
+			Tile(new Stop { Point = 3, Id = 23, Name = "node_ruins", Dialog = ThirdDialog }));
 	}
 
 	static Stop[] Tile(params Stop[] stops)

@@ -103,6 +103,7 @@ public class JourneyTests : TestEngine
 		EngineHost.RunFrames(20);
 		Assert.False(map.nextNodeButton.activeSelf);
 		Assert.True(traveller.GetComponent<SplineInterpolator>().IsMoving);
+		Assert.Equal(traveller.position, Object.FindObjectOfType<PlayerFollowCamera>().transform.position);
 		float scrolled = -map.parallax.trajectoryLayer.layerRoot.transform.position.x;
 		Assert.InRange(scrolled, 1, Scenery.Step * 2 - 1);
 		Assert.Equal(-scrolled / 2, map.parallax.layers[0].layerRoot.transform.position.x, 1);
@@ -125,6 +126,9 @@ public class JourneyTests : TestEngine
 
 		Assert.True(map.nextNodeButton.activeSelf);
 		Assert.False(map.HomeButton.activeSelf);
+		Assert.False(map.adviceMessage.gameObject.activeSelf);
+		EngineHost.RunFrames((int)(map.timeToShowAdvice * 30) + 2);
+		Assert.True(map.adviceMessage.gameObject.activeSelf);
 		PlayerSaveInfo save = Autosave();
 		Assert.Equal("journeyparallaxprefab/spaceparallax", save.parallaxPrefab);
 		Assert.Equal("spaceRoute0", save.parallaxState.trajectoryState.holderTileMapping[0]);
@@ -144,6 +148,7 @@ public class JourneyTests : TestEngine
 		Travel(map);
 		map.Player.Parametrs.SetParametr(UnitParametrs.HpCurrent, 70);
 		map.Player.Items.AddEquipment(new ItemData(Rifle, Item.ItemType.Equipment, 1));
+		map.Player.Items.AddEquipment(new ItemData(JourneyHud.TruthResource, Item.ItemType.Resource, 1));
 		map.SwitchUIElement(InterfaceType.inventory, false);
 		SaveController.Instance.SetInterfaceState(InterfaceType.inventory, false);
 		EndStop();
@@ -159,6 +164,7 @@ public class JourneyTests : TestEngine
 		Assert.True(map.nextNodeButton.activeSelf);
 		Assert.False(DialogController.Instance.DialogHud.DialogRoot.activeSelf);
 		Assert.Equal(0, map.InventoryDisabler.alpha);
+		Assert.False(Object.FindObjectOfType<TruthElement>().blocker.activeSelf);
 
 		// Saving from the pause menu names the save after the stop.
 		Input.PressKey(KeyCode.Escape);
