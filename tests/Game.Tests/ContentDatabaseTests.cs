@@ -21,10 +21,10 @@ public class ContentDatabaseTests : TestEngine
 	public ContentDatabaseTests()
 	{
 		// The game database of this test is a copy: CopyDBToSQLite rewrites it and db_dump.bat writes beside it.
-		string assets = Path.Combine(persistentPath, "Assets");
-		foreach (string file in Directory.GetFiles(GameHost.FindAssets(), "*", SearchOption.AllDirectories))
+		string shipped = GameHost.FindAssets(), assets = Path.Combine(persistentPath, "Assets");
+		foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
 		{
-			string copy = assets + file.Substring(GameHost.FindAssets().Length);
+			string copy = assets + file.Substring(shipped.Length);
 			Directory.CreateDirectory(Path.GetDirectoryName(copy));
 			File.Copy(file, copy);
 		}
