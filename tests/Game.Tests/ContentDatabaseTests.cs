@@ -1,4 +1,3 @@
-extern alias game;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,7 +67,7 @@ public class ContentDatabaseTests : TestEngine
 			case InteractiveObject o: o.name = "edited"; o.AddCaseItem(new InteractiveItem { itemType = DataType.Resources, itemID = 10 }); break;
 			case Gear g: g.Name = "edited"; break;
 			case Reciepe r: r.KnowledgeCost = 7; r.UnlockRequirement.Add(1); r.AddResourceToCost(new ReciepePrice(38, 1, true)); break;
-			case game::Program p: p.Name = "edited"; p.AddResourceToCost(new ReciepePrice(11, 4)); break;
+			case Program p: p.Name = "edited"; p.AddResourceToCost(new ReciepePrice(11, 4)); break;
 			case PassiveEffect p: p.Name = "edited"; break;
 			case BaseImprovement b: b.Name = "edited"; break;
 			case ActiveEffect a: a.EffectName = "edited"; break;
@@ -95,7 +94,7 @@ public class ContentDatabaseTests : TestEngine
 		else
 			Assert.Equal("edited", back.GetName());
 		Assert.Equal(1, (back as Equipment)?.GetActiveEffects().Count ?? (back as Case)?.canDropList.Count
-			?? (back as InteractiveObject)?.canDropList.Count ?? (back as game::Program)?.GetResourceCost().Count ?? 1);
+			?? (back as InteractiveObject)?.canDropList.Count ?? (back as Program)?.GetResourceCost().Count ?? 1);
 
 		DataBaseManager.RemoveElement(id, kind);
 		Assert.Equal(0, Read(id, kind).GetId());

@@ -1,4 +1,3 @@
-extern alias game;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,7 +30,7 @@ public class GameDatabaseTests : TestEngine
 		var recipe = (Reciepe)DataBaseManager.GetElement(5, DataType.Reciepe);
 		Assert.Equal(new[] { 1, 2 }, recipe.UnlockRequirement);
 		Assert.Equal(new[] { "11:5:False", "38:1:True" }, recipe.GetResourceCost().Select(p => p.ResourceId + ":" + p.Count + ":" + p.isEquip));
-		Assert.Equal(11, ((game::Program)DataBaseManager.GetElement(1, DataType.Program)).GetResourceCost().Single().ResourceId);
+		Assert.Equal(11, ((Program)DataBaseManager.GetElement(1, DataType.Program)).GetResourceCost().Single().ResourceId);
 		Assert.Equal(3, ((Gear)DataBaseManager.GetElement(1, DataType.Gear)).MaxCount);
 		Assert.Equal(UnitParametrs.HpMax, ((PassiveEffect)DataBaseManager.GetElement(1, DataType.PassiveEffect)).StatID);
 		Assert.True(((ActiveEffect)DataBaseManager.GetElement(2, DataType.ActiveEffect)).IsSelf);

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// it is on screen, "key:Escape" presses a key, "wait:N" lets N frames pass.
 /// Usage: Host.exe [frames] [click:Name | key:KeyCode | wait:N ...]
 /// </summary>
-public static class Program
+public static class HostMain
 {
 	public static int Main(string[] args)
 	{
