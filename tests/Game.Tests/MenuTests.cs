@@ -80,4 +80,24 @@ public class MenuTests : TestEngine
 		Assert.Equal(SceneToLoad.globalMap, SceneController.Instance.sceneToLoad);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void NewGameAsksThenStartsTheTemplateOnTheMap()
+	{
+		EngineHost.LoadScene("MainMeny");
+		EngineHost.RunFrame();
+
+		Click("Canvas/Menu/KrevetRoot/NewGame");
+		ConfirmScreen confirm = Object.FindObjectOfType<ConfirmScreen>();
+		Assert.Equal(Language.Get("confirm_question_new"), confirm.question.text);
+		Click("Canvas/Menu/Confirm/Yes");
+		EngineHost.RunFrame();
+		Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
+
+		Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "GlobalMap", 200));
+		PlayerSaveInfo template = GlobalGameSettings.Load().Player;
+		PlayerSaveInfo current = SaveController.Instance.CurrentInfo;
+		Assert.Equal(template.TravelItems.Select(i => i.ItemId), current.TravelItems.Select(i => i.ItemId));
+		Assert.Equal(template.UnitParametrs.Count, current.UnitParametrs.Count);
+	}
 }
