@@ -1,4 +1,3 @@
-extern alias game;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,10 +20,10 @@ public class ContentDatabaseTests : TestEngine
 	public ContentDatabaseTests()
 	{
 		// The game database of this test is a copy: CopyDBToSQLite rewrites it and db_dump.bat writes beside it.
-		string assets = Path.Combine(persistentPath, "Assets");
-		foreach (string file in Directory.GetFiles(GameHost.FindAssets(), "*", SearchOption.AllDirectories))
+		string shipped = GameHost.FindAssets(), assets = Path.Combine(persistentPath, "Assets");
+		foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
 		{
-			string copy = assets + file.Substring(GameHost.FindAssets().Length);
+			string copy = assets + file.Substring(shipped.Length);
 			Directory.CreateDirectory(Path.GetDirectoryName(copy));
 			File.Copy(file, copy);
 		}
@@ -68,7 +67,7 @@ public class ContentDatabaseTests : TestEngine
 			case InteractiveObject o: o.name = "edited"; o.AddCaseItem(new InteractiveItem { itemType = DataType.Resources, itemID = 10 }); break;
 			case Gear g: g.Name = "edited"; break;
 			case Reciepe r: r.KnowledgeCost = 7; r.UnlockRequirement.Add(1); r.AddResourceToCost(new ReciepePrice(38, 1, true)); break;
-			case game::Program p: p.Name = "edited"; p.AddResourceToCost(new ReciepePrice(11, 4)); break;
+			case Program p: p.Name = "edited"; p.AddResourceToCost(new ReciepePrice(11, 4)); break;
 			case PassiveEffect p: p.Name = "edited"; break;
 			case BaseImprovement b: b.Name = "edited"; break;
 			case ActiveEffect a: a.EffectName = "edited"; break;
@@ -95,7 +94,7 @@ public class ContentDatabaseTests : TestEngine
 		else
 			Assert.Equal("edited", back.GetName());
 		Assert.Equal(1, (back as Equipment)?.GetActiveEffects().Count ?? (back as Case)?.canDropList.Count
-			?? (back as InteractiveObject)?.canDropList.Count ?? (back as game::Program)?.GetResourceCost().Count ?? 1);
+			?? (back as InteractiveObject)?.canDropList.Count ?? (back as Program)?.GetResourceCost().Count ?? 1);
 
 		DataBaseManager.RemoveElement(id, kind);
 		Assert.Equal(0, Read(id, kind).GetId());
