@@ -4,4 +4,4 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build tests/Game.Tests -c Release -nologo -v q
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-MONO_IOMAP=all mono "$runner" tests/Game.Tests/bin/Release/net48/Game.Tests.dll -noshadow "$@"
+MONO_IOMAP=all mono --debug "$runner" tests/Game.Tests/bin/Release/net48/Game.Tests.dll -noshadow "$@"

@@ -25,7 +25,7 @@ public static class MenuScenes
 		PersistentObjects();
 		new GameObject("FirstRunController").AddComponent<FirstRunController>();
 		GameObject canvas = Build.Canvas();
-		EscapeMenu menu = Menu(canvas.transform, false);
+		EscapeMenu menu = Menu(Build.UI("Menu", canvas.transform), false);
 
 		MainMenyController saves = Build.Add<MainMenyController>("MainMenyController", canvas.transform);
 		saves.SavesRoot = Build.UI("SavesRoot", canvas.transform).transform;
@@ -48,9 +48,9 @@ public static class MenuScenes
 	/// The menu panel that EscapeMenu drives: its buttons, the load, settings and confirm screens, and
 	/// in the pause menu the save screen and the continue button.
 	/// </summary>
-	public static EscapeMenu Menu(Transform parent, bool pause)
+	public static EscapeMenu Menu(GameObject root, bool pause)
 	{
-		EscapeMenu menu = Build.Add<EscapeMenu>("Menu", parent);
+		EscapeMenu menu = root.AddComponent<EscapeMenu>();
 		menu.endingHallPrefab = EndingHallPrefab;
 		menu.KrevetRoot = Build.UI("KrevetRoot", menu.transform);
 		Transform buttons = menu.KrevetRoot.transform;
@@ -133,7 +133,7 @@ public static class MenuScenes
 		EngineHost.RegisterPrefab("EscapeMenu", EngineHost.BuildPrefab("EscapeMenu", go =>
 		{
 			go.AddComponent<RectTransform>();
-			Menu(go.transform, true);
+			Menu(go, true);
 		}));
 		EngineHost.RegisterPrefab("MainMenuMobile", EngineHost.BuildPrefab("MainMenuMobile", go =>
 		{

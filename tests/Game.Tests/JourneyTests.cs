@@ -169,7 +169,7 @@ public class JourneyTests : TestEngine
 		// Saving from the pause menu names the save after the stop.
 		Input.PressKey(KeyCode.Escape);
 		EngineHost.RunFrames(2);
-		Click(GameObject.Find("Canvas/EscapeMenu(Clone)/Menu/KrevetRoot/SaveGame"));
+		Click(GameObject.Find("Canvas/EscapeMenu(Clone)/KrevetRoot/SaveGame"));
 		EngineHost.RunFrame();
 		Click(GameObject.Find("SaveScreen/Slot1"));
 		Assert.StartsWith(Language.Get("node_dunes") + " ", GameObject.Find("SaveScreen").GetComponent<SaveGameScreen>().input.text);

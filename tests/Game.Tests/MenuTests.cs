@@ -100,4 +100,167 @@ public class MenuTests : TestEngine
 		Assert.Equal(template.TravelItems.Select(i => i.ItemId), current.TravelItems.Select(i => i.ItemId));
 		Assert.Equal(template.UnitParametrs.Count, current.UnitParametrs.Count);
 	}
+
+	static EscapeMenu PauseMenu()
+	{
+		GameObject menu = GameObject.Find("Canvas/EscapeMenu(Clone)");
+		return menu == null ? null : menu.GetComponent<EscapeMenu>();
+	}
+
+	[Fact]
+	public void EscapeOpensThePauseMenuUnderTheCanvasAndClosesIt()
+	{
+		JourneyTests.NewGame();
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(2);
+		Assert.NotNull(PauseMenu());
+		Assert.True(InputKeysController.Instance.inputLocked);
+
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(2);
+		Assert.Null(PauseMenu());
+		Assert.False(InputKeysController.Instance.inputLocked);
+
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(2);
+		Click("Canvas/EscapeMenu(Clone)/KrevetRoot/Continue");
+		EngineHost.RunFrame();
+		Assert.Null(PauseMenu());
+		Assert.False(SaveController.Instance.escShown);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void SavesAreNamedRewrittenLoadedAndDeletedAndOutliveARestart()
+	{
+		EventMapController map = JourneyTests.NewGame();
+		JourneyTests.EndStop();
+		Assert.Equal("autosave", PlayerPrefs.GetString("last_save_name"));
+
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(2);
+		Click("Canvas/EscapeMenu(Clone)/KrevetRoot/SaveGame");
+		SaveGameScreen save = Object.FindObjectOfType<SaveGameScreen>();
+		Assert.Equal("autosave", save.slots[0].saveName.text);
+		save.slots[1].SlotClick();
+		save.input.text = "mine";
+		Click("SaveScreen/input/Save");
+		EngineHost.RunFrame();
+		Assert.Null(PauseMenu());
+		Assert.Contains("mine", SaveController.Instance.GetAllSaves());
+
+		// A filled slot asks before it is written again.
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(2);
+		Click("Canvas/EscapeMenu(Clone)/KrevetRoot/SaveGame");
+		save = Object.FindObjectOfType<SaveGameScreen>();
+		save.slots[1].SlotClick();
+		Assert.True(save.rewriteRoot.activeSelf);
+		Click("SaveScreen/rewriteRoot/Rewrite");
+		Assert.False(PlayerPrefs.HasKey("mine"));
+		save.input.text = "mine";
+		Click("SaveScreen/input/Save");
+		EngineHost.RunFrame();
+		Assert.Single(SaveController.Instance.GetAllSaves(), "mine");
+
+		// Loading from the pause menu, then the menu opens again at the next Escape.
+		map.Player.Parametrs.SetParametr(UnitParametrs.HpCurrent, 10);
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(2);
+		Click("Canvas/EscapeMenu(Clone)/KrevetRoot/Load");
+		EngineHost.RunFrame();
+		LoadGameScreen load = Object.FindObjectOfType<LoadGameScreen>();
+		load.slots[1].SlotClick();
+		Assert.True(load.eraseButton.interactable);
+		Click("LoadScreen/LoadSlot");
+		map = JourneyTests.EnterMap(map);
+		Assert.Equal(100, map.Player.Parametrs.GetParametr(UnitParametrs.HpCurrent));
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(2);
+		Assert.NotNull(PauseMenu());
+		Assert.True(GameObject.Find("Canvas/EscapeMenu(Clone)/KrevetRoot/LoadLast").activeSelf);
+
+		// The last save is the autosave; it loads from the pause menu too.
+		Click("Canvas/EscapeMenu(Clone)/KrevetRoot/LoadLast");
+		map = JourneyTests.EnterMap(map);
+		Assert.Equal("autosave", SaveController.Instance.CurrentInfo.SaveName);
+
+		// After a restart the saves are still there; one is deleted from the load screen.
+		GameHost.Setup(persistentPath);
+		EngineHost.LoadScene("MainMeny");
+		EngineHost.RunFrame();
+		Click("Canvas/Menu/KrevetRoot/Load");
+		EngineHost.RunFrame();
+		load = Object.FindObjectOfType<LoadGameScreen>();
+		load.slots.Single(slot => slot.filled && slot.saveName.text == "mine").SlotClick();
+		Click("Canvas/Menu/LoadScreen/EraseSlot");
+		Assert.False(PlayerPrefs.HasKey("mine"));
+		Assert.DoesNotContain("mine", SaveController.Instance.GetAllSaves());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void SettingsAreKeptAndTheMusicPlayerAppliesThemOnTheNextStart()
+	{
+		EngineHost.LoadScene("MainMeny");
+		EngineHost.RunFrame();
+		Click("Canvas/Menu/KrevetRoot/Settings");
+		EngineHost.RunFrame();
+		GameSettings settings = Object.FindObjectOfType<GameSettings>();
+		float volume;
+		settings.volSlider.value = 3;
+		Assert.True(GameHost.Mixer.GetFloat("MasterVolume", out volume) && volume == 3);
+		settings.mute.isOn = true;
+		Assert.True(GameHost.Mixer.GetFloat("MasterVolume", out volume) && volume == -80);
+		settings.mute.isOn = false;
+		settings.musicSlider.value = -20;
+		Assert.True(GameHost.Mixer.GetFloat("JourneyMusic", out volume) && volume == -80);
+		settings.resolution.value = 0;
+		settings.fullscreenToggle.isOn = false;
+		Click("Canvas/Menu/SettingsScreen/Apply");
+		Assert.Equal(1280, Screen.width);
+		Assert.False(Screen.fullScreen);
+		Assert.False(settings.gameObject.activeSelf);
+
+		Click("Canvas/Menu/KrevetRoot/Settings");
+		Click("Canvas/Menu/SettingsScreen/Defaults");
+		Assert.Equal(1920, Screen.width);
+		Assert.True(Screen.fullScreen);
+
+		GameHost.Setup(persistentPath);
+		JourneyTests.NewGame();
+		Assert.True(GameHost.Mixer.GetFloat("MasterVolume", out volume) && volume == 3);
+		Assert.True(GameHost.Mixer.GetFloat("JourneyMusic", out volume) && volume == -80);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void MobileMenuTogglesSoundAndMusicAndStartsANewGame()
+	{
+		EventMapController map = JourneyTests.NewGame();
+		Click("Canvas/MobileMenu");
+		MobileMenu mobile = Object.FindObjectOfType<MobileMenu>();
+		EngineHost.RunFrames(2);
+		Assert.False(mobile.endingHallButton.activeSelf);
+
+		float volume;
+		Click("Canvas/MainMenuMobile(Clone)/Sound");
+		Assert.Equal("-80", PlayerPrefs.GetString("volume"));
+		Assert.Same(mobile.sndMute, mobile.sndIcon.sprite);
+		Click("Canvas/MainMenuMobile(Clone)/Sound");
+		Assert.True(GameHost.Mixer.GetFloat("MasterVolume", out volume) && volume == 7);
+		Click("Canvas/MainMenuMobile(Clone)/Music");
+		Assert.True(GameHost.Mixer.GetFloat("JourneyMusic", out volume) && volume == -80);
+		Assert.Equal("-80", PlayerPrefs.GetString("music"));
+
+		mobile.InstantiateHall();
+		Assert.Equal("EndingHall(Clone)", mobile.transform.GetChild(mobile.transform.childCount - 1).name);
+
+		Click("Canvas/MainMenuMobile(Clone)/newGameRoot/MobileNewGame");
+		Assert.True(mobile.confirmScreen.activeSelf);
+		Click("Canvas/MainMenuMobile(Clone)/confirmScreen/MobileYes");
+		JourneyTests.EnterMap(map);
+		Assert.Equal(0, EventMapController.Instance.CurrentNode.Id);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
