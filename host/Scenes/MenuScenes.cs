@@ -40,7 +40,7 @@ public static class MenuScenes
 		progress.time = LoadingTime;
 		progress.img.fillAmount = 0;
 		progress.img2.fillAmount = 0;
-		Build.Add<LoadingText>("LoadingText", canvas.transform).time = LoadingTime;
+		Build.Text("LoadingText", canvas.transform).gameObject.AddComponent<LoadingText>().time = LoadingTime;
 		Build.Add<LoadingScene>("LoadingScene", canvas.transform).time = LoadingTime;
 	}
 
