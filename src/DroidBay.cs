@@ -325,9 +325,13 @@ public class DroidBay : ModuleBase
         return _programs;
     }
 
+    /// <summary>
+    /// While droids work, the payout comes every gainTime ticks.
+    /// </summary>
     public override void Tick()
     {
-
+        if(productionActive && ++productionTimer >= gainTime)
+            GainResources();
     }
 
 }

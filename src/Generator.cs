@@ -197,9 +197,18 @@ public override void OnModuleOff()
 
     }
 
+    /// <summary>
+    /// Runs the ticks the charge lasts for, at most the given number, and reports how many ran.
+    /// </summary>
     public int DelayedTick(int ticks)
     {
-		return 0;
+		int worked = 0;
+		while (worked < ticks && GeneratorState())
+		{
+			Tick();
+			worked++;
+		}
+		return worked;
     }
 
 
@@ -214,8 +223,20 @@ public override void OnModuleOff()
         ticksCounter = value;
     }
 
+    /// <summary>
+    /// Each tick uses up one of the counter; an empty counter takes the next level, DecreaseTimer
+    /// ticks.
+    /// </summary>
     public override void Tick()
     {
+		if (ticksCounter == 0 && decrementCharge())
+		{
+			DeleteSharged();
+			ticksCounter = DecreaseTimer;
+		}
+		if (ticksCounter > 0)
+			ticksCounter--;
+		OnChargeLevelChanged();
     }
 
 

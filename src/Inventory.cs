@@ -509,7 +509,7 @@ public class Inventory : MonoBehaviour {
 									StartCoroutine(WaitAndUpdateCategories());
 									if(OnItemRetrieve != null)
 									{
-										OnItemRetrieve(this, new ItemChangeEventArgs(ii.item,count));
+										OnItemRetrieve(this, new ItemChangeEventArgs(ii.item,filledCount));
 									}
 									SaveController.Instance.RetrieveTravelItem(new ItemData(itemID, itemType, count - filledCount));
 									return true;

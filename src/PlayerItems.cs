@@ -176,12 +176,12 @@ public class PlayerItems
         
         var count = item.GetCount();
         var countToAdd = 0;
-        // Weight is recomputed each pass, but the item is not in the list yet, so every pass sees
-        // the same weight and either all or none of the count fits.
+        // The item is not in the list yet, so the units already counted add their weight: a unit
+        // fits while the total stays strictly below the max.
         for (var i = 0; i < count; i++)
         {
             float playerCurrentWeight = GetCurrentWeight();
-            float sumWeight = playerCurrentWeight + item.Weight;
+            float sumWeight = playerCurrentWeight + item.Weight * (countToAdd + 1);
             if (sumWeight < playerMaxWeight)
             {
                 countToAdd++;

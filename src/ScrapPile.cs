@@ -342,8 +342,8 @@ public class ScrapPile : ModuleBase
 			userSwitch = true;
 			CraftProgress.fillAmount = 0;
 			CraftProgress1.fillAmount = 0;
-			// Needs activeGear to be set.
-			productionTimer = activeGear.TimeToGain;
+			// With no gear chosen yet there is nothing to time.
+			productionTimer = activeGear != null ? activeGear.TimeToGain : 0;
 			sliderTimer = 0;
 		} else {
 			userSwitch = false;

@@ -85,6 +85,8 @@ public class LobbyModules
 		gen.juvebox = Build.Fill(Build.Add<Juvebox>("Juvebox", canvas));
 		LobbyScene.Button("JuveboxButton", gen.juvebox.transform, () => gen.juvebox.JuveboxClick());
 		gen.juvebox.particles.SetActive(false);
+		gen.juvebox.music.clip = new AudioClip { name = "LobbyMusic" };
+		gen.juvebox.music.loop = true;
 		gen.chargeButton = LobbyScene.Button("Charge", gen.transform, gen.ChargeOne);
 		gen.chargeButton.gameObject.AddComponent<_2dxFX_Shiny_Reflect>().enabled = false;
 		gen.chargeButton.interactable = false;
