@@ -157,6 +157,7 @@ public class LobbyModules
 		for (int i = 0; i < iface.programItems.Length; i++)
 			iface.programItems[i] = ProgramSlot(iface, i).transform;
 		Build.Fill(iface);
+		iface.CloseProgramMenu();
 		LobbyScene.Button("AddDroid", iface.selectedButtons, bay.AddDroid);
 		LobbyScene.Button("RemoveDroid", iface.selectedButtons, bay.RemoveDroid);
 		LobbyScene.Button("Center", iface.transform, bay.OnCenterClick, iface.OpenProgramMenu);

@@ -21,6 +21,7 @@ public static class LobbyScene
 	public static readonly int[,] WorkerCost = { { 11, 2 }, { 12, 1 } };
 	public const int KnowledgeRegenTime = 5, StartKnowledge = 5, StartKnowledgeMax = 20;
 	public const int MaxBagItems = 6;
+	public const float SliderDistance = 400f;
 
 	public static void Build()
 	{
@@ -77,7 +78,7 @@ public static class LobbyScene
 		clock.tutorial = tutorial;
 
 		InventorySlider slider = global::Build.Fill(global::Build.Add<InventorySlider>("InventorySlider", canvas));
-		slider.distance = 400f;
+		slider.distance = SliderDistance;
 		global::Build.Button("SliderButton", slider.transform, slider.InventoryClick);
 		global::Build.Fill(new GameObject("LobbyAudio").AddComponent<LobbyAudio>());
 	}

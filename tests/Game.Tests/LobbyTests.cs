@@ -274,6 +274,10 @@ public class LobbyTests : TestEngine
 		DroidBay bay = clock.droidBay;
 		Assert.True(bay.droidButton.GetComponent<Button>().interactable);
 		Click("Canvas/Buttons/Droids");
+		Assert.Equal(0f, bay.iface.programItems[0].localScale.x);
+		Click("Canvas/DroidBay/Interface/Center");
+		EngineHost.RunFrames(30);
+		Assert.Equal(1f, bay.iface.programItems[0].localScale.x);
 		Click("Canvas/DroidBay/CraftDroid");
 		Click("Canvas/DroidBay/CraftDroid");
 		Click("Canvas/DroidBay/CraftDroid");
@@ -319,6 +323,8 @@ public class LobbyTests : TestEngine
 		Assert.True(gear.gameObject.activeInHierarchy);
 		gear.GetComponent<Button>().onClick.Invoke();
 		Assert.True(gear.approveButton.activeSelf);
+		GearTooltip tooltip = GameObject.Find("Canvas").GetComponentInChildren<GearTooltip>();
+		Assert.Equal(Language.Get("resource_tooltip_stock") + " 10", tooltip.inStock.text);
 		gear.approveButton.GetComponent<Button>().onClick.Invoke();
 		Assert.Equal(25 - 10, pile.GetScrapCount());
 		Assert.InRange(Count(clock, Metal) - 10, 1, 3);
@@ -367,6 +373,9 @@ public class LobbyTests : TestEngine
 		Assert.True(inv.notificationDiod.activeSelf);
 		Click("Canvas/Buttons/Add10Scrap");
 		Assert.Equal(35, clock.scrapPile.GetScrapCount());
+		Click("Canvas/InventorySlider/SliderButton");
+		EngineHost.RunFrames(30);
+		Assert.InRange(GameObject.Find("Canvas/InventorySlider").transform.localPosition.x, LobbyScene.SliderDistance - 1, LobbyScene.SliderDistance);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
