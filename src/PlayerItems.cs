@@ -176,8 +176,8 @@ public class PlayerItems
         
         var count = item.GetCount();
         var countToAdd = 0;
-        // The item is not in the list yet, so the units already counted add their weight: a unit
-        // fits while the total stays strictly below the max.
+        // The item is not in the list yet, so each pass adds the weight of the units counted so
+        // far: as on the path above, units are taken while the total stays below the max.
         for (var i = 0; i < count; i++)
         {
             float playerCurrentWeight = GetCurrentWeight();

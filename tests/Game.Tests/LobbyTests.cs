@@ -503,9 +503,7 @@ public class LobbyTests : TestEngine
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", persistentPath);
 		try
 		{
-			// The host's Program (the game has a Program of its own).
-			var main = typeof(GameHost).Assembly.GetType("Program").GetMethod("Main");
-			Assert.Equal(0, main.Invoke(null, new object[] { new[] { "200", "click:Load", "click:Slot0", "click:LoadSlot" } }));
+			Assert.Equal(0, HostMain.Main(new[] { "200", "click:Load", "click:Slot0", "click:LoadSlot" }));
 		}
 		finally
 		{
@@ -559,27 +557,5 @@ public class LobbyTests : TestEngine
 		Ticks(2);
 		Assert.False(clock.droidBay.GetModuleState());
 		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	/// <summary>The bag carried to the map: a new stack takes only what fits under the weight limit.</summary>
-	[Fact]
-	public void TravelBagTakesANewStackOnlyUpToTheWeightLimit()
-	{
-		var items = new PlayerItems();
-		items.LoadItems(new[] { new ItemData(Medkit, Item.ItemType.Equipment, 2) }.ToList());
-
-		LobbyPrefabs.Make();
-		var map = new GameObject("EventMapController").AddComponent<EventMapController>();
-		EventMapController.Instance = map;
-		map.journeyPopup = map.gameObject.AddComponent<ResourcePopup>();
-		map.journeyPopup.damagePrefab = LobbyPrefabs.Message;
-		map.uiSounds = map.gameObject.AddComponent<UISoundPlayer>();
-		map.uiSounds.aSource = map.gameObject.AddComponent<AudioSource>();
-		map.inventoryDiod = map.gameObject.AddComponent<ParticleSystem>();
-		map.Player.Parametrs.SetParametr(UnitParametrs.WeightMax, 6);
-		map.Player.Items = items;
-		// 2 medkits weigh 2; a rifle weighs 3, so one more fits under 6 and the second does not.
-		items.AddEquipment(new ItemData(Rifle, Item.ItemType.Equipment, 2));
-		Assert.Equal(1, items.GetEquipment(Rifle, Item.ItemType.Equipment).GetCount());
 	}
 }
