@@ -496,8 +496,8 @@ public class LobbyTests : TestEngine
 		Clock clock = Enter(Saved());
 		Input.PressKey(KeyCode.Escape);
 		EngineHost.RunFrame();
-		Click("Canvas/EscapeMenu(Clone)/Menu/KrevetRoot/Exit");
-		Click("Canvas/EscapeMenu(Clone)/Menu/Confirm/Yes");
+		Click("Canvas/EscapeMenu(Clone)/KrevetRoot/Exit");
+		Click("Canvas/EscapeMenu(Clone)/Confirm/Yes");
 		Assert.True(EngineHost.RunUntil(() => EngineHost.QuitRequested, 60));
 
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", persistentPath);
