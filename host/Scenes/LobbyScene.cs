@@ -81,6 +81,12 @@ public static class LobbyScene
 		slider.distance = SliderDistance;
 		global::Build.Button("SliderButton", slider.transform, slider.InventoryClick);
 		global::Build.Fill(new GameObject("LobbyAudio").AddComponent<LobbyAudio>());
+
+		SaveExitButton saveExit = global::Build.Button("SaveExit", buttons.transform, null).gameObject.AddComponent<SaveExitButton>();
+		saveExit.GetComponent<Button>().onClick.AddListener(saveExit.OnButtonPressed);
+		saveExit.saveName = global::Build.Add<InputField>("SaveName", saveExit.transform).gameObject;
+		global::Build.Button("Back", saveExit.saveName.transform, saveExit.OnBackPressed);
+		saveExit.saveName.SetActive(false);
 	}
 
 	static void Tooltips(tooltipcontroller tooltips)

@@ -263,4 +263,28 @@ public class MenuTests : TestEngine
 		Assert.Equal(0, EventMapController.Instance.CurrentNode.Id);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void SaveExitButtonSavesTheBaseUnderTheTypedNameAndQuits()
+	{
+		MenuScenes.PersistentObjects();
+		SaveController.Instance.CurrentInfo = GlobalGameSettings.Load().Player;
+		EngineHost.LoadScene("LobbyScene");
+		EngineHost.RunFrames(2);
+
+		Click("Canvas/Buttons/SaveExit");
+		InputField name = GameObject.Find("Canvas/Buttons/SaveExit/SaveName").GetComponent<InputField>();
+		name.text = "base";
+		Click("Canvas/Buttons/SaveExit");
+		Assert.True(EngineHost.QuitRequested);
+
+		GameHost.Setup(persistentPath);
+		StoreSave("other", SceneToLoad.globalMap);
+		EngineHost.LoadScene("MainMeny");
+		EngineHost.RunFrame();
+		SaveController.Instance.Load("base");
+		Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "LobbyScene", 200));
+		Assert.Equal(new[] { "base", "other" }, SaveController.Instance.GetAllSaves());
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
