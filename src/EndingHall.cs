@@ -30,7 +30,8 @@ public class EndingHall : MonoBehaviour {
 		aSource = GameObject.Find ("ClickSource").GetComponent<AudioSource> ();
 		// открываем баф за концовку
 		ItemData data = new ItemData (514, Item.ItemType.Resource, 1);
-		SaveController.Instance.CurrentInfo.TravelItems.Add (data);
+		if (!SaveController.Instance.CurrentInfo.TravelItems.Exists (i => i.ItemId == 514 && i.Type == Item.ItemType.Resource))
+			SaveController.Instance.CurrentInfo.TravelItems.Add (data);
 		// определяем какую концовку открыли
 		if (SaveController.Instance.CurrentInfo.isNewLine) {
 			int lastOpenedEnding = SaveController.Instance.CurrentInfo.lastOpenedEndingID;

@@ -50,6 +50,7 @@ public class MusicPlayer : MonoBehaviour {
         fromBattleFade = true;
         toBattleFade = false;
         battleFadeTimer = 0f;
+        ResumeWorldAfterBattle();
     }
     public void FadeOut() {
         SwitchTrack(null);
@@ -168,8 +169,8 @@ public class MusicPlayer : MonoBehaviour {
     }
 
     /// <summary>
-    /// Brings the current world track back from 0 to 1 over 3 seconds; the caller pairs it with
-    /// CrossfadeFromBattle.
+    /// Brings the current world track back from 0 to 1 over 3 seconds; CrossfadeFromBattle starts
+    /// it.
     /// </summary>
     public void ResumeWorldAfterBattle() {
         resumingWorld = true;

@@ -34,7 +34,8 @@ public class SteamReviewWindow : MonoBehaviour
 	public void OnBuyClick()
 	{
 		ItemData item = new ItemData(513, Item.ItemType.Resource, 1);
-		EventMapController.Instance.Player.Items.AddEquipment(item);
+		if (EventMapController.Instance.Player.Items.GetEquipment(513, Item.ItemType.Resource) == null)
+			EventMapController.Instance.Player.Items.AddEquipment(item);
 		if (SteamManager.Initialized)
 		{
 			Application.OpenURL("steam://store/610310");

@@ -39,6 +39,7 @@ public static class GlobalMapScene
 		GameObject go = global::Build.UI("Player", canvas);
 		go.AddComponent<SplineController>().SplineRoot = route;
 		go.AddComponent<AudioReverbFilter>();
+		go.AddComponent<PlayerGlobalMap>();
 		JourneyCharAnimator animator = go.AddComponent<JourneyCharAnimator>();
 		animator.aSource = go.AddComponent<AudioSource>();
 		animator.skAnimation = Skeleton("Biker", go.transform);

@@ -18,6 +18,7 @@ public static class JourneyHud
 	public static GameObject CheckpointPrefab;
 	/// <summary>A hint that rises and fades (AdvicePopup), for the battle's and the minigame's advice.</summary>
 	public static GameObject AdvicePrefab;
+	public static GameObject ScrapHint, GadgetHint, EquipHint;
 
 	/// <summary>The personality resources that set the moving replica, and the truth resource.</summary>
 	public const int AngryResource = 172, CleverResource = 174, FriendlyResource = 175, TruthResource = 514;
@@ -36,6 +37,8 @@ public static class JourneyHud
 		Marks(map, canvas);
 		Checkpoints(map, canvas);
 		Sounds(map, canvas);
+		Developer(canvas);
+		Tooltips(map);
 	}
 
 	public static void Group(EventMapController map, GameObject obj, InterfaceType type)
@@ -197,6 +200,13 @@ public static class JourneyHud
 		truth.blocker = global::Build.UI("Blocker", truth.transform);
 
 		global::Build.Add<PlayerFollowCamera>("TravellerCamera", canvas).playerTransform = map.Player.PlayerTransform;
+
+		// A tap beside a tooltip removes the tooltips.
+		TooltipRemover remover = global::Build.Button("TooltipRemover", canvas, null).gameObject.AddComponent<TooltipRemover>();
+		remover.img = remover.GetComponent<Image>();
+		remover.controller = map.tooltipController;
+		remover.rolovers = new[] { fist.tooltip };
+		remover.GetComponent<Button>().onClick.AddListener(remover.RemoveTooltips);
 	}
 
 	/// <summary>The checkpoint map: a list of the global map's save nodes, hidden until opened.</summary>
@@ -215,6 +225,39 @@ public static class JourneyHud
 		music.fadeTime = 2f;
 		map.musicPlayer = global::Build.Fill(music);
 		map.uiSounds = global::Build.Fill(global::Build.Add<UISoundPlayer>("UISounds", canvas));
+	}
+
+	/// <summary>The map's tooltips of cases and requirements, and the hints of the scrap, gadget and
+	/// equipment counters at their anchors; the dialogs and the battle add theirs.</summary>
+	static void Tooltips(EventMapController map)
+	{
+		LobbyPrefabs.Make();
+		tooltipcontroller tips = map.tooltipController;
+		tips.caseTooltipReference = LobbyPrefabs.CaseTooltip;
+		tips.requirementTooltipReference = LobbyPrefabs.RequirementTooltip;
+		tips.scrapTooltip = ScrapHint;
+		tips.gadgetTooltip = GadgetHint;
+		tips.equipTuultip = EquipHint;
+		tips.scrapAnchor = (RectTransform)map.GoldLabel.transform;
+		tips.gadAnchor = (RectTransform)map.SpecialRoot;
+		tips.eqAnchor = (RectTransform)map.EquipRoot;
+	}
+
+	/// <summary>The developer's overlay: the hotkeys' message (TestingFeatures), the frame rate, and the
+	/// small test scripts: a fill, an object drifting left, the dialog printer's test key.</summary>
+	static void Developer(Transform canvas)
+	{
+		TestingFeatures testing = global::Build.Add<TestingFeatures>("TestingFeatures", canvas);
+		testing.cg = testing.gameObject.AddComponent<CanvasGroup>();
+		testing.cg.alpha = 0f;
+		testing.text = global::Build.Text("Message", testing.transform);
+		Text fps = global::Build.Text("Fps", testing.transform);
+		fps.gameObject.AddComponent<FPSMonitor>().label = fps;
+		Image fill = global::Build.Add<Image>("FillTest", testing.transform);
+		fill.fillAmount = 0f;
+		fill.gameObject.AddComponent<FillTest>().fillTime = 2f;
+		global::Build.UI("TestLeft", testing.transform).AddComponent<testleft>();
+		global::Build.Add<BRTPInputTest>("PrinterTest", testing.transform).text = canvas.GetComponentInChildren<RetroPrinterScript>(true).gameObject;
 	}
 
 	/// <summary>
@@ -241,6 +284,12 @@ public static class JourneyHud
 		obj.progressBar = global::Build.Add<Image>("Progress", obj.closedChest.transform);
 		obj.openedChest = global::Build.Button("OpenedChest", obj.transform, obj.ClickOpenedCase).gameObject;
 		obj.resultItem = global::Build.Button("Result", obj.transform, obj.TakeResultItem).GetComponent<Image>();
+		// The name bar that opens while the pointer is over the object.
+		NewObjectHighlighter highlighter = obj.gameObject.AddComponent<NewObjectHighlighter>();
+		highlighter.textLine = global::Build.Add<_2dxFX_EnergyBar>("NameBar", obj.transform);
+		highlighter.textLine.gameObject.AddComponent<Image>();
+		highlighter.textLabel = global::Build.Text("NameLabel", highlighter.textLine.transform);
+		highlighter.textLine.gameObject.SetActive(false);
 		foreach (GameObject hidden in new[] { obj.activateButton, obj.bubbleTransform.gameObject, obj.choiseRoot,
 			obj.closedChest, obj.openedChest, obj.resultItem.gameObject })
 			hidden.SetActive(false);
@@ -279,6 +328,9 @@ public static class JourneyHud
 			advice.disappearHeight = 100f;
 			advice.adviceText = global::Build.Text("Text", go.transform);
 		});
+		ScrapHint = Hint("ScrapHint", "tooltip_scrap");
+		GadgetHint = Hint("GadgetHint", "tooltip_gadgets");
+		EquipHint = Hint("EquipHint", "tooltip_equipment");
 		CheckpointPrefab = EngineHost.BuildPrefab("Checkpoint", go =>
 		{
 			CheckpointButtonElement element = global::Build.Fill(Rect(go).AddComponent<CheckpointButtonElement>());
@@ -294,6 +346,11 @@ public static class JourneyHud
 	{
 		go.AddComponent<RectTransform>();
 		return go;
+	}
+
+	static GameObject Hint(string name, string key)
+	{
+		return EngineHost.BuildPrefab(name, go => global::Build.Text("Text", Rect(go).transform, key).gameObject.AddComponent<TextLocale>().textKey = key);
 	}
 
 	/// <summary>An inventory cell: a click uses it (a heal item heals), its delete button drops it.</summary>

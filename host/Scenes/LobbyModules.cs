@@ -307,6 +307,10 @@ public class LobbyModules
 		opener.openButton.interactable = false;
 		opener.leftButton = LobbyScene.Button("Left", opener.transform, opener.OnLeftClicked);
 		opener.rightButton = LobbyScene.Button("Right", opener.transform, opener.OnRightClicked);
+		// A case's icon: its tooltip goes through the opener's clock, a click takes it off.
+		CaseElementLobby icon = LobbyScene.Button("CaseIcon", opener.transform).gameObject.AddComponent<CaseElementLobby>();
+		icon.caseIcon = icon.GetComponent<Image>();
+		icon.GetComponent<Button>().onClick.AddListener(icon.OnClick);
 		Build.Fill(opener);
 		opener.progress.fillAmount = 0f;
 		return opener;

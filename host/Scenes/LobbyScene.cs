@@ -87,6 +87,11 @@ public static class LobbyScene
 		saveExit.saveName = global::Build.Add<InputField>("SaveName", saveExit.transform).gameObject;
 		global::Build.Button("Back", saveExit.saveName.transform, saveExit.OnBackPressed);
 		saveExit.saveName.SetActive(false);
+
+		// An entry of a list of homes (nothing lists them): its label and its click's callback.
+		HouseSelectElement house = LobbyScene.Button("House", buttons.transform).gameObject.AddComponent<HouseSelectElement>();
+		house.Label = house.GetComponentInChildren<Text>();
+		house.GetComponent<Button>().onClick.AddListener(house.OnClick);
 	}
 
 	static void Tooltips(tooltipcontroller tooltips)

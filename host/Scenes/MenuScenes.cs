@@ -31,6 +31,27 @@ public static class MenuScenes
 		saves.SavesRoot = Build.UI("SavesRoot", canvas.transform).transform;
 		saves.SaveElementRef = SaveElementPrefab;
 		Build.Button("Saves", menu.KrevetRoot.transform, saves.Reset);
+		Background(canvas.transform);
+	}
+
+	/// <summary>The menu's title (localized, floating), the database switch, and the background: a
+	/// parallax whose demo script scrolls it by the arrow keys, with a drifting cloud.</summary>
+	static void Background(Transform canvas)
+	{
+		Text title = Build.Text("Title", canvas);
+		title.gameObject.AddComponent<UGUILocalizeM2H>().key = "menu_title";
+		BasicMovement floating = title.gameObject.AddComponent<BasicMovement>();
+		floating.amplitude = 10f;
+		floating.speed = 2f;
+		SwitchDB db = Build.Add<Dropdown>("SwitchDB", canvas).gameObject.AddComponent<SwitchDB>();
+		db.GetComponent<Dropdown>().onValueChanged.AddListener(db.Switch);
+		GameObject back = Build.UI("Background", canvas);
+		FreeParallax parallax = back.AddComponent<FreeParallax>();
+		FreeParallaxDemo demo = back.AddComponent<FreeParallaxDemo>();
+		demo.parallax = parallax;
+		demo.cloud = Build.UI("Cloud", back.transform);
+		demo.cloud.AddComponent<Rigidbody2D>();
+		parallax.Elements.Add(new FreeParallaxElement { GameObjects = { Build.UI("Stars", back.transform) }, SpeedRatio = 0.5f });
 	}
 
 	public static void LoadingScene()
@@ -103,6 +124,8 @@ public static class MenuScenes
 			Build.Button("Continue", buttons, menu.OnContinue);
 			save.gameObject.SetActive(false);
 		}
+		foreach (Button button in buttons.GetComponentsInChildren<Button>(true))
+			Build.Fill(button.gameObject.AddComponent<AudioSource>().gameObject.AddComponent<ButtonSound>());
 		load.gameObject.SetActive(false);
 		settings.gameObject.SetActive(false);
 		confirm.gameObject.SetActive(false);
@@ -129,7 +152,7 @@ public static class MenuScenes
 			go.AddComponent<Button>().onClick.AddListener(element.OnClick);
 			Build.Button("Remove", go.transform, element.OnRemove);
 		});
-		EndingHallPrefab = EngineHost.BuildPrefab("EndingHall", go => go.AddComponent<RectTransform>());
+		EndingHallPrefab = EndingPrefabs.Build();
 		EngineHost.RegisterPrefab("EscapeMenu", EngineHost.BuildPrefab("EscapeMenu", go =>
 		{
 			go.AddComponent<RectTransform>();

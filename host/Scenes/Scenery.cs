@@ -34,12 +34,12 @@ public static class Scenery
 				new Stop { Point = 2, Id = 1, Name = "node_dunes", Dialog = SecondDialog }),
 			Tile(new Stop { Point = 1, Id = 2, Name = "node_ruins", Dialog = ThirdDialog, Save = true }),
 			Tile(new Stop { Point = 0, Id = 3, Name = "node_dunes", Dialog = SecondDialog }),
-			Tile(new Stop { Point = 2, Id = 4, Name = "node_ruins", Dialog = ThirdDialog }));
+			Tile(new Stop { Point = 2, Id = 4, Name = "node_ruins", Dialog = EndingDialog }));
 		Register("JParPr25End/####0.4.CapsuleParallax", JourneyCharacter.capsule, "UI", "capsule",
 			Tile(new Stop { Point = 0, Id = 10, Name = "node_camp", Dialog = NewLineDialog, Save = true }),
 			Tile(new Stop { Point = 1, Id = 11, Name = "node_dunes", Dialog = SecondDialog }),
-			Tile(new Stop { Point = 0, Id = 12, Name = "node_ruins", Dialog = ThirdDialog }),
-			Tile(new Stop { Point = 2, Id = 13, Name = "node_dunes", Dialog = SecondDialog }));
+			Tile(new Stop { Point = 0, Id = 12, Name = "node_ruins", Dialog = ReviewDialog }),
+			Tile(new Stop { Point = 2, Id = 13, Name = "node_dunes", Dialog = FinalDialog }));
 		Register(Desert, JourneyCharacter.walker, "GameObject", "desert",
 			Tile(new Stop { Point = 0, Id = 20, Name = "node_dunes", Dialog = SecondDialog }),
 			Tile(new Stop { Point = 2, Id = 21, Name = "node_ruins", Dialog = ThirdDialog }),
@@ -57,7 +57,9 @@ public static class Scenery
 	public const int StartDialog = 1;
 	public const int SecondDialog = 1;
 	public const int ThirdDialog = 1;
-	public const int NewLineDialog = 1;
+	public const int NewLineDialog = 91;
+	// The endings' stops (endings.sql): an ending, the review window, the final ending.
+	public const int EndingDialog = 90, ReviewDialog = 92, FinalDialog = 93;
 	public static readonly int[] MapObjects = { 1, 2, 3 };
 	public const string Desert = "journeyparallaxprefab/desertparallax";
 
@@ -79,6 +81,7 @@ public static class Scenery
 		{
 			Rect(go).layer = LayerMask.NameToLayer(layer);
 			CustomParallax parallax = go.AddComponent<CustomParallax>();
+			go.AddComponent<BaseSpawner>();
 			parallax.journeyMode = mode;
 			parallax.music = new AudioClip { name = name + "Music" };
 			parallax.layers = new[] { Layer(go.transform, "Back", back, 0.5f) };
@@ -124,6 +127,7 @@ public static class Scenery
 			node.isSave = stop.Save;
 			node.NodePrice = stop.Price;
 			node.NodeSpeed = stop.Speed;
+			global::Build.UI("Sign", node.transform).AddComponent<LocalizedTextMesh>().keyValue = stop.Name;
 			for (int j = 0; j < stop.Objects.Length; j++)
 				JourneyHud.MapObject(tile.transform, stop.Objects[j], new Vector3(Step * stop.Point, 200 + 150 * j, 0));
 		}

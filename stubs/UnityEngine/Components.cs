@@ -139,11 +139,37 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		internal readonly List<string> triggers = new List<string>();
+		public RuntimeAnimatorController runtimeAnimatorController;
 
 		/// <summary>The triggers set so far, in order: what a test reads.</summary>
 		public IList<string> Triggers { get { return triggers; } }
 
-		public void SetTrigger(string name) { triggers.Add(name); }
+		/// <summary>An enabled animator plays the trigger's clip; the clip's event at its end is a message
+		/// to the scripts on this object, as an animation event is.</summary>
+		public void SetTrigger(string name)
+		{
+			triggers.Add(name);
+			RuntimeAnimatorController.Clip clip;
+			if (!enabled || runtimeAnimatorController == null || !runtimeAnimatorController.clips.TryGetValue(name, out clip))
+				return;
+			foreach (MonoBehaviour b in GetComponents<MonoBehaviour>())
+				if (Engine.FindMethod(b.GetType(), clip.endEvent) != null)
+					Engine.Invoke(b, clip.endEvent, clip.duration);
+		}
+	}
+
+	/// <summary>The states an Animator plays, defined by the host: a trigger's clip lasts its duration and
+	/// raises one event at its end.</summary>
+	public class RuntimeAnimatorController : Object
+	{
+		internal struct Clip { public float duration; public string endEvent; }
+		internal readonly Dictionary<string, Clip> clips = new Dictionary<string, Clip>();
+
+		public RuntimeAnimatorController Define(string trigger, float duration, string endEvent)
+		{
+			clips[trigger] = new Clip { duration = duration, endEvent = endEvent };
+			return this;
+		}
 	}
 
 	public class ParticleSystem : Component
