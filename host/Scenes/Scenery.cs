@@ -37,9 +37,9 @@ public static class Scenery
 			Tile(new Stop { Point = 2, Id = 4, Name = "node_ruins", Dialog = EndingDialog }));
 		Register("JParPr25End/####0.4.CapsuleParallax", JourneyCharacter.capsule, "UI", "capsule",
 			Tile(new Stop { Point = 0, Id = 10, Name = "node_camp", Dialog = NewLineDialog, Save = true }),
-			Tile(new Stop { Point = 1, Id = 11, Name = "node_dunes", Dialog = SecondDialog }),
-			Tile(new Stop { Point = 0, Id = 12, Name = "node_ruins", Dialog = ReviewDialog }),
-			Tile(new Stop { Point = 2, Id = 13, Name = "node_dunes", Dialog = FinalDialog }));
+			Tile(new Stop { Point = 1, Id = 11, Name = "node_dunes", Dialog = ReviewDialog }),
+			Tile(new Stop { Point = 0, Id = 12, Name = "node_ruins", Dialog = FinalDialog }),
+			Tile(new Stop { Point = 2, Id = 13, Name = "node_dunes", Dialog = HomeDialog }));
 		Register(Desert, JourneyCharacter.walker, "GameObject", "desert",
 			Tile(new Stop { Point = 0, Id = 20, Name = "node_dunes", Dialog = SecondDialog }),
 			Tile(new Stop { Point = 2, Id = 21, Name = "node_ruins", Dialog = ThirdDialog }),
@@ -58,8 +58,9 @@ public static class Scenery
 	public const int SecondDialog = 1;
 	public const int ThirdDialog = 1;
 	public const int NewLineDialog = 91;
-	// The endings' stops (endings.sql): an ending, the review window, the final ending.
-	public const int EndingDialog = 90, ReviewDialog = 92, FinalDialog = 93;
+	// The endings' stops (endings.sql): an ending; on the new line the review window, the final ending
+	// and a way home.
+	public const int EndingDialog = 90, ReviewDialog = 92, FinalDialog = 93, HomeDialog = 94;
 	public static readonly int[] MapObjects = { 1, 2, 3 };
 	public const string Desert = "journeyparallaxprefab/desertparallax";
 

@@ -333,8 +333,9 @@ public class EndingTests : TestEngine
 		Assert.Equal(expected, StarStoryAnalytics.Instance.sent.Where(expected.Contains));
 	}
 
-	/// <summary>The menu's floating title and scrolling background, the ending screen's glowing button,
-	/// flash and particles, and the hall's glow change what they drive as frames run.</summary>
+	/// <summary>The menu's floating title and scrolling background, the loading screen, the ending screen's
+	/// glowing button, flash and particles, the hall's glow, the base's blur and walking character change
+	/// what they drive as frames run.</summary>
 	[Fact]
 	public void VisualScriptsDriveTheirObjects()
 	{
@@ -351,6 +352,10 @@ public class EndingTests : TestEngine
 		Input.HoldKey(KeyCode.LeftArrow, false);
 
 		SaveController.Instance.OnStartNewGame();
+		Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "LoadingScene"));
+		EngineHost.RunFrames(30);
+		Assert.InRange(Object.FindObjectOfType<LoadingProgress>().img.fillAmount, 0.4f, 0.6f);
+		Assert.InRange(int.Parse(Object.FindObjectOfType<LoadingText>().GetComponent<Text>().text.TrimEnd('%')), 40, 60);
 		EventMapController map = JourneyTests.EnterMap(null);
 		JourneyTests.EndStop();
 		Go(map, Scenery.EndingDialog);
@@ -371,6 +376,15 @@ public class EndingTests : TestEngine
 		Image hallGlow = hall.transform.Find("Glow").GetComponent<Image>();
 		EngineHost.RunFrames(10);
 		Assert.InRange(hallGlow.color.a, 0.2f, 0.8f);
+
+		Click("TryAgain");
+		JourneyTests.EnterMap(null).OnReturnToHouse();
+		Assert.True(EngineHost.RunUntil(() => Clock.Instance != null));
+		EngineHost.RunFrame();
+		Click("Canvas/Buttons/Bike");
+		EngineHost.RunFrames(8);
+		Assert.InRange(GameObject.Find("Canvas/BlurredBack").GetComponent<Image>().material.GetFloat("_Size"), 0.5f, 2.5f);
+		Assert.Contains("idle", Object.FindObjectOfType<LobbyCharAnimator>().GetComponent<Animator>().Triggers);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -1,6 +1,6 @@
 -- The endings (same format as rows.sql and dialogs.sql): each ending's resource, which the ending hall
 -- (EndingHall, entries 801-803) opens when the player holds it, and the dialogs of the endings' stops
--- (Scenery: EndingDialog, NewLineDialog, ReviewDialog, FinalDialog). Their texts are the d90..d93 and
+-- (Scenery: EndingDialog, NewLineDialog, ReviewDialog, FinalDialog, HomeDialog). Their texts are the d90..d93 and
 -- ending_* lines of Assets/Resources/locale.txt.
 INSERT INTO item (id, type, external_id, name, description, weight, icon_path) VALUES
 	(801, 1, 801, 'ending_801', 'ending_801_summary', 0, 'Icons/Endings/801'),
@@ -58,3 +58,10 @@ INSERT INTO resource (id, invisible, special_item, special_type) VALUES
 	(476, FALSE, TRUE, 2),
 	(477, FALSE, TRUE, 2),
 	(478, FALSE, TRUE, 2);
+
+-- Dialog 94, the new line's last stop: a replica, then home to the base.
+INSERT INTO dialog (id, description) VALUES (94, '<Dialog xmlns:xsi="http://www.w3.org/2001/XMLSchema-instance"><Nodes>
+<DialogNodeBase xsi:type="DialogNodeStart"><Id>0</Id><Targets><int>1</int></Targets></DialogNodeBase>
+<DialogNodeBase xsi:type="DialogNodeReplica"><Id>1</Id><Targets><int>2</int></Targets></DialogNodeBase>
+<DialogNodeBase xsi:type="DialogNodeGoHome"><Id>2</Id></DialogNodeBase>
+</Nodes></Dialog>');
