@@ -770,12 +770,11 @@ public class BattleController : MonoBehaviour
     }
     
     /// <summary>
-    /// The win callback runs once and is then cleared, so a later call throws on a null delegate.
+    /// The battle node removes its own win handler, so one that a win exit's next battle adds stays.
     /// </summary>
     public void ThrowVictory()
     {
         OnPlayerWon();
-        OnPlayerWon = null;
     }
 
     public void ThrowLost()
@@ -1057,7 +1056,7 @@ public class BattleController : MonoBehaviour
         {
             enemyAnimator.isStunned = enemy.IsStunned();
             ActiveEffectsProcessor.ProcessEffectList(enemyEffects, enemy.Parametrs, enemyMessage, enemyAnimator, enemy.IsStunned());
-            player.Parametrs.UpdateParametrs(true);
+            enemy.Parametrs.UpdateParametrs(true);
             enemyMessage.ShowDamage();
 			UpdateNpcStatus();
 		}

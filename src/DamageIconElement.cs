@@ -90,7 +90,7 @@ public class DamageIconElement : MonoBehaviour {
             countLabel.color = negativeColor;
             countLabel.text = "-";
         }
-        countLabel.text += count.ToString();
+        countLabel.text += Mathf.Abs(count).ToString();
         nameLabel.color = clr;
 
         icon.sprite = image;

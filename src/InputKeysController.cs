@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Single copy that outlives scene loads; while inputLocked is set (a menu is open), the hotkeys of
-/// the battle items are ignored.
+/// One a scene, so a menu's lock ends with its scene; while inputLocked is set (a menu is open), the
+/// hotkeys of the battle items are ignored.
 /// </summary>
 public class InputKeysController : MonoBehaviour
 {
@@ -12,12 +12,6 @@ public class InputKeysController : MonoBehaviour
 
 	private void Awake()
 	{
-		if (Instance != null)
-		{
-			Destroy(gameObject);
-			return;
-		}
-		DontDestroyOnLoad(this);
 		Instance = this;
 	}
 }

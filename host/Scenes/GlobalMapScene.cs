@@ -64,6 +64,7 @@ public static class GlobalMapScene
 	{
 		JourneyHud.Prefabs();
 		DialogHud.Prefabs();
+		BattlePrefabs.Build();
 		Scenery.Prefabs();
 	}
 }

@@ -44,7 +44,7 @@ INSERT INTO equip (id, cooldown, rechargable, max_uses, resource_cost, equip_typ
 -- stat_id (UnitParametrs): 0 HpMax, 1 HpCurrent, 2 Damage (fire), 3 Armor, 4 WeightMax, 6 MovesMax,
 -- 9 ScramCurrent (scrap), 10 StunTime, 11 Shield, 12 DamageArmor, 13 DamageShield, 14 DamageNeutral.
 INSERT INTO active_effect (id, stat_id, delta, is_self, duration, chance, name, icon_path) VALUES
-	(1, 14, 10, FALSE, 1, 100, 'effect_shot', 'Icons/Effects/shot'),
+	(1, 14, 10, FALSE, 0, 100, 'effect_shot', 'Icons/Effects/shot'),
 	(2, 1, 30, TRUE, 1, 100, 'effect_heal', 'Icons/Effects/heal'),
 	(3, 2, 5, FALSE, 3, 100, 'effect_burn', 'Icons/Effects/burn'),
 	(4, 10, 1, FALSE, 2, 50, 'effect_stun', 'Icons/Effects/stun');
