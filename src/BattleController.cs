@@ -1382,6 +1382,7 @@ public class BattleController : MonoBehaviour
         }
 
         EventMapController.Instance.musicPlayer.CrossfadeFromBattle();
+        EventMapController.Instance.musicPlayer.ResumeWorldAfterBattle();
 
         enemyAdviceButton.gameObject.SetActive(false);
     }
@@ -1395,6 +1396,7 @@ public class BattleController : MonoBehaviour
         youDiedTimer = 0f;
         showingVictory = true;
         EventMapController.Instance.musicPlayer.CrossfadeFromBattle();
+        EventMapController.Instance.musicPlayer.ResumeWorldAfterBattle();
 
         enemyAdviceButton.gameObject.SetActive(false);
     }

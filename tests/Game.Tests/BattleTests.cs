@@ -83,6 +83,8 @@ public class BattleTests : TestEngine
 		Assert.Null(Held(map, Grenade));
 		Use(battle, Rifle);
 		Assert.Equal(97, Stat(map, UnitParametrs.HpCurrent));
+		Assert.Equal(0, map.musicPlayer.track1.volume, 3);
+		Assert.Equal(1, map.musicPlayer.battle.volume);
 		Assert.Equal("rifle", battle.weaponAttacher.GetComponent<SkeletonRenderer>().skeleton.FindSlot("weapon2").Attachment.Name);
 		// The rifle's 10 leaves 10 HP; its burn (5, doubled on HP) kills at the start of the bandit's turn.
 		Assert.True(EngineHost.RunUntil(() => battle.continueButton.activeSelf));
@@ -99,6 +101,10 @@ public class BattleTests : TestEngine
 		Assert.Equal(2, ((Equipment)Held(map, Rifle)).GetChargeLevel());
 		Assert.True(EngineHost.RunUntil(() => DialogController.Instance.DialogHud.nextReplicaButton.gameObject.activeSelf));
 		Assert.Equal(Language.Get("d70_n2_f2"), DialogController.Instance.DialogHud.ReplicaLabel.text);
+		// The world's music comes back as the battle's fades out.
+		EngineHost.RunFrames(90);
+		Assert.Equal(1, map.musicPlayer.track1.volume, 2);
+		Assert.Equal(0, map.musicPlayer.battle.volume, 1);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
