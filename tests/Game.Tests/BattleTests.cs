@@ -69,7 +69,7 @@ public class BattleTests : TestEngine
 		Assert.Equal(new[] { "30/30", "4", "2" }, new[] { battle.NpcHpLabel.text, battle.NpcArmorLabel.text, battle.NpcShieldLabel.text });
 		Assert.Equal("Bandit", battle.enemyTooltip.mobName.text);
 		Assert.Equal("Bandit(Clone)", battle.enemyAnimator.name);
-		Assert.NotNull(battle.backgroundHolder.GetComponentInChildren<BattleBackground>());
+		Animator back = battle.backgroundHolder.GetComponentInChildren<BattleBackground>().GetComponent<Animator>();
 		Assert.False(map.parallax.gameObject.activeSelf);
 		Assert.Equal(0, map.InventoryDisabler.alpha);
 
@@ -78,9 +78,12 @@ public class BattleTests : TestEngine
 		Use(battle, Pistol);
 		Assert.True(EngineHost.RunUntil(() => Stat(map, UnitParametrs.HpCurrent) == 97));
 		Assert.Equal(new[] { "26/30", "0", "0" }, new[] { battle.NpcHpLabel.text, battle.NpcArmorLabel.text, battle.NpcShieldLabel.text });
+		Assert.Equal("10", battle.enemyMessage.GetComponentInChildren<DamageIconElement>(true).countLabel.text);
+		Assert.Equal(new[] { "TriggerRight", "TriggerLeft" }, back.Triggers);
 		// The grenade (one use) eats 6 HP through no armor and stuns: the bandit skips its turn.
 		Use(battle, Grenade);
 		Assert.Null(Held(map, Grenade));
+		Assert.NotNull(battle.enemyStunEffectSpot.GetComponentInChildren<SkeletonAnimation>());
 		Use(battle, Rifle);
 		Assert.Equal(97, Stat(map, UnitParametrs.HpCurrent));
 		Assert.Equal(0, map.musicPlayer.track1.volume, 3);
@@ -116,18 +119,15 @@ public class BattleTests : TestEngine
 		Random.InitState(1);
 		BattleController battle = Start(RandomRobot);
 
-		// The robots' pool: 0.4 to 0.6 of 150, strong x1.5, split between HP, armor and shield; the
-		// stronger item set above 100 max HP, an attack item first.
+		// The robots' pool: 0.4 to 0.6 of 150, strong x1.5, split between HP, armor and shield; items
+		// from the set for above 100 max HP (the grenade is only there), an attack item first.
 		UnitParametrsData enemy = battle.enemy.Parametrs;
 		float[] rolled = { enemy.GetParametr(UnitParametrs.HpMax), enemy.GetParametr(UnitParametrs.Armor), enemy.GetParametr(UnitParametrs.Shield) };
 		Assert.InRange(rolled.Sum(), 90, 135);
 		Assert.Equal(rolled.Select(v => v.ToString()), new[] { battle.enemyTooltip.HPtext.text, battle.enemyTooltip.ARtext.text, battle.enemyTooltip.SHtext.text });
 		Assert.Contains(battle.enemyTooltip.mobName.text, new[] { Language.Get("mob_robot_1"), Language.Get("mob_robot_2") });
-		int[] items = battle.enemy.Equip.Select(e => e.EquipmentId).ToArray();
-		Assert.Subset(new[] { Club, Stim, Zapper, Grenade }.ToHashSet(), items.ToHashSet());
-		Assert.Contains(items, id => id > Stim);
-		Assert.True(((Equipment)DataBaseManager.GetElement(items[0], DataType.Equipment)).IsAttackEquipment());
-		Assert.Equal(items.Length, battle.EnemyEquipments.Count);
+		Assert.Equal(new[] { Grenade, Club }, battle.enemy.Equip.Select(e => e.EquipmentId));
+		Assert.Equal(2, battle.EnemyEquipments.Count);
 		Assert.Equal("Robot(Clone)", battle.enemyAnimator.name);
 		Assert.Null(Object.FindObjectOfType<MonsterPool>());
 		// This roll strikes first: the robot has its turn before the player's.
