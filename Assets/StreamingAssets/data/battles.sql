@@ -1,6 +1,7 @@
 -- Battles: the equipment (ids 701-799) that enemies carry and the player may find, its active effects,
--- and the dialogs (70-72) whose battle node (DialogNodeStartBattle) starts a fight. Codes: see rows.sql. An effect on the other side with duration 0 lands at once; one with a duration ticks at the
--- start of that side's turns (stun: the turns it skips).
+-- and the dialogs (70-72) whose battle node (DialogNodeStartBattle) starts a fight. Codes: see rows.sql.
+-- An effect on the other side with duration 0 lands at once; one with a duration ticks at the start of
+-- that side's turns (stun: the turns it skips).
 INSERT INTO item (id, type, external_id, name, description, weight, icon_path) VALUES
 	(701, 0, 701, 'eq_club', 'eq_club_desc', 2, 'Icons/Equipment/club'),
 	(702, 0, 702, 'eq_stim', 'eq_stim_desc', 1, 'Icons/Equipment/stim'),
