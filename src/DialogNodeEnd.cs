@@ -21,8 +21,8 @@ public class DialogNodeEnd : DialogNodeBase
     }
 
     /// <summary>
-    /// Ends the dialog without choosing a next node; it only clears the answer panel, reports
-    /// completion and records achievement progress.
+    /// Ends the dialog without choosing a next node: it clears the answer panel, reports
+    /// completion, records achievement progress and shows the next-stop button.
     /// </summary>
     public override void OnStartNode(Dialog dialog)
     {
@@ -36,5 +36,6 @@ public class DialogNodeEnd : DialogNodeBase
         DialogController.Instance.DialogHud.answerPanel.ResetStartPos();
         UnityEngine.Debug.Log("Current Node: "+(EventMapController.Instance.CurrentNode != null));
         SaveController.Instance.CurrentInfo.achievementStats.CheckCompletedDialog(dialog.Id);
+        EventMapController.Instance.ShowNextNodeButton();
     }
 }

@@ -27,11 +27,16 @@ public class DialogNodeReestablishParametr : DialogNodeBase
     }
 
     /// <summary>
-    /// Only the base start logic runs here; Parametrses is not read in this method.
+    /// Refills each listed stat to its maximum (HpCurrent to HpMax, MovesCurrent to MovesMax,
+    /// ScramCurrent to ScramMax; a stat with no maximum keeps its value), then goes to Targets[0].
     /// </summary>
     public override void OnStartNode( Dialog dialog )
     {
         base.OnStartNode( dialog );
+        var parametrs = EventMapController.Instance.Player.Parametrs;
+        foreach ( var p in Parametrses )
+            parametrs.SetParametr( p, parametrs.GetParametr( (UnitParametrs)Enum.Parse( typeof( UnitParametrs ), p.ToString().Replace( "Current", "Max" ) ) ) );
+        DialogController.Instance.CurrentDialog.SetNextNode( Targets[0] );
     }
 
     public override DialogNodeBase Duplicate()

@@ -418,7 +418,7 @@ public class HudDialogController : MonoBehaviour
         onTrophyAccept = onClick;
         if (!string.IsNullOrEmpty(imgPath))
         {
-            enemyAvatar.color = new Color (255, 255, 255, 255);
+            trophyImage.color = new Color (255, 255, 255, 255);
             Sprite img = Resources.Load<Sprite>(imgPath);      
             trophyImage.sprite = img;            
         }
@@ -440,7 +440,7 @@ public class HudDialogController : MonoBehaviour
         realItem = dat;
         if (!string.IsNullOrEmpty(item.ImagePath))
         {
-            enemyAvatar.color = new Color (255, 255, 255, 255);
+            trophyImage.color = new Color (255, 255, 255, 255);
             Sprite img = Resources.Load<Sprite>(item.ImagePath);      
             trophyImage.sprite = img;            
         }
@@ -462,7 +462,7 @@ public class HudDialogController : MonoBehaviour
         caseToAdd = casefile;
         if (!string.IsNullOrEmpty(casefile.imagePath))
         {
-            enemyAvatar.color = new Color (255, 255, 255, 255);
+            trophyImage.color = new Color (255, 255, 255, 255);
             Sprite img = Resources.Load<Sprite>(casefile.imagePath);      
             trophyImage.sprite = img;            
         }

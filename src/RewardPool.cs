@@ -68,7 +68,7 @@ public class RewardPool : MonoBehaviour
                 Debug.Log("Reward will given "+rewardCount);
 
                 List<int> picked = new List<int>();
-                for (int i=0;i<rewardCount;i++)
+                for (int i=0;i<rewardCount && picked.Count<set.rewardList.Count;i++)
                 {
                     int pick = Random.Range(0, set.rewardList.Count);
                     // Draws again until an index not already used comes up, so every reward in one
@@ -78,10 +78,11 @@ public class RewardPool : MonoBehaviour
                         pick = Random.Range(0, set.rewardList.Count);
                     }
 
-                    // Unique rewards already gathered are redrawn without counting; the i-- keeps
-                    // the requested number of rewards.
+                    // Unique rewards already gathered are set aside and redrawn without counting; the
+                    // i-- keeps the requested number of rewards while undrawn entries remain.
                     if (set.rewardList[pick].unique&&SaveController.Instance.CurrentInfo.uniqueResourcesGathered.Contains(set.rewardList[pick].rewardID))
                     {
+                        picked.Add(pick);
                         i--;
                         continue;
                     }
