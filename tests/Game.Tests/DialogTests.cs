@@ -243,6 +243,7 @@ public class DialogTests : TestEngine
 		Assert.Equal(Language.Get("d67_n1_f1"), hud.trophyName.text);
 		Assert.Equal(Language.Get("d67_n1_f2"), hud.trophyDescription.text);
 		Assert.Equal("idol", hud.trophyImage.sprite.name);
+		// The trophy colours its own image, not the enemy avatar that the last replica hid.
 		Assert.Equal(0, hud.enemyAvatar.color.a);
 		GameObject take = hud.trophyRoot.transform.Find("TakeTrophy").gameObject;
 		Click(take);
@@ -331,7 +332,8 @@ public class DialogTests : TestEngine
 	[Fact]
 	public void RandomNodeDrawsItsTargetsByWeight()
 	{
-		DialogController.Instance = new GameObject().AddComponent<DialogController>();
+		UnityEngine.Random.InitState(1);
+		new GameObject().AddComponent<DialogController>();
 		var random = new DialogNodeRandom { Targets = { 1, 2 }, Chances = { 30, 70 } };
 		Counter a = new Counter { Id = 1 }, b = new Counter { Id = 2 };
 		Dialog dialog = new Dialog { Nodes = new System.Collections.Generic.List<DialogNodeBase> { random, a, b } };
