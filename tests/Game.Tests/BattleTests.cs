@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>Battles, each started as a stop's dialog reaches its battle node in the GlobalMap scene.</summary>
 public class BattleTests : TestEngine
 {
-	const int Medkit = 40, Rifle = 41, Pistol = 38, Club = 701, Stim = 702, Zapper = 703, Grenade = 704, Shocker = 705, Fist = 142;
+	const int Medkit = 40, Rifle = 41, Pistol = 38, Club = 701, Stim = 702, Zapper = 703, AcidBomb = 704, Shocker = 705, Fist = 142;
 	const int Ambush = 70, RandomRobot = 71, Scouts = 72;
 
 	/// <summary>A new game whose first stop is over, carrying these items.</summary>
@@ -58,14 +58,14 @@ public class BattleTests : TestEngine
 	[Fact]
 	public void ScriptedBattleWinsThroughItsWinExitCarryingStatsAndUses()
 	{
-		EventMapController map = Map(Rifle, Grenade);
+		EventMapController map = Map(Rifle, AcidBomb);
 		map.Player.Parametrs.SetParametr(UnitParametrs.Armor, 3);
 		map.Player.Parametrs.SetParametr(UnitParametrs.Shield, 2);
 		BattleController battle = Start(Ambush);
 
 		Assert.True(battle.IsRunningBattle() && battle.gameObject.activeInHierarchy);
 		Assert.NotNull(Held(map, Pistol));
-		Assert.Equal(new[] { Medkit, Rifle, Grenade, Pistol }, battle.PlayerEquipments.Select(e => e.Equipment.External_id));
+		Assert.Equal(new[] { Medkit, Rifle, AcidBomb, Pistol }, battle.PlayerEquipments.Select(e => e.Equipment.External_id));
 		Assert.Equal(new[] { "30/30", "4", "2" }, new[] { battle.NpcHpLabel.text, battle.NpcArmorLabel.text, battle.NpcShieldLabel.text });
 		Assert.Equal("Bandit", battle.enemyTooltip.mobName.text);
 		Assert.Equal("Bandit(Clone)", battle.enemyAnimator.name);
@@ -80,9 +80,9 @@ public class BattleTests : TestEngine
 		Assert.Equal(new[] { "26/30", "0", "0" }, new[] { battle.NpcHpLabel.text, battle.NpcArmorLabel.text, battle.NpcShieldLabel.text });
 		Assert.Equal("10", battle.enemyMessage.GetComponentInChildren<DamageIconElement>(true).countLabel.text);
 		Assert.Equal(new[] { "TriggerRight", "TriggerLeft" }, back.Triggers);
-		// The grenade (one use) eats 6 HP through no armor and stuns: the bandit skips its turn.
-		Use(battle, Grenade);
-		Assert.Null(Held(map, Grenade));
+		// The acid bomb (one use) eats 6 HP through no armor and stuns: the bandit skips its turn.
+		Use(battle, AcidBomb);
+		Assert.Null(Held(map, AcidBomb));
 		Assert.NotNull(battle.enemyStunEffectSpot.GetComponentInChildren<SkeletonAnimation>());
 		Use(battle, Rifle);
 		Assert.Equal(97, Stat(map, UnitParametrs.HpCurrent));
@@ -120,13 +120,13 @@ public class BattleTests : TestEngine
 		BattleController battle = Start(RandomRobot);
 
 		// The robots' pool: 0.4 to 0.6 of 150, strong x1.5, split between HP, armor and shield; items
-		// from the set for above 100 max HP (the grenade is only there), an attack item first.
+		// from the set for above 100 max HP (the acid bomb is only there), an attack item first.
 		UnitParametrsData enemy = battle.enemy.Parametrs;
 		float[] rolled = { enemy.GetParametr(UnitParametrs.HpMax), enemy.GetParametr(UnitParametrs.Armor), enemy.GetParametr(UnitParametrs.Shield) };
 		Assert.InRange(rolled.Sum(), 90, 135);
 		Assert.Equal(rolled.Select(v => v.ToString()), new[] { battle.enemyTooltip.HPtext.text, battle.enemyTooltip.ARtext.text, battle.enemyTooltip.SHtext.text });
 		Assert.Contains(battle.enemyTooltip.mobName.text, new[] { Language.Get("mob_robot_1"), Language.Get("mob_robot_2") });
-		Assert.Equal(new[] { Grenade, Club }, battle.enemy.Equip.Select(e => e.EquipmentId));
+		Assert.Equal(new[] { AcidBomb, Club }, battle.enemy.Equip.Select(e => e.EquipmentId));
 		Assert.Equal(2, battle.EnemyEquipments.Count);
 		Assert.Equal("Robot(Clone)", battle.enemyAnimator.name);
 		Assert.Null(Object.FindObjectOfType<MonsterPool>());
@@ -207,7 +207,7 @@ public class BattleTests : TestEngine
 	[Fact]
 	public void CooldownsLimitedUsesAndRechargingShapeThePlayersSlots()
 	{
-		EventMapController map = Map(Rifle, Grenade);
+		EventMapController map = Map(Rifle, AcidBomb);
 		map.Player.Items.AddEquipment(new ItemData(Shocker, Item.ItemType.Equipment, 2));
 		BattleController battle = Start(Ambush);
 		battle.enemy.Parametrs.OnLoad(500);
@@ -219,12 +219,12 @@ public class BattleTests : TestEngine
 		Assert.True(EngineHost.RunUntil(() => battle.IsPlayerStep() && shocker.Button.interactable));
 		Assert.False(rifle.Button.interactable);
 		Assert.Equal(1, rifle.stepsToReuse);
-		// The number keys follow the slots (the pistol first): the shocker is 5 until the grenade goes.
+		// The number keys follow the slots (the pistol first): the shocker is 5 until the acid bomb goes.
 		Input.PressKey(KeyCode.Alpha5);
 		Assert.True(EngineHost.RunUntil(() => !battle.IsPlayerStep()));
 		Assert.Equal("2", shocker.CountLabel.text);
 		Assert.True(EngineHost.RunUntil(() => battle.IsPlayerStep() && rifle.Button.interactable));
-		Use(battle, Grenade);
+		Use(battle, AcidBomb);
 		// A spent shocker gives way to its fully charged copy; the last charge empties the slot, and
 		// the shockers stay in the bag to be recharged.
 		Assert.True(EngineHost.RunUntil(() => battle.IsPlayerStep() && shocker.Button.interactable));
@@ -270,7 +270,7 @@ public class BattleTests : TestEngine
 	[Fact]
 	public void HudPagesTheSlotsAndShowsTooltipsAndTheWeaponAdvice()
 	{
-		EventMapController map = Map(Rifle, Grenade, Shocker, Club, Stim, Zapper, Fist);
+		EventMapController map = Map(Rifle, AcidBomb, Shocker, Club, Stim, Zapper, Fist);
 		BattleController battle = Start(Ambush);
 		EquipElement[] slots = battle.PlayerEquipRoot.GetComponentsInChildren<EquipElement>(true);
 		Assert.Equal(8, slots.Length);

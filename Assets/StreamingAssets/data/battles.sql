@@ -6,14 +6,14 @@ INSERT INTO item (id, type, external_id, name, description, weight, icon_path) V
 	(701, 0, 701, 'eq_club', 'eq_club_desc', 2, 'Icons/Equipment/club'),
 	(702, 0, 702, 'eq_stim', 'eq_stim_desc', 1, 'Icons/Equipment/stim'),
 	(703, 0, 703, 'eq_zapper', 'eq_zapper_desc', 2, 'Icons/Equipment/zapper'),
-	(704, 0, 704, 'eq_grenade', 'eq_grenade_desc', 1, 'Icons/Equipment/grenade'),
+	(704, 0, 704, 'eq_acid_bomb', 'eq_acid_bomb_desc', 1, 'Icons/Equipment/acid_bomb'),
 	(705, 0, 705, 'eq_shocker', 'eq_shocker_desc', 1, 'Icons/Equipment/shocker');
 INSERT INTO equip (id, cooldown, rechargable, max_uses, resource_cost, equip_type, effect_path, icon_path, graphics_path,
 	charge_resource_id, charge_resource_cost) VALUES
 	(701, 0, FALSE, 0, 0, 0, 'Effects/hit', 'Icons/Equipment/club', 'Weapons/club', 0, 0),
 	(702, 3, FALSE, 0, 0, 3, 'Effects/heal', 'Icons/Equipment/stim', 'Weapons/stim', 0, 0),
 	(703, 0, FALSE, 0, 0, 1, 'Effects/shock', 'Icons/Equipment/zapper', 'Weapons/zapper', 0, 0),
-	(704, 0, FALSE, 1, 0, 2, 'Effects/boom', 'Icons/Equipment/grenade', 'Weapons/grenade', 0, 0),
+	(704, 0, FALSE, 1, 0, 2, 'Effects/boom', 'Icons/Equipment/acid_bomb', 'Weapons/acid_bomb', 0, 0),
 	(705, 0, TRUE, 2, 0, 1, 'Effects/shock', 'Icons/Equipment/shocker', 'Weapons/shocker', 10, 1);
 INSERT INTO active_effect (id, stat_id, delta, is_self, duration, chance, name, icon_path) VALUES
 	(701, 14, 8, FALSE, 0, 100, 'effect_hit', 'Icons/Effects/hit'),
