@@ -17,7 +17,6 @@ public static class MenuScenes
 		new GameObject("SceneController").AddComponent<SceneController>();
 		new GameObject("Analytics").AddComponent<StarStoryAnalytics>();
 		new GameObject("SteamManager").AddComponent<SteamManager>();
-		new GameObject("InputKeysController").AddComponent<InputKeysController>();
 	}
 
 	public static void MainMeny()
