@@ -50,7 +50,6 @@ public class MusicPlayer : MonoBehaviour {
         fromBattleFade = true;
         toBattleFade = false;
         battleFadeTimer = 0f;
-        ResumeWorldAfterBattle();
     }
     public void FadeOut() {
         SwitchTrack(null);
@@ -169,8 +168,8 @@ public class MusicPlayer : MonoBehaviour {
     }
 
     /// <summary>
-    /// Brings the current world track back from 0 to 1 over 3 seconds; CrossfadeFromBattle starts
-    /// it.
+    /// Brings the current world track back from 0 to 1 over 3 seconds; the caller pairs it with
+    /// CrossfadeFromBattle.
     /// </summary>
     public void ResumeWorldAfterBattle() {
         resumingWorld = true;

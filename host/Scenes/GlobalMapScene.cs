@@ -65,6 +65,7 @@ public static class GlobalMapScene
 	{
 		JourneyHud.Prefabs();
 		DialogHud.Prefabs();
+		BattlePrefabs.Build();
 		Scenery.Prefabs();
 	}
 }

@@ -273,10 +273,10 @@ public class EndingTests : TestEngine
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	/// <summary>The menu's buttons click; the world music fades to the battle's and back (the world
-	/// track returns); the bag's pick-up sound plays once for a batch; the base's sounds.</summary>
+	/// <summary>The menu's buttons click; the bag's pick-up sound plays once for a batch; the base's
+	/// unload sound. (The battle tests cover the music's crossfade, the lobby's the jukebox.)</summary>
 	[Fact]
-	public void MusicCrossfadesToBattleAndBackAndTheSoundsPlayTheirClips()
+	public void ButtonsTheBagAndTheBasePlayTheirClips()
 	{
 		EngineHost.LoadScene("MainMeny");
 		Button newGame = GameObject.Find("Canvas/Menu/KrevetRoot/NewGame").GetComponent<Button>();
@@ -285,19 +285,6 @@ public class EndingTests : TestEngine
 		Assert.Same(newGame.GetComponent<ButtonSound>().onClick, newGame.GetComponent<AudioSource>().Played.Single());
 		SaveController.Instance.OnStartNewGame();
 		EventMapController map = JourneyTests.EnterMap(null);
-		MusicPlayer music = map.musicPlayer;
-		EngineHost.RunFrames(70);
-		Assert.Same(map.parallax.music, music.track1.clip);
-		Assert.Equal(1f, music.track1.volume);
-		music.CrossfadeToBattle();
-		EngineHost.RunFrames(70);
-		Assert.Equal(1f, music.battle.volume);
-		Assert.True(music.track1.volume < 0.05f);
-		music.CrossfadeFromBattle();
-		EngineHost.RunFrames(160);
-		Assert.True(music.battle.volume < 0.05f);
-		Assert.True(music.track1.volume > 0.95f);
-
 		map.Player.Items.AddEquipment(new ItemData(Medkit, Item.ItemType.Equipment, 1));
 		map.Player.Items.AddEquipment(new ItemData(Medkit, Item.ItemType.Equipment, 1));
 		EngineHost.RunFrames(20);
@@ -309,10 +296,6 @@ public class EndingTests : TestEngine
 		LobbyAudio lobby = Object.FindObjectOfType<LobbyAudio>();
 		lobby.PlayUnload();
 		Assert.Same(lobby.unload, lobby.aSource.Played.Single());
-		Juvebox box = Clock.Instance.generator.juvebox;
-		box.JuveboxClick();
-		EngineHost.RunFrames(40);
-		Assert.True(box.enabled && box.music.isPlaying);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
