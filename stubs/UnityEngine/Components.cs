@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): the built-in components that src/ reads and writes.
-// Audio, animation, particles, renderers, lights and cameras hold state and make no sound or picture.
+// Audio, animation, particles, renderers, lights and cameras hold state and make no sound or picture; an
+// Animator raises the end event of a clip that the host defines (RuntimeAnimatorController).
 using System;
 using System.Collections.Generic;
 
