@@ -24,8 +24,13 @@ public static class HostMain
 		int step = 1;
 		int waitUntil = 0;
 		int frame = 0;
+		int loadsSeen = EngineHost.SceneLoads;
 		for (; frame < frames && !EngineHost.QuitRequested; frame++)
 		{
+			// A scene just loaded has not run its first frames yet: no player clicks it within half a second.
+			if (loadsSeen != EngineHost.SceneLoads)
+				waitUntil = Math.Max(waitUntil, frame + 15);
+			loadsSeen = EngineHost.SceneLoads;
 			if (step < args.Length && frame >= waitUntil && Perform(args[step], frame, ref waitUntil))
 			{
 				Console.WriteLine("Host: frame " + frame + ": " + args[step]);

@@ -54,6 +54,7 @@ namespace UnityEngine.SceneManagement
 		internal static void Build(string sceneName)
 		{
 			Engine.BeginSceneLoad(sceneName);
+			EngineHost.SceneLoads++;
 			try
 			{
 				builders[sceneName]();

@@ -15,6 +15,9 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get { return Application.quitRequested; } }
 
+		/// <summary>How many scenes have been loaded since the reset.</summary>
+		public static int SceneLoads { get; internal set; }
+
 		public static IList<string> OpenedUrls { get { return Application.openedUrls; } }
 
 		/// <summary>A fresh engine: no objects, scenes, prefabs or time; the given paths.</summary>
@@ -30,6 +33,7 @@ namespace UnityEngine
 			SceneManager.builders.Clear();
 			SceneManager.buildOrder.Clear();
 			Exceptions.Clear();
+			SceneLoads = 0;
 			Display.displays = new[] { new Display(1920, 1080) };
 			Screen.SetResolution(1920, 1080, true);
 			Application.dataPath = dataPath;
