@@ -24,11 +24,6 @@ namespace UnityEngine.Events
 				runtime.Add(call);
 		}
 
-		protected void Remove(Delegate call)
-		{
-			runtime.Remove(call);
-		}
-
 		protected IEnumerable<Delegate> Calls() { return persistent.Concat(runtime).ToList(); }
 
 		public void RemoveAllListeners() { runtime.Clear(); }
@@ -46,8 +41,6 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction call) { Add(call); }
 
-		public void RemoveListener(UnityAction call) { Remove(call); }
-
 		public void Invoke()
 		{
 			foreach (UnityAction call in Calls())
@@ -59,8 +52,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
 		public void Invoke(T0 arg0)
 		{

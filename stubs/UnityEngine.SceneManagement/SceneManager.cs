@@ -14,8 +14,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return sceneName; } }
 
-		public int buildIndex { get { return SceneManager.buildOrder.IndexOf(sceneName); } }
-
 		public GameObject[] GetRootGameObjects()
 		{
 			string n = sceneName;

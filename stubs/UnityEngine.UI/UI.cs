@@ -48,16 +48,12 @@ namespace UnityEngine.UI
 	public struct ColorBlock
 	{
 		public Color normalColor;
-		public Color highlightedColor;
-		public Color pressedColor;
 		public Color disabledColor;
 	}
 
 	[Serializable]
 	public struct SpriteState
 	{
-		public Sprite highlightedSprite;
-		public Sprite pressedSprite;
 		public Sprite disabledSprite;
 	}
 
@@ -67,8 +63,6 @@ namespace UnityEngine.UI
 		public ColorBlock colors = new ColorBlock
 		{
 			normalColor = Color.white,
-			highlightedColor = Color.white,
-			pressedColor = Color.white,
 			disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f)
 		};
 		public SpriteState spriteState;

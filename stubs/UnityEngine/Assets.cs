@@ -155,13 +155,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			string v;
-			int i;
-			return Values.TryGetValue(key, out v) && int.TryParse(v, out i) ? i : defaultValue;
-		}
-
 		public static void SetInt(string key, int value)
 		{
 			Values[key] = value.ToString();

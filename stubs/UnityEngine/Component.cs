@@ -154,12 +154,6 @@ namespace UnityEngine
 			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
 		}
 
-		public Quaternion rotation
-		{
-			get { return localRotation; }
-			set { localRotation = value; }
-		}
-
 		public Vector3 eulerAngles
 		{
 			get { return localRotation.eulerAngles; }

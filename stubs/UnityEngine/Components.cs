@@ -56,31 +56,12 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Evaluates between its keys linearly.</summary>
 	[Serializable]
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
 
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-
-		public float Evaluate(float time)
-		{
-			if (keys.Length == 0)
-				return 0;
-			if (time <= keys[0].time)
-				return keys[0].value;
-			for (int i = 1; i < keys.Length; i++)
-			{
-				if (time <= keys[i].time)
-				{
-					float span = keys[i].time - keys[i - 1].time;
-					float t = span <= 0 ? 1 : (time - keys[i - 1].time) / span;
-					return keys[i - 1].value + (keys[i].value - keys[i - 1].value) * t;
-				}
-			}
-			return keys[keys.Length - 1].value;
-		}
 	}
 
 	public class Camera : Behaviour { }
@@ -192,7 +173,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup;
 		float playStarted = -1;
 		readonly List<AudioClip> played = new List<AudioClip>();
 

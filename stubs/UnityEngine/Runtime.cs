@@ -11,8 +11,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
 
 		internal static void Advance(float dt)
@@ -20,14 +18,11 @@ namespace UnityEngine
 			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
-			unscaledTime += dt;
-			frameCount++;
 		}
 
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
-			frameCount = 0;
+			deltaTime = unscaledDeltaTime = time = 0;
 			timeScale = 1f;
 		}
 	}
@@ -80,8 +75,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Out.WriteLine(message); }
-
-		public static void LogWarning(object message) { Console.Out.WriteLine(message); }
 
 		public static void LogError(object message) { Console.Error.WriteLine(message); }
 
