@@ -5,7 +5,7 @@ using Xunit;
 public class SaveControllerTests : TestEngine
 {
 	[Fact]
-	public void TravelItemsStackByIdAndType()
+	public void TravelItemsStackByIdAndTypeAndLeaveWhenEmptied()
 	{
 		var save = new GameObject("SaveController").AddComponent<SaveController>();
 		save.CurrentInfo = new PlayerSaveInfo();
@@ -19,5 +19,11 @@ public class SaveControllerTests : TestEngine
 		Assert.Equal(2, bag.Count);
 		Assert.Equal(5, bag[0].Count);
 		Assert.Equal(Item.ItemType.Equipment, bag[1].Type);
+
+		// Retrieval takes from a stack that holds enough, and an emptied stack leaves the bag.
+		Assert.False(save.RetrieveTravelItem(new ItemData { ItemId = 7, Type = Item.ItemType.Resource, Count = 6 }));
+		Assert.True(save.RetrieveTravelItem(new ItemData { ItemId = 7, Type = Item.ItemType.Resource, Count = 5 }));
+		Assert.Single(bag);
+		Assert.Equal(Item.ItemType.Equipment, bag[0].Type);
 	}
 }
