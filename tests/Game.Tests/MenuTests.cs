@@ -200,7 +200,7 @@ public class MenuTests : TestEngine
 	}
 
 	[Fact]
-	public void SettingsAreKeptAndTheMusicPlayerAppliesThemOnTheNextStart()
+	public void SettingsAreKeptAndTheMapAndTheBaseApplyThemOnTheNextStart()
 	{
 		EngineHost.LoadScene("MainMeny");
 		EngineHost.RunFrame();
@@ -231,6 +231,13 @@ public class MenuTests : TestEngine
 		JourneyTests.NewGame();
 		Assert.True(GameHost.Mixer.GetFloat("MasterVolume", out volume) && volume == 3);
 		Assert.True(GameHost.Mixer.GetFloat("JourneyMusic", out volume) && volume == -80);
+
+		GameHost.Setup(persistentPath);
+		MenuScenes.PersistentObjects();
+		EngineHost.LoadScene("LobbyScene");
+		EngineHost.RunFrame();
+		Assert.True(GameHost.Mixer.GetFloat("MasterVolume", out volume) && volume == 3);
+		Assert.True(GameHost.Mixer.GetFloat("LobbyMusic", out volume) && volume == -80);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
