@@ -1,13 +1,15 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The start command: boots the game at the main menu and runs frames at a fixed step until the game
 /// quits or the frame count given first on the command line is reached. What follows it is the
-/// player's input, taken in order: "click:Name" clicks the active button of that name (or path) once
-/// it is on screen, "key:Escape" presses a key, "wait:N" lets N frames pass.
+/// player's input, taken in order: "click:Name" clicks the active button of that name (or path, or
+/// "Path#n" for the n-th child of the object at Path) once it is on screen, "key:Escape" presses a key,
+/// "wait:N" lets N frames pass.
 /// Usage: Host.exe [frames] [click:Name | key:KeyCode | wait:N ...]
 /// </summary>
 public static class HostMain
@@ -19,6 +21,8 @@ public static class HostMain
 			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-host");
 		Directory.CreateDirectory(persistent);
 		GameHost.Setup(persistent);
+		// A fixed seed, so that a run of the same inputs draws the same rolls (battles, cases, branches).
+		UnityEngine.Random.InitState(0);
 		EngineHost.LoadScene("MainMeny");
 
 		int step = 1;
@@ -45,6 +49,18 @@ public static class HostMain
 		return EngineHost.Exceptions.Count == 0 && step >= args.Length ? 0 : 1;
 	}
 
+	/// <summary>The object of that name or path; "Path#n" names the n-th child (from 1) of the object at Path.</summary>
+	static GameObject Target(string arg)
+	{
+		Match child = Regex.Match(arg, @"^(.+)#(\d+)$");
+		GameObject target = GameObject.Find(child.Success ? child.Groups[1].Value : arg);
+		if (!child.Success || target == null)
+			return target;
+		int n = int.Parse(child.Groups[2].Value);
+		target = n >= 1 && n <= target.transform.childCount ? target.transform.GetChild(n - 1).gameObject : null;
+		return target != null && target.activeInHierarchy ? target : null;
+	}
+
 	static bool Perform(string input, int frame, ref int waitUntil)
 	{
 		int colon = input.IndexOf(':');
@@ -53,7 +69,7 @@ public static class HostMain
 		switch (verb)
 		{
 			case "click":
-				GameObject target = GameObject.Find(arg);
+				GameObject target = Target(arg);
 				Button button = target == null ? null : target.GetComponent<Button>();
 				if (button == null || !button.interactable)
 					return false;

@@ -32,19 +32,24 @@ public static class Scenery
 		Register("journeyparallaxprefab/spaceparallax", JourneyCharacter.spaceship, "UI", "space",
 			Tile(new Stop { Point = 0, Id = 0, Name = "node_camp", Dialog = StartDialog, Save = true, Objects = MapObjects },
 				new Stop { Point = 2, Id = 1, Name = "node_dunes", Dialog = SecondDialog }),
-			Tile(new Stop { Point = 1, Id = 2, Name = "node_ruins", Dialog = ThirdDialog, Save = true }),
-			Tile(new Stop { Point = 0, Id = 3, Name = "node_dunes", Dialog = SecondDialog }),
-			Tile(new Stop { Point = 2, Id = 4, Name = "node_ruins", Dialog = EndingDialog }));
+			Tile(new Stop { Point = 1, Id = 2, Name = "node_ruins", Dialog = 60, Save = true }),
+			Tile(new Stop { Point = 0, Id = 3, Name = "node_dunes", Dialog = 66 },
+				new Stop { Point = 2, Id = 4, Name = "node_ruins", Dialog = 65 }),
+			Tile(new Stop { Point = 0, Id = 5, Name = "node_dunes", Dialog = 64 },
+				new Stop { Point = 2, Id = 6, Name = "node_ruins", Dialog = 61 }));
 		Register("JParPr25End/####0.4.CapsuleParallax", JourneyCharacter.capsule, "UI", "capsule",
 			Tile(new Stop { Point = 0, Id = 10, Name = "node_camp", Dialog = NewLineDialog, Save = true }),
 			Tile(new Stop { Point = 1, Id = 11, Name = "node_dunes", Dialog = ReviewDialog }),
 			Tile(new Stop { Point = 0, Id = 12, Name = "node_ruins", Dialog = FinalDialog }),
 			Tile(new Stop { Point = 2, Id = 13, Name = "node_dunes", Dialog = HomeDialog }));
 		Register(Desert, JourneyCharacter.walker, "GameObject", "desert",
-			Tile(new Stop { Point = 0, Id = 20, Name = "node_dunes", Dialog = SecondDialog }),
-			Tile(new Stop { Point = 2, Id = 21, Name = "node_ruins", Dialog = ThirdDialog }),
-			Tile(new Stop { Point = 1, Id = 22, Name = "node_dunes", Dialog = SecondDialog }),
-			Tile(new Stop { Point = 3, Id = 23, Name = "node_ruins", Dialog = ThirdDialog }));
+			Tile(new Stop { Point = 0, Id = 20, Name = "node_dunes", Dialog = SecondDialog },
+				new Stop { Point = 2, Id = 21, Name = "node_ruins", Dialog = 67 }),
+			Tile(new Stop { Point = 0, Id = 22, Name = "node_dunes", Dialog = 71 },
+				new Stop { Point = 2, Id = 23, Name = "node_ruins", Dialog = 72 }),
+			Tile(new Stop { Point = 1, Id = 24, Name = "node_dunes", Dialog = 70 }),
+			Tile(new Stop { Point = 0, Id = 25, Name = "node_dunes", Dialog = 68 },
+				new Stop { Point = 2, Id = 26, Name = "node_ruins", Dialog = EndingDialog }));
 	}
 
 	static Stop[] Tile(params Stop[] stops)
@@ -53,10 +58,11 @@ public static class Scenery
 	}
 
 	// The dialogs of the stops and the map objects beside the first stop (game database ids), and the
-	// scenery that dialogs switch to (DialogNodeSwitchParallax), walked on foot.
+	// scenery that dialogs switch to (DialogNodeSwitchParallax), walked on foot. The stops after the first
+	// carry the dialogs of every node type (60-68, dialogs_nodes.sql) and the battles (70-72, battles.sql);
+	// dialog 61 goes on to 62, which switches to the desert, where the journey ends.
 	public const int StartDialog = 1;
-	public const int SecondDialog = 1;
-	public const int ThirdDialog = 1;
+	public const int SecondDialog = 63;
 	public const int NewLineDialog = 91;
 	// The endings' stops (endings.sql): an ending; on the new line the review window, the final ending
 	// and a way home.
