@@ -2,10 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The game's texts by key, from the "locale" text asset: one line a key, tab separated, key then
-/// Russian then English, with "char(10)" standing for a line break as in the dialog lines. Italian
-/// reads the English column, as DataBaseManager does for dialogs. Get never gives null: an unknown
-/// or empty key, or a key without text in the current language, gives the key back.
+/// The game's texts by key, from the "language" text asset ("locale" holds the dialog lines only): one
+/// line a key, tab separated, key then Russian then English, with "char(10)" standing for a line break
+/// as in the dialog lines. Italian reads the English column, as DataBaseManager does for dialogs. Get
+/// never gives null: an unknown or empty key, or a key without text in the current language, gives the
+/// key back.
 /// </summary>
 public static class Language
 {
@@ -56,10 +57,10 @@ public static class Language
 	private static void LoadTexts()
 	{
 		texts = new Dictionary<string, string[]>();
-		TextAsset asset = Resources.Load("locale") as TextAsset;
+		TextAsset asset = Resources.Load("language") as TextAsset;
 		if (asset == null)
 		{
-			Debug.LogError("The locale text asset is missing");
+			Debug.LogError("The language text asset is missing");
 			return;
 		}
 		foreach (string line in asset.text.Split('\n'))

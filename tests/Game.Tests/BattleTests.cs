@@ -103,7 +103,7 @@ public class BattleTests : TestEngine
 		Assert.Null(Held(map, Pistol));
 		Assert.Equal(2, ((Equipment)Held(map, Rifle)).GetChargeLevel());
 		Assert.True(EngineHost.RunUntil(() => DialogController.Instance.DialogHud.nextReplicaButton.gameObject.activeSelf));
-		Assert.Equal(Language.Get("d70_n2_f2"), DialogController.Instance.DialogHud.ReplicaLabel.text);
+		Assert.Equal(DialogText("d70_n2_f2"), DialogController.Instance.DialogHud.ReplicaLabel.text);
 		// The world's music comes back as the battle's fades out.
 		EngineHost.RunFrames(90);
 		Assert.Equal(1, map.musicPlayer.track1.volume, 2);
@@ -150,7 +150,7 @@ public class BattleTests : TestEngine
 		Assert.False(battle.IsRunningBattle());
 		Assert.Null(Held(map, Pistol));
 		Assert.True(EngineHost.RunUntil(() => DialogController.Instance.DialogHud.nextReplicaButton.gameObject.activeSelf));
-		Assert.Equal(Language.Get("d70_n3_f2"), DialogController.Instance.DialogHud.ReplicaLabel.text);
+		Assert.Equal(DialogText("d70_n3_f2"), DialogController.Instance.DialogHud.ReplicaLabel.text);
 		JourneyTests.EndStop();
 
 		// The scouts' battle has no loss exit: the scout strikes first, and the death screen's button

@@ -80,17 +80,17 @@ public class DialogTests : TestEngine
 		EventMapController map = Reach(60);
 		HudDialogController hud = Hud;
 		EngineHost.RunFrames(5);
-		Assert.StartsWith(hud.CharReplicaLabel.text, Language.Get("d60_f2"));
+		Assert.StartsWith(hud.CharReplicaLabel.text, DialogText("d60_f2"));
 		Click(hud.skipCharReplicaButton);
-		Assert.Equal(Language.Get("d60_f2"), hud.CharReplicaLabel.text);
+		Assert.Equal(DialogText("d60_f2"), hud.CharReplicaLabel.text);
 		Click(hud.skipCharReplicaButton);
 		Assert.Equal("stranger", hud.CharDialogImage.sprite.name);
 		Click(hud.CharDialogImage);
 
 		DialogAnswer[] answers = Answers();
-		Assert.Equal(Language.Get("d60_n1_f2"), hud.ReplicaLabel.text);
+		Assert.Equal(DialogText("d60_n1_f2"), hud.ReplicaLabel.text);
 		Assert.Equal("stranger", hud.enemyAvatar.sprite.name);
-		Assert.Equal(new[] { 2, 3, 4, 5 }.Select(n => Language.Get("d60_n" + n + "_f1")), answers.Select(a => a.Label.text));
+		Assert.Equal(new[] { 2, 3, 4, 5 }.Select(n => DialogText("d60_n" + n + "_f1")), answers.Select(a => a.Label.text));
 		Assert.Equal(new[] { false, false, false, true }, answers.Select(a => a.button.interactable));
 		Assert.Equal("key", answers[0].requirementIcon.sprite.name);
 		Assert.Equal(new[] { "Flags/Next", "Flags/Lore" }, answers[3].imgObjects.Where(i => i.gameObject.activeSelf).Select(i => i.sprite.name));
@@ -101,7 +101,7 @@ public class DialogTests : TestEngine
 
 		Choose(answers[3]);
 		Assert.Equal(1, Count(map, Goodwill, Item.ItemType.Resource));
-		Assert.Equal(Language.Get("d60_n7_f2"), Line());
+		Assert.Equal(DialogText("d60_n7_f2"), Line());
 		Assert.False(hud.answerPanel.gameObject.activeSelf);
 		JourneyTests.EndStop();
 		Assert.True(map.nextNodeButton.activeSelf);
@@ -127,7 +127,7 @@ public class DialogTests : TestEngine
 
 		EngineHost.RunFrames(45);
 		Assert.Equal("desertparallax(Clone)", map.parallax.name);
-		Assert.Equal(Language.Get("d62_n2_f2"), Line());
+		Assert.Equal(DialogText("d62_n2_f2"), Line());
 		JourneyTests.EndStop();
 		Assert.True(map.nextNodeButton.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
@@ -138,17 +138,17 @@ public class DialogTests : TestEngine
 	{
 		UnityEngine.Random.InitState(1);
 		EventMapController map = Reach(63);
-		Assert.Equal(Language.Get("d63_n6_f2"), Line());
+		Assert.Equal(DialogText("d63_n6_f2"), Line());
 		JourneyTests.EndStop();
 
 		map.Player.Parametrs.SetParametr(UnitParametrs.ScramCurrent, 50);
 		Start(63);
-		Assert.Equal(Language.Get("d63_n4_f2"), Line());
+		Assert.Equal(DialogText("d63_n4_f2"), Line());
 		JourneyTests.EndStop();
 
 		map.RemoveItem(new ItemData(Medkit, Item.ItemType.Equipment, 1));
 		Start(63);
-		Assert.Equal(Language.Get("d63_n3_f2"), Line());
+		Assert.Equal(DialogText("d63_n3_f2"), Line());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -158,13 +158,13 @@ public class DialogTests : TestEngine
 		EventMapController map = Reach(64);
 		Assert.True(Hud.forkRoot.activeSelf);
 		ForkChoiseElement[] ways = Hud.fork.holder.GetComponentsInChildren<ForkChoiseElement>();
-		Assert.Equal(new[] { Language.Get("d64_n1_f0"), Language.Get("d64_n1_f1") }, ways.Select(w => w.choiseText.text));
+		Assert.Equal(new[] { DialogText("d64_n1_f0"), DialogText("d64_n1_f1") }, ways.Select(w => w.choiseText.text));
 		Assert.Equal("canyon", ways[0].choisePic.sprite.name);
 		Assert.Equal(new[] { true, false }, ways.Select(w => w.openedRoot.activeSelf));
 
 		Click(ways[1]);
 		Assert.False(Hud.forkRoot.activeSelf);
-		Assert.Equal(Language.Get("d64_n3_f2"), Line());
+		Assert.Equal(DialogText("d64_n3_f2"), Line());
 		JourneyTests.EndStop();
 		Assert.True(map.nextNodeButton.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
@@ -176,8 +176,8 @@ public class DialogTests : TestEngine
 		EventMapController map = Reach(65, m => m.Player.Items.AddEquipment(new ItemData(Battery, Item.ItemType.Resource, 1)));
 		MinigameController game = Hud.minigame;
 		Assert.True(Hud.minigameRoot.activeSelf);
-		Assert.Equal(Language.Get("d65_n1_f1"), game.mainText.text);
-		string[] steps = Language.Get("d65_n1_f2").Split('^', '|');
+		Assert.Equal(DialogText("d65_n1_f1"), game.mainText.text);
+		string[] steps = DialogText("d65_n1_f2").Split('^', '|');
 		Assert.Equal(steps[1], game.stepText.text);
 		Assert.Equal(Language.Get("minigame_tries") + " 1", game.triesCounterLabel.text);
 		Assert.True(game.leftButton.interactable);
@@ -204,7 +204,7 @@ public class DialogTests : TestEngine
 		Assert.True(game.winWindow.activeSelf);
 		Click(game.winWindow.transform.Find("WinContinue"));
 		Assert.False(Hud.minigameRoot.activeSelf);
-		Assert.Equal(Language.Get("d65_n2_f2"), Line());
+		Assert.Equal(DialogText("d65_n2_f2"), Line());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -240,8 +240,8 @@ public class DialogTests : TestEngine
 		EventMapController map = Reach(67);
 		HudDialogController hud = Hud;
 		Assert.True(hud.trophyRoot.activeSelf);
-		Assert.Equal(Language.Get("d67_n1_f1"), hud.trophyName.text);
-		Assert.Equal(Language.Get("d67_n1_f2"), hud.trophyDescription.text);
+		Assert.Equal(DialogText("d67_n1_f1"), hud.trophyName.text);
+		Assert.Equal(DialogText("d67_n1_f2"), hud.trophyDescription.text);
 		Assert.Equal("idol", hud.trophyImage.sprite.name);
 		// The trophy colours its own image, not the enemy avatar that the last replica hid.
 		Assert.Equal(0, hud.enemyAvatar.color.a);
@@ -274,7 +274,7 @@ public class DialogTests : TestEngine
 		Button skip = Hud.skipCharReplicaButton;
 		EngineHost.RunFrames(5);
 		skip.onClick.Invoke();
-		Assert.Equal(Language.Get("d68_f3"), Hud.CharReplicaLabel.text);
+		Assert.Equal(DialogText("d68_f3"), Hud.CharReplicaLabel.text);
 		Assert.False(map.nextNodeButton.activeSelf);
 		skip.onClick.Invoke();
 		Assert.False(skip.gameObject.activeSelf);
@@ -318,7 +318,7 @@ public class DialogTests : TestEngine
 		Assert.Equal("NOT ENOUGH ITEMS", game.leftIcon.GetComponentInChildren<AdvicePopup>().adviceText.text);
 		Click(game.transform.Find("Surrender"));
 		Assert.False(Hud.minigameRoot.activeSelf);
-		Assert.Equal(Language.Get("d65_n3_f2"), Line());
+		Assert.Equal(DialogText("d65_n3_f2"), Line());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -84,10 +84,10 @@ public class JourneyTests : TestEngine
 
 		HudDialogController hud = DialogController.Instance.DialogHud;
 		EngineHost.RunFrames(5);
-		Assert.StartsWith(hud.CharReplicaLabel.text, Language.Get("d1_f2"));
+		Assert.StartsWith(hud.CharReplicaLabel.text, DialogText("d1_f2"));
 		Assert.NotEmpty(hud.CharReplicaLabel.text);
 		Assert.True(EngineHost.RunUntil(() => hud.nextReplicaButton.gameObject.activeSelf));
-		Assert.Equal(Language.Get("d1_n1_f2"), hud.ReplicaLabel.text);
+		Assert.Equal(DialogText("d1_n1_f2"), hud.ReplicaLabel.text);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
