@@ -134,6 +134,14 @@ public class ContentDatabaseTests : TestEngine
 			resource.Name = "copied";
 			resource.specialItem = true;
 			DataBaseManager.UpdateElement(resource, DataType.Resources);
+
+			// With the server unreachable the copy throws before it empties the game database.
+			string port = Environment.GetEnvironmentVariable("PGPORT");
+			Environment.SetEnvironmentVariable("PGPORT", "1");
+			try { Assert.Throws<FileNotFoundException>(() => DataBaseManager.CopyDBToSQLite()); }
+			finally { Environment.SetEnvironmentVariable("PGPORT", port); }
+			Assert.Equal(38, DataBaseManager.GetElement(38, DataType.Equipment).GetId());
+
 			DataBaseManager.CopyDBToSQLite();
 
 			var back = (Resource)DataBaseManager.GetElement(resource.External_id, DataType.Resources);
