@@ -35,9 +35,9 @@ namespace UnityEngine
 			Exceptions.Clear();
 			SceneLoads = 0;
 			Display.displays = new[] { new Display(1920, 1080) };
-			Screen.SetResolution(1920, 1080, true);
 			Application.dataPath = dataPath;
 			Application.persistentDataPath = persistentDataPath;
+			Screen.Restore();
 		}
 
 		/// <summary>Adds a scene to the build settings: its index is the order of registration.</summary>

@@ -94,17 +94,30 @@ namespace UnityEngine
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { Cursor.texture = texture; }
 	}
 
+	/// <summary>As the player does, keeps the size in PlayerPrefs and restores it at start (1920x1080 full screen at first).</summary>
 	public static class Screen
 	{
+		const string WidthKey = "Screenmanager Resolution Width", HeightKey = "Screenmanager Resolution Height", FullKey = "Screenmanager Is Fullscreen mode";
+
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
-		public static bool fullScreen { get; set; } = true;
+		public static bool fullScreen { get; private set; } = true;
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Screen.width = width;
 			Screen.height = height;
 			fullScreen = fullscreen;
+			PlayerPrefs.SetInt(WidthKey, width);
+			PlayerPrefs.SetInt(HeightKey, height);
+			PlayerPrefs.SetInt(FullKey, fullscreen ? 1 : 0);
+		}
+
+		internal static void Restore()
+		{
+			width = int.Parse(PlayerPrefs.GetString(WidthKey, "1920"));
+			height = int.Parse(PlayerPrefs.GetString(HeightKey, "1080"));
+			fullScreen = PlayerPrefs.GetString(FullKey, "1") == "1";
 		}
 	}
 

@@ -226,9 +226,15 @@ public class MenuTests : TestEngine
 		Click("Canvas/Menu/SettingsScreen/Defaults");
 		Assert.Equal(1920, Screen.width);
 		Assert.True(Screen.fullScreen);
+		Click("Canvas/Menu/KrevetRoot/Settings");
+		settings.resolution.value = 0;
+		settings.fullscreenToggle.isOn = false;
+		Click("Canvas/Menu/SettingsScreen/Apply");
 
 		GameHost.Setup(persistentPath);
 		JourneyTests.NewGame();
+		Assert.Equal(new[] { 1280, 720 }, new[] { Screen.width, Screen.height });
+		Assert.False(Screen.fullScreen);
 		Assert.True(GameHost.Mixer.GetFloat("MasterVolume", out volume) && volume == 3);
 		Assert.True(GameHost.Mixer.GetFloat("JourneyMusic", out volume) && volume == -80);
 
