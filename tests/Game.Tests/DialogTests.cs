@@ -136,8 +136,12 @@ public class DialogTests : TestEngine
 	[Fact]
 	public void BranchesFollowItemCountScrapAndRandomDraw()
 	{
+		// The second stop carries dialog 63.
 		UnityEngine.Random.InitState(1);
-		EventMapController map = Reach(63);
+		EventMapController map = JourneyTests.NewGame();
+		JourneyTests.EndStop();
+		JourneyTests.Travel(map);
+		Assert.Equal(63, DialogController.Instance.CurrentDialog.Id);
 		Assert.Equal(DialogText("d63_n6_f2"), Line());
 		JourneyTests.EndStop();
 
