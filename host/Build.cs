@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -43,6 +44,26 @@ public static class Build
 			button.onClick.AddListener(onClick);
 		Add<Text>("Text", go.transform);
 		return button;
+	}
+
+	/// <summary>Hooks the pointer's enter and exit (either action may be null) to the object's
+	/// EventTrigger, as its entries set in the editor would.</summary>
+	public static void Hover(GameObject go, UnityAction enter, UnityAction exit)
+	{
+		EventTrigger trigger = go.GetComponent<EventTrigger>();
+		if (trigger == null)
+			trigger = go.AddComponent<EventTrigger>();
+		if (enter != null)
+			Entry(trigger, EventTriggerType.PointerEnter, enter);
+		if (exit != null)
+			Entry(trigger, EventTriggerType.PointerExit, exit);
+	}
+
+	static void Entry(EventTrigger trigger, EventTriggerType id, UnityAction action)
+	{
+		var entry = new EventTrigger.Entry { eventID = id };
+		entry.callback.AddListener(data => action());
+		trigger.triggers.Add(entry);
 	}
 
 	public static Text Text(string name, Transform parent, string text = "")

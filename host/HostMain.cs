@@ -7,8 +7,9 @@ using UnityEngine.UI;
 /// The start command: boots the game at the main menu and runs frames at a fixed step until the game
 /// quits or the frame count given first on the command line is reached. What follows it is the
 /// player's input, taken in order: "click:Name" clicks the active button of that name (or path) once
-/// it is on screen, "key:Escape" presses a key, "wait:N" lets N frames pass.
-/// Usage: Host.exe [frames] [click:Name | key:KeyCode | wait:N ...]
+/// it is on screen, "hover:Name" moves the pointer from the object it was over onto the active object
+/// of that name (or path), "key:Escape" presses a key, "wait:N" lets N frames pass.
+/// Usage: Host.exe [frames] [click:Name | hover:Name | key:KeyCode | wait:N ...]
 /// </summary>
 public static class HostMain
 {
@@ -45,7 +46,7 @@ public static class HostMain
 		return EngineHost.Exceptions.Count == 0 && step >= args.Length ? 0 : 1;
 	}
 
-	static bool Perform(string input, int frame, ref int waitUntil)
+	public static bool Perform(string input, int frame, ref int waitUntil)
 	{
 		int colon = input.IndexOf(':');
 		string verb = colon < 0 ? input : input.Substring(0, colon);
@@ -65,6 +66,12 @@ public static class HostMain
 				{
 					Debug.LogException(e);
 				}
+				return true;
+			case "hover":
+				GameObject over = GameObject.Find(arg);
+				if (over == null)
+					return false;
+				EngineHost.PointerEnter(over);
 				return true;
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));

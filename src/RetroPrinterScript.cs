@@ -227,8 +227,11 @@ public class RetroPrinterScript : MonoBehaviour
 		}
 		running = false;
 		finished = true;
-		// Needs a HudDialogController in a parent; finishing the text advances the dialogue.
-		GetComponentInParent<HudDialogController>().SkipReplica();
+		// The dialog's printer advances the dialogue when it finishes; a printer outside a dialog
+		// HUD (the developer overlay's) just stops.
+		HudDialogController hud = GetComponentInParent<HudDialogController>();
+		if (hud != null)
+			hud.SkipReplica();
 	}
 	
 	/// <summary>

@@ -133,6 +133,7 @@ public static class BattlePrefabs
 		e.CooldownLabel = global::Build.Text("Turns", e.cooldownImg.transform);
 		e.approveButton = global::Build.Button("Approve", go.transform, e.OnClick).gameObject;
 		e.denyButton = global::Build.Button("Deny", go.transform, e.HideApproveButton).gameObject;
+		global::Build.Hover(go, e.ShowTooltip, e.HideTooltip);
 		foreach (GameObject hidden in new[] { e.chargeCounterRoot, e.noChargeLabel, e.cooldownImg, e.approveButton, e.denyButton })
 			hidden.SetActive(false);
 	}
@@ -143,7 +144,8 @@ public static class BattlePrefabs
 		return EngineHost.BuildPrefab(name, go =>
 		{
 			Rect(go).AddComponent<Image>();
-			global::Build.Fill(go.AddComponent<ActiveEffectElement>());
+			ActiveEffectElement effect = global::Build.Fill(go.AddComponent<ActiveEffectElement>());
+			global::Build.Hover(go, effect.ShowTooltip, effect.HideTooltip);
 		});
 	}
 

@@ -143,6 +143,7 @@ public static class DialogHud
 		{
 			string side = left ? "Left" : "Right";
 			Button button = global::Build.Button(side, game.transform, () => game.ShowApproveButton(left));
+			global::Build.Hover(button.gameObject, () => game.ShowTooltip(left), game.HideTooltip);
 			GameObject approve = global::Build.Button("Approve" + side, button.transform, () => game.ChoiseMade(left)).gameObject;
 			GameObject notEnough = global::Build.Button(side + "NotEnough", button.transform, () => game.ShowNotEnoughAdvice(left)).gameObject;
 			Image icon = global::Build.Add<Image>(side + "Icon", button.transform);
@@ -183,6 +184,7 @@ public static class DialogHud
 			{
 				answer.imgObjects[i] = global::Build.Add<Image>("Flag" + i, go.transform);
 				answer.imgObjects[i].gameObject.SetActive(false);
+				Flag(answer, i);
 			}
 			answer.approveButton = global::Build.Button("Approve", go.transform, answer.OnClick).gameObject;
 			answer.approveButton.SetActive(false);
@@ -228,6 +230,12 @@ public static class DialogHud
 				Reward(global::Item.ItemType.Equipment, 40, 1, 1), Reward(global::Item.ItemType.Resource, 12, 1, 2),
 				Reward(global::Item.ItemType.Resource, 13, 1, 1, true) } });
 		});
+	}
+
+	/// <summary>A flag image of an answer: the pointer over it shows the flag's tooltip.</summary>
+	static void Flag(DialogAnswer answer, int index)
+	{
+		global::Build.Hover(answer.imgObjects[index].gameObject, () => answer.OnEnterFlag(index), () => answer.OnExitFlag(index));
 	}
 
 	static RandomReward Reward(global::Item.ItemType type, int id, int min, int max, bool unique = false)

@@ -108,6 +108,7 @@ public static class EndingPrefabs
 		Button button = global::Build.Button("Ending" + id, list, null);
 		Ending ending = button.gameObject.AddComponent<Ending>();
 		button.onClick.AddListener(ending.OnEndingClick);
+		global::Build.Hover(button.gameObject, ending.ShowTooltip, ending.HideTooltip);
 		button.interactable = false;
 		ending.endingResourceID = id;
 		ending.endingName = "ending_" + id;

@@ -54,7 +54,7 @@ public static class JourneyHud
 		return panel;
 	}
 
-	/// <summary>Moves, HP, armor, shield and scrap.</summary>
+	/// <summary>Moves, HP, armor, shield and scrap; the pointer over a stat shows its tooltip.</summary>
 	static void Stats(EventMapController map, Transform canvas)
 	{
 		Transform bar = Panel(map, "PlayerBar", canvas, InterfaceType.playerBar).transform;
@@ -67,6 +67,11 @@ public static class JourneyHud
 		map.armorLabel = global::Build.Text("ArmorLabel", map.armorIcon.transform);
 		map.shieldIcon = global::Build.UI("ShieldIcon", bar);
 		map.shieldLabel = global::Build.Text("ShieldLabel", map.shieldIcon.transform);
+		tooltipcontroller tips = map.tooltipController;
+		global::Build.Hover(map.HpBar.gameObject, () => tips.ShowHealthTooltip(false), tips.HideTooltip);
+		global::Build.Hover(map.armorIcon, () => tips.ShowArmorTooltip(false), tips.HideTooltip);
+		global::Build.Hover(map.shieldIcon, () => tips.ShowSheildTooltip(false), tips.HideTooltip);
+		global::Build.Hover(map.GoldLabel.gameObject, tips.ShowScrapTooltip, tips.HideTooltip);
 	}
 
 	/// <summary>The next-stop and home buttons, the idle advice, the mobile menu button and the fade.</summary>
@@ -106,6 +111,7 @@ public static class JourneyHud
 		GameObject special = global::Build.UI("Special", canvas);
 		map.SpecialDisabler = special.AddComponent<CanvasGroup>();
 		map.SpecialRoot = global::Build.UI("SpecialRoot", special.transform).transform;
+		global::Build.Hover(special, map.tooltipController.ShowGadgetTooltip, map.tooltipController.HideTooltip);
 		map.CharacterRoot = global::Build.UI("CharacterRoot", Panel(map, "Characters", canvas, InterfaceType.charStats).transform).transform;
 		map.ResourceRoot = global::Build.UI("ResourceRoot", Panel(map, "ResInventory", canvas, InterfaceType.resInventory).transform).transform;
 		map.ResourceRoot.gameObject.SetActive(false);
@@ -194,6 +200,7 @@ public static class JourneyHud
 		fist.tooltip.type = global::Item.ItemType.Equipment;
 		fist.tooltip.tController = map.tooltipController;
 		map.fistScript = global::Build.Fill(fist);
+		global::Build.Hover(fist.gameObject, fist.tooltip.ShowTooltip, fist.tooltip.HideTooltip);
 
 		TruthElement truth = global::Build.Add<TruthElement>("Truth", canvas);
 		truth.truthResourceID = TruthResource;
@@ -244,7 +251,8 @@ public static class JourneyHud
 	}
 
 	/// <summary>The developer's overlay: the hotkeys' message (TestingFeatures), the frame rate, and the
-	/// small test scripts: a fill, an object drifting left, the dialog printer's test key.</summary>
+	/// small test scripts: a fill, an object drifting left, and a printer of its own whose text the
+	/// printer's test key (Space) sets.</summary>
 	static void Developer(Transform canvas)
 	{
 		TestingFeatures testing = global::Build.Add<TestingFeatures>("TestingFeatures", canvas);
@@ -257,7 +265,13 @@ public static class JourneyHud
 		fill.fillAmount = 0f;
 		fill.gameObject.AddComponent<FillTest>().fillTime = 2f;
 		global::Build.UI("TestLeft", testing.transform).AddComponent<testleft>();
-		global::Build.Add<BRTPInputTest>("PrinterTest", testing.transform).text = canvas.GetComponentInChildren<RetroPrinterScript>(true).gameObject;
+		Text printed = global::Build.Text("PrinterTest", testing.transform);
+		RetroPrinterScript printer = printed.gameObject.AddComponent<RetroPrinterScript>();
+		printer.ObjectToUpdate = printed.gameObject;
+		printer.TextComponentType = "Text";
+		printer.runOnStart = false;
+		printer.LetterInterval = 0.02f;
+		printed.gameObject.AddComponent<BRTPInputTest>().text = printed.gameObject;
 	}
 
 	/// <summary>
@@ -284,7 +298,11 @@ public static class JourneyHud
 		obj.progressBar = global::Build.Add<Image>("Progress", obj.closedChest.transform);
 		obj.openedChest = global::Build.Button("OpenedChest", obj.transform, obj.ClickOpenedCase).gameObject;
 		obj.resultItem = global::Build.Button("Result", obj.transform, obj.TakeResultItem).GetComponent<Image>();
-		// The name bar that opens while the pointer is over the object.
+		global::Build.Hover(obj.leftIcon.gameObject, () => { obj.ShowLeftTooltip(); obj.ScaleLeft(true); }, () => { obj.HideTooltip(); obj.ScaleLeft(false); });
+		global::Build.Hover(obj.rightIcon.gameObject, () => { obj.ShowRightTooltip(); obj.ScaleRight(true); }, () => { obj.HideTooltip(); obj.ScaleRight(false); });
+		global::Build.Hover(obj.closedChest, obj.ShowRequirementTooltip, obj.HideTooltip);
+		global::Build.Hover(obj.resultItem.gameObject, () => obj.ScaleRandomResult(true), () => obj.ScaleRandomResult(false));
+		// The name bar (NewObjectHighlighter): nothing in src/ says what opens it, so it stays closed.
 		NewObjectHighlighter highlighter = obj.gameObject.AddComponent<NewObjectHighlighter>();
 		highlighter.textLine = global::Build.Add<_2dxFX_EnergyBar>("NameBar", obj.transform);
 		highlighter.textLine.gameObject.AddComponent<Image>();
@@ -304,7 +322,11 @@ public static class JourneyHud
 		EngineHost.RegisterPrefab(DialogPrefab, EngineHost.BuildPrefab("Sandstorm", go => Rect(go).AddComponent<ParticleSystem>().loop = true));
 		ItemPrefab = EngineHost.BuildPrefab("ItemElement", go => Item(go));
 		CharacterPrefab = EngineHost.BuildPrefab("CharacterElement", go => Item(go).counterBack = global::Build.Add<Image>("CounterBack", go.transform));
-		CasePrefab = EngineHost.BuildPrefab("CaseElement", go => global::Build.Fill(Rect(go).AddComponent<CaseElement>()));
+		CasePrefab = EngineHost.BuildPrefab("CaseElement", go =>
+		{
+			CaseElement element = global::Build.Fill(Rect(go).AddComponent<CaseElement>());
+			global::Build.Hover(go, element.ShowTooltip, element.HideTooltip);
+		});
 		IntroTextPrefab = EngineHost.BuildPrefab("IntroText", go =>
 		{
 			IntroText intro = Rect(go).AddComponent<IntroText>();
@@ -367,6 +389,7 @@ public static class JourneyHud
 		element.Icon = global::Build.Add<Image>("Icon", go.transform);
 		element.Label = global::Build.Text("Count", go.transform);
 		global::Build.Fill(element);
+		global::Build.Hover(go, element.ShowTooltip, element.HideTooltip);
 		foreach (GameObject hidden in new[] { element.chargeCounterRoot, element.noChargeLabel, element.mainRoot, element.specialBack, element.approveButton })
 			hidden.SetActive(false);
 		element.counterBack = null;

@@ -63,6 +63,7 @@ public class LobbyModules
 		pie.appearTime = 0.3f;
 		pie.slideOneTime = 0.2f;
 		pie.circleSize = 200f;
+		Build.Hover(pie.gameObject, pie.ScaleUp, null);
 		return pie;
 	}
 
@@ -172,6 +173,7 @@ public class LobbyModules
 		slot.gameObject.AddComponent<Image>();
 		slot.gameObject.AddComponent<Button>().onClick.AddListener(slot.OnProgramClick);
 		slot.GetComponent<Button>().onClick.AddListener(slot.ShowApproveButton);
+		Build.Hover(slot.gameObject, slot.ShowTooltip, slot.HideTooltip);
 		slot.approveButton = LobbyScene.Button("Approve", slot.transform, () => iface.SetActiveProgram(index)).gameObject;
 		Build.Fill(slot);
 		slot.approveButton.SetActive(false);

@@ -39,6 +39,7 @@ public static class LobbyPrefabs
 			GearElement gear = go.AddComponent<GearElement>();
 			gear.grayscale = Grayscale;
 			gear.approveButton = Build.Button("Approve", go.transform, gear.OnGearClick).gameObject;
+			Build.Hover(go, gear.ShowTooltip, gear.HideTooltip);
 			Build.Fill(gear);
 			go.AddComponent<Button>().onClick.AddListener(gear.ShowApproveButton);
 			gear.approveButton.SetActive(false);
@@ -119,6 +120,7 @@ public static class LobbyPrefabs
 		if (special)
 			item.counterBack = Build.Add<Image>("CounterBack", go.transform);
 		item.diod = Build.Add<Image>("Diod", go.transform).gameObject.AddComponent<NewItemLight>();
+		Build.Hover(go, item.ShowTooltip, item.HideTooltip);
 	}
 
 	static void CostItem(GameObject go, bool special)
@@ -133,6 +135,7 @@ public static class LobbyPrefabs
 		cost.grayscaleMaterial = Grayscale;
 		cost.enoughCountColor = Color.white;
 		cost.lessCountColor = Color.red;
+		Build.Hover(go, cost.ShowTooltip, cost.HideTooltip);
 	}
 
 	/// <summary>A recipe element: the workbench's prefab and the technology tree's placed items.</summary>
@@ -142,6 +145,7 @@ public static class LobbyPrefabs
 		item.button = go.AddComponent<Button>();
 		item.button.onClick.AddListener(item.OnReciepeClick);
 		item.button.interactable = false;
+		Build.Hover(go, item.ShowTooltip, item.HideTooltip);
 		Build.Fill(item);
 		Hide(item.selectedIndicator, item.craftedStatus, item.availGlow);
 		return item;
@@ -156,6 +160,7 @@ public static class LobbyPrefabs
 		{
 			from.grayscale = Grayscale;
 			button.onClick.AddListener(from.MoveOne);
+			Build.Hover(go, from.ShowTooltip, from.HideTooltip);
 			Build.Fill(from);
 			Hide(from.chargeAvaliable, from.batteryRoot, from.batteryRed);
 		}
@@ -163,6 +168,7 @@ public static class LobbyPrefabs
 		{
 			to.grayscale = Grayscale;
 			button.onClick.AddListener(to.DeletePressed);
+			Build.Hover(go, to.ShowTooltip, to.HideTooltip);
 			Build.Fill(to);
 			Hide(to.chargeAvaliable, to.batteryRoot, to.batteryRed);
 		}

@@ -80,6 +80,12 @@ public static class MenuScenes
 		Build.Button("Exit", buttons, menu.ExitConfirm);
 		menu.loadLastButton = Build.Button("LoadLast", buttons, menu.OnLoadLast).gameObject;
 		menu.endingHallButton = Build.Button("EndingHall", buttons, menu.OnEndingHallClick).gameObject;
+		Build.Button("Steam", buttons, menu.OnSteamClick);
+		Build.Button("Mail", buttons, menu.OnMailClick);
+		Build.Button("Facebook", buttons, menu.OnFacebookClick);
+		Build.Button("Twitter", buttons, menu.OnTwitterClick);
+		Build.Button("SteamGroup", buttons, menu.OnSteamGroupClick);
+		Build.Button("Site", buttons, menu.OnSiteClick);
 		menu.aSource = menu.gameObject.AddComponent<AudioSource>();
 
 		LoadGameScreen load = Build.Add<LoadGameScreen>("LoadScreen", menu.transform);
@@ -124,7 +130,10 @@ public static class MenuScenes
 			save.gameObject.SetActive(false);
 		}
 		foreach (Button button in buttons.GetComponentsInChildren<Button>(true))
-			Build.Fill(button.gameObject.AddComponent<AudioSource>().gameObject.AddComponent<ButtonSound>());
+		{
+			ButtonSound sound = Build.Fill(button.gameObject.AddComponent<AudioSource>().gameObject.AddComponent<ButtonSound>());
+			Build.Hover(button.gameObject, sound.PlayButtonRoll, null);
+		}
 		load.gameObject.SetActive(false);
 		settings.gameObject.SetActive(false);
 		confirm.gameObject.SetActive(false);

@@ -230,7 +230,8 @@ namespace UnityEngine
 			return result;
 		}
 
-		/// <summary>A lambda's captured objects that lie inside the clone point at their copies.</summary>
+		/// <summary>A lambda's captured objects (and the targets of its captured delegates) that lie inside
+		/// the clone point at their copies.</summary>
 		static object CopyClosure(object closure, Dictionary<object, object> map)
 		{
 			object copy = FormatterServices.GetUninitializedObject(closure.GetType());
@@ -238,6 +239,8 @@ namespace UnityEngine
 			{
 				object value = f.GetValue(closure);
 				object mapped;
+				if (value is Delegate)
+					value = RemapDelegate((Delegate)value, map);
 				f.SetValue(copy, value is Object && map.TryGetValue(value, out mapped) ? mapped : value);
 			}
 			return copy;

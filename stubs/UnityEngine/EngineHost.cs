@@ -1,7 +1,8 @@
 // The stand-in engine's side that faces the host and the tests (Unity has no such class: its editor and
-// player do this): paths, scene builders, prefabs, frames, and what the run logged.
+// player do this): paths, scene builders, prefabs, frames, the pointer, and what the run logged.
 using System;
 using System.Collections.Generic;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -34,6 +35,7 @@ namespace UnityEngine
 			SceneManager.buildOrder.Clear();
 			Exceptions.Clear();
 			SceneLoads = 0;
+			hovered = null;
 			Display.displays = new[] { new Display(1920, 1080) };
 			Screen.SetResolution(1920, 1080, true);
 			Application.dataPath = dataPath;
@@ -86,6 +88,44 @@ namespace UnityEngine
 		{
 			for (int i = 0; i < count && !QuitRequested; i++)
 				Engine.Frame(dt);
+		}
+
+		static GameObject hovered;
+
+		/// <summary>The pointer leaves the object it was over (pointer exit) and enters this one (pointer
+		/// enter); as the event system does, each goes to the object's active handler components, and
+		/// what a handler throws is logged.</summary>
+		public static void PointerEnter(GameObject target)
+		{
+			GameObject left = hovered;
+			hovered = target;
+			var data = new PointerEventData();
+			if (left != null)
+				foreach (IPointerExitHandler handler in Handlers<IPointerExitHandler>(left))
+					Send(() => handler.OnPointerExit(data));
+			foreach (IPointerEnterHandler handler in Handlers<IPointerEnterHandler>(target))
+				Send(() => handler.OnPointerEnter(data));
+		}
+
+		static List<T> Handlers<T>(GameObject go)
+		{
+			var found = new List<T>();
+			foreach (T handler in go.GetComponents<T>())
+				if (!(handler is Behaviour) || ((Behaviour)(object)handler).isActiveAndEnabled)
+					found.Add(handler);
+			return found;
+		}
+
+		static void Send(Action call)
+		{
+			try
+			{
+				call();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 		}
 
 		/// <summary>Runs frames until the condition holds; false if it did not within maxFrames.</summary>

@@ -468,9 +468,12 @@ public class EndingTests : TestEngine
 		Assert.Equal(0.5f, testing.transform.Find("FillTest").GetComponent<Image>().fillAmount);
 		Assert.True(left.localPosition.x < -150f);
 		Assert.StartsWith("FPS: ", testing.transform.Find("Fps").GetComponent<Text>().text);
+		string line = DialogController.Instance.DialogHud.ReplicaLabel.text;
 		Input.PressKey(KeyCode.Space);
 		EngineHost.RunFrames(15);
-		Assert.StartsWith("This is a new", DialogController.Instance.DialogHud.ReplicaLabel.text);
+		Assert.StartsWith("This is a new", testing.transform.Find("PrinterTest").GetComponent<Text>().text);
+		EngineHost.RunFrames(60);
+		Assert.Equal(line, DialogController.Instance.DialogHud.ReplicaLabel.text);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

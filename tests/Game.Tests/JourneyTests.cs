@@ -287,6 +287,25 @@ public class JourneyTests : TestEngine
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	/// <summary>The host's hover input: the pointer over a bag item shows its tooltip with the item's
+	/// name, and moving it off the item hides the tooltip.</summary>
+	[Fact]
+	public void HoveringABagItemShowsItsTooltipAndLeavingHidesIt()
+	{
+		EventMapController map = NewGame();
+		ItemElement medkit = map.EquipRoot.GetComponentInChildren<ItemElement>();
+		int wait = 0;
+		Assert.True(HostMain.Perform("hover:EquipRoot/" + medkit.name, 0, ref wait));
+		Transform canvas = map.tooltipController.transform.parent;
+		EquipmentTooltip tooltip = canvas.GetComponentInChildren<EquipmentTooltip>();
+		Assert.Equal(medkit.Item.GetName(), tooltip.name.text);
+
+		Assert.True(HostMain.Perform("hover:Canvas", 0, ref wait));
+		EngineHost.RunFrame();
+		Assert.True(tooltip == null);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	[Fact]
 	public void BagPagesSevenItemsATab()
 	{
