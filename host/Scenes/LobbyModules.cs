@@ -171,9 +171,12 @@ public class LobbyModules
 	{
 		ProgramItem slot = Build.Add<ProgramItem>("Program" + index, iface.transform);
 		slot.gameObject.AddComponent<Image>();
-		slot.gameObject.AddComponent<Button>().onClick.AddListener(slot.OnProgramClick);
-		slot.GetComponent<Button>().onClick.AddListener(slot.ShowApproveButton);
-		Build.Hover(slot.gameObject, slot.ShowTooltip, slot.HideTooltip);
+		// The click and the tooltip belong to the part that shows a set program, so an empty slot takes neither.
+		slot.programRoot = Build.UI("programRoot", slot.transform);
+		Button button = slot.programRoot.AddComponent<Button>();
+		button.onClick.AddListener(slot.OnProgramClick);
+		button.onClick.AddListener(slot.ShowApproveButton);
+		Build.Hover(slot.programRoot, slot.ShowTooltip, slot.HideTooltip);
 		slot.approveButton = LobbyScene.Button("Approve", slot.transform, () => iface.SetActiveProgram(index)).gameObject;
 		Build.Fill(slot);
 		slot.approveButton.SetActive(false);

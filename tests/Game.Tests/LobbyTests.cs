@@ -284,7 +284,15 @@ public class LobbyTests : TestEngine
 		Assert.Equal("Droid count has reached maximum.", bay.messageLine.messageText.text);
 		Assert.Equal(new[] { 3, 3, 10 - 4, 3 - 2 }, new[] { bay.GetDroidTotalCount(), bay.GetDroidCurrentCount(), Count(clock, Metal), Count(clock, Chip) });
 
-		Click("Canvas/DroidBay/Interface/Program0");
+		// An empty slot takes neither the pointer nor a click; the set program stays selected.
+		int wait = 0;
+		Transform canvas = clock.tooltipController.GetComponentInParent<Canvas>().transform;
+		Assert.True(HostMain.Perform("hover:Canvas/DroidBay/Interface/Program1", 0, ref wait));
+		Assert.False(HostMain.Perform("click:Canvas/DroidBay/Interface/Program1", 0, ref wait));
+		Assert.Null(canvas.GetComponentInChildren<ProgramTooltip>());
+		Assert.True(HostMain.Perform("hover:Canvas/DroidBay/Interface/Program0/programRoot", 0, ref wait));
+		Assert.NotNull(canvas.GetComponentInChildren<ProgramTooltip>());
+		Click("Canvas/DroidBay/Interface/Program0/programRoot");
 		Click("Canvas/DroidBay/Interface/selectedButtons/AddDroid");
 		Click("Canvas/DroidBay/Interface/selectedButtons/AddDroid");
 		Assert.Equal(new[] { 2, 1 }, new[] { bay.GetProgramItemList()[0].GetDroidCount(), bay.GetDroidCurrentCount() });
