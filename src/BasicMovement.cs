@@ -78,16 +78,15 @@ public class BasicMovement : MonoBehaviour {
                     if (img != null)
                     {
                         timer += Time.deltaTime;
-                        // amplitude / amplitude is 1, so alpha is |sin| in the 0..1 range; an
-                        // amplitude of 0 gives NaN.
-                        float alpha = Mathf.Abs(Mathf.Sin(timer * speed) * amplitude / amplitude);
+                        // Alpha is |sin| in the 0..1 range, whatever the amplitude.
+                        float alpha = Mathf.Abs(Mathf.Sin(timer * speed));
                         // Color takes 0..1 components, so 255 is clamped to white; only alpha
                         // changes.
                         img.color = new Color(255, 255, 255, alpha);
                     }else if (cg != null)
                     {
                         timer += Time.deltaTime;
-                        float alpha = Mathf.Abs(Mathf.Sin(timer * speed) * amplitude / amplitude);
+                        float alpha = Mathf.Abs(Mathf.Sin(timer * speed));
                         cg.alpha = alpha;
                     }
 

@@ -55,11 +55,13 @@ public class DataBaseManager
 
     public static string GetGlobalGameSettings()
     {
+        Connect();
         return SQLiteManager.GetGlobalSettings();
     }
 
     public static string GetGlobalMap()
     {
+        Connect();
         return SQLiteManager.GetGlobalMap();
     }
 
@@ -69,6 +71,7 @@ public class DataBaseManager
     /// </summary>
     public static void CopyDBToSQLite()
     {
+        Connect();
         SQLiteManager.LoadPostgresDump();
     }
     

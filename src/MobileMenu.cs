@@ -25,11 +25,13 @@ public class MobileMenu : MonoBehaviour {
 	void Start () {
 		Debug.Log("---VOLUME---  " + PlayerPrefs.GetString("volume"));
 		// A saved value of "-80" means muted. Any other value, or no key, leaves the default of
-		// unmuted.
+		// unmuted. The icons then show that state.
 		if(PlayerPrefs.HasKey("volume"))
 			sndMuted = PlayerPrefs.GetString("volume") == "-80";
 		if(PlayerPrefs.HasKey("music"))
 			musicMuted = PlayerPrefs.GetString("music") == "-80";
+		sndIcon.sprite = sndMuted ? sndMute : sndUnMute;
+		mscIcon.sprite = musicMuted ? mscMute : mscUnMute;
 		StartCoroutine(DelayAndCheckEHall());
 	}
 

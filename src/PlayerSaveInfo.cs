@@ -69,8 +69,8 @@ public class PlayerSaveInfo
     }
 
     /// <summary>
-    /// Copies references, not contents: the lists and achievementStats are shared with the source,
-    /// so changing one save changes both.
+    /// Copies references, not contents: the lists, baseState and achievementStats are shared with
+    /// the source, so changing one save changes both.
     /// </summary>
     public PlayerSaveInfo(PlayerSaveInfo info)
     {
@@ -87,6 +87,10 @@ public class PlayerSaveInfo
         uniqueResourcesGathered = info.uniqueResourcesGathered;
         enableEndingHall = info.enableEndingHall;
         ifaceStates = info.ifaceStates;
+        MapNodes = info.MapNodes;
+        cases = info.cases;
+        interactiveObjects = info.interactiveObjects;
+        baseState = info.baseState;
     }
 
     /// <summary>

@@ -97,16 +97,16 @@ public class PostgreManager
 
 		var lines = File.ReadAllLines(path + "pg_db_temp.sql");
 
-		// Any line containing "SET" or a setval call is dropped. This removes session SET
-		// statements and sequence positions from the exported script.
+		// Any line starting with "SET " or a setval call is dropped. This removes session SET
+		// statements and sequence positions from the exported script, and keeps data rows whose
+		// text holds "SET".
 		foreach (var line in lines)
-			if (!line.Contains("SET") && !line.Contains("SELECT pg_catalog.setval"))
+			if (!line.StartsWith("SET ") && !line.StartsWith("SELECT pg_catalog.setval"))
 					fileText += line + Environment.NewLine;
 
-		// The replacements run over the whole text of the dump, turning true and false into 1 and
-		// 0.
-		fileText = fileText.Replace("true", "1");
-		fileText = fileText.Replace("false", "0");
+		// The boolean literals true and false become 1 and 0; quoted text is kept as it is.
+		fileText = System.Text.RegularExpressions.Regex.Replace(fileText, "'(?:[^']|'')*'|\\btrue\\b|\\bfalse\\b",
+			m => m.Value == "true" ? "1" : m.Value == "false" ? "0" : m.Value);
 
 		File.WriteAllText(path + "pg_db.sql", fileText);
 
@@ -381,6 +381,7 @@ public class PostgreManager
 		connection.Open();
 		command.ExecuteReader();
 
+		connection.Close();
 		return true;
 	}
 
@@ -397,6 +398,7 @@ public class PostgreManager
 		connection.Open();
 		command.ExecuteReader();
 		
+		connection.Close();
 		return true;
 	}
 
@@ -415,6 +417,7 @@ public class PostgreManager
 		connection.Open();
 		command.ExecuteReader();
 		
+		connection.Close();
 		return true;
 	}
 
@@ -431,6 +434,7 @@ public class PostgreManager
 		connection.Open();
 		command.ExecuteReader();
 		
+		connection.Close();
 		return true;
 	}
 
@@ -448,6 +452,7 @@ public class PostgreManager
 		connection.Open();
 		command.ExecuteReader();
 		
+		connection.Close();
 		return true;
 	}
 
@@ -493,6 +498,7 @@ public class PostgreManager
 				command2.ExecuteNonQuery();
 		}
 		
+		connection.Close();
 		return true;
 	}
 
@@ -523,6 +529,7 @@ public class PostgreManager
 			command2.ExecuteNonQuery();
 		}
 
+		connection.Close();
 		return true;
 	}
 
@@ -555,6 +562,7 @@ public class PostgreManager
 			command2.ExecuteNonQuery();
 		}
 		
+		connection.Close();
 		return true;
 	}
 
@@ -582,6 +590,7 @@ public class PostgreManager
 			command2.ExecuteNonQuery();
 		}
 		
+		connection.Close();
 		return true;
 	}
 
@@ -621,6 +630,7 @@ public class PostgreManager
 			throw ex;
 		}
 		
+		connection.Close();
 		return true;
 	}
 
@@ -638,6 +648,7 @@ public class PostgreManager
 		connection.Open();
 		command.ExecuteReader();
 		
+		connection.Close();
 		return true;
 	}
 
@@ -652,6 +663,7 @@ public class PostgreManager
 		connection.Open();
 		command.ExecuteReader();
 		
+		connection.Close();
 		return true;
 	}
 
@@ -691,6 +703,7 @@ public class PostgreManager
 			command2.ExecuteNonQuery();
 		}
 		
+		connection.Close();
 		return true;
 	}
 

@@ -91,12 +91,21 @@ public class SQLiteManager
         SqliteCommand clearCommand = new SqliteCommand(clearQuery, connection);
         string dumpQuerString = PostgreManager.CreateDump();
         SqliteCommand dumpCommand = new SqliteCommand(dumpQuerString, connection);
-        // Both commands share one open connection and run in order, delete first. If the dump
-        // command throws, the deletes have already been applied.
+        // Both commands share one open connection and run in order, delete first, in one
+        // transaction. If either command throws, the deletes are rolled back and the connection
+        // is still closed.
         connection.Open();
-        clearCommand.ExecuteNonQuery();
-        dumpCommand.ExecuteNonQuery();
-        connection.Dispose();
+        SqliteTransaction transaction = connection.BeginTransaction();
+        try
+        {
+            clearCommand.ExecuteNonQuery();
+            dumpCommand.ExecuteNonQuery();
+            transaction.Commit();
+        }
+        finally
+        {
+            connection.Dispose();
+        }
 
     }
 
@@ -927,11 +936,12 @@ public class SQLiteManager
         catch (Exception ex)
         {
             Debug.LogError(ex);
+            connection.Dispose();
             return null;
         }
 
-        // Dispose is reached only on the success path shown here. The reader and command are not
-        // wrapped in using.
+        // The connection is disposed on both paths. The reader and command are not wrapped in
+        // using.
         connection.Dispose();
         return result;
     }
@@ -959,6 +969,7 @@ public class SQLiteManager
         catch (Exception ex)
         {
             Debug.LogError(ex);
+            connection.Dispose();
             return null;
         }
 

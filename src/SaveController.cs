@@ -311,9 +311,9 @@ public class SaveController : MonoBehaviour
 		}
 		
 		List<string> saveNames = GetAllSaves();
-		// The name is appended without checking for duplicates. Saving twice under the same name
-		// lists it twice.
-		saveNames.Add(saveName);
+		// A name already in the list is not added again, so saving twice under it lists it once.
+		if (!saveNames.Contains(saveName))
+			saveNames.Add(saveName);
 		XmlSerializer xmlSerN = new XmlSerializer(typeof(List<string>));
 		StringWriter textWrN = new StringWriter();
 		xmlSerN.Serialize(textWrN, saveNames);
@@ -372,7 +372,8 @@ public class SaveController : MonoBehaviour
 		}
 		
 		List<string> saves = GetAllSaves();
-		saves.Add(saveName);
+		if (!saves.Contains(saveName))
+			saves.Add(saveName);
 		XmlSerializer xmlS = new XmlSerializer(typeof(List<string>));
 		StringWriter textWr = new StringWriter();
 		xmlS.Serialize(textWr, saves);
@@ -383,9 +384,8 @@ public class SaveController : MonoBehaviour
 		info.screenshotPath = Application.persistentDataPath + "/" + saveName + ".png";
 		PlayerPrefs.SetString("Saves", textWr.ToString());
 		info.SaveName = saveName;
-		// Only "LobbyScene" refreshes the base state from the live Clock. "LobbySceneMobile" falls
-		// through to the global map branch here.
-		if (SceneManager.GetActiveScene().name == "LobbyScene") {
+		// In lobby scenes the base state is refreshed from the live Clock, as SaveGame gathers it.
+		if (SceneManager.GetActiveScene().name == "LobbyScene" || SceneManager.GetActiveScene().name == "LobbySceneMobile") {
             info.baseState.SetMainClock(Clock.Instance);
             info.baseState.GatherBaseState (); 
             info.toLoad = SceneToLoad.lobby;
@@ -474,7 +474,7 @@ public class SaveController : MonoBehaviour
 
 	/// <summary>
 	/// An existing key loads that slot and jumps to its stored scene. An unknown key starts a new
-	/// game under that name and records the name in the list.
+	/// game under that name, records the name in the list and stores the new game under it.
 	/// </summary>
 	public void Load (string saveName)
 	{
@@ -503,6 +503,7 @@ public class SaveController : MonoBehaviour
 			CurrentInfo = gameSettings.Player;
 			CurrentInfo.SaveName = saveName;
 			Instance.CurrentInfo.isFirstRun = true;
+			Save ();
 			SceneController.Instance.sceneToLoad = SceneToLoad.globalMap;
 			SceneManager.LoadScene ("LoadingScene");
 		}

@@ -37,6 +37,7 @@ public class SaveGameScreen : MonoBehaviour
         }
         input.gameObject.SetActive(false);
         selectedSlot = null;
+        lockedOnSaving = false;
             // Saves are XML strings in PlayerPrefs under the keys from GetAllSaves. Each one fills
             // the next empty slot, and saves beyond the slot count are not shown.
             foreach (string key in keys)
@@ -94,7 +95,7 @@ public class SaveGameScreen : MonoBehaviour
                 else
                 {
                     // Locks further slot changes once naming has begun; only OnDontRewriteClicked
-                    // in this class clears the lock.
+                    // and SetupSavingScene in this class clear the lock.
                     lockedOnSaving = true;
                     rewriteRoot.SetActive(false);
                     input.gameObject.SetActive(true);

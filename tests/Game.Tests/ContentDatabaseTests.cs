@@ -103,6 +103,8 @@ public class ContentDatabaseTests : TestEngine
 	[Fact]
 	public void SettingsAndMapSaveToTheContentDatabase()
 	{
+		// The game database's readers need no setup call first.
+		Assert.NotEmpty(DataBaseManager.GetGlobalMap());
 		DataBaseManager.Connect();
 		PostgreManager pg = DataBaseManager.PostgreManager;
 		string settingsBefore = pg.GetGlobalSettings(), mapBefore = pg.GetGlobalMap();
@@ -111,6 +113,9 @@ public class ContentDatabaseTests : TestEngine
 			GlobalGameSettings settings = GlobalGameSettings.Load();
 			settings.DefaultWeapon = 41;
 			settings.Save();
+			// Each save gives its connection back, so saving again and again never runs out of them.
+			for (int i = 0; i < 100; i++)
+				settings.Save();
 			Assert.Equal(41, GlobalGameSettings.DeSerialize(pg.GetGlobalSettings()).DefaultWeapon);
 
 			GlobalMapNew map = GlobalMapNew.Load();
@@ -132,6 +137,7 @@ public class ContentDatabaseTests : TestEngine
 		try
 		{
 			resource.Name = "copied";
+			resource.Description = "true or false, SET";
 			resource.specialItem = true;
 			DataBaseManager.UpdateElement(resource, DataType.Resources);
 
@@ -146,6 +152,7 @@ public class ContentDatabaseTests : TestEngine
 
 			var back = (Resource)DataBaseManager.GetElement(resource.External_id, DataType.Resources);
 			Assert.Equal("copied", back.Name);
+			Assert.Equal("true or false, SET", back.Description);
 			Assert.True(back.specialItem);
 			// The whole content came across, the XML rows with it.
 			foreach (DataType kind in EditableKinds().Select(k => (DataType)k[0]))

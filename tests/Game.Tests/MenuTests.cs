@@ -78,6 +78,10 @@ public class MenuTests : TestEngine
 		Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
 		Assert.Equal("second", SaveController.Instance.CurrentInfo.SaveName);
 		Assert.Equal(SceneToLoad.globalMap, SceneController.Instance.sceneToLoad);
+
+		// A name with no save starts a new game that is kept under that name.
+		SaveController.Instance.Load("third");
+		Assert.True(PlayerPrefs.HasKey("third"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -143,6 +147,10 @@ public class MenuTests : TestEngine
 		SaveGameScreen save = Object.FindObjectOfType<SaveGameScreen>();
 		Assert.Equal("autosave", save.slots[0].saveName.text);
 		save.slots[1].SlotClick();
+		// Opening the save screen again lets the player pick a slot again.
+		Click("Canvas/EscapeMenu(Clone)/KrevetRoot/SaveGame");
+		save.slots[1].SlotClick();
+		Assert.True(save.input.gameObject.activeSelf);
 		save.input.text = "mine";
 		Click("SaveScreen/input/Save");
 		EngineHost.RunFrame();
@@ -298,6 +306,28 @@ public class MenuTests : TestEngine
 		SaveController.Instance.Load("base");
 		Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "LobbyScene", 200));
 		Assert.Equal(new[] { "base", "other" }, SaveController.Instance.GetAllSaves());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void SaveScreenInTheMobileBaseSavesTheBase()
+	{
+		MenuScenes.PersistentObjects();
+		SaveController.Instance.CurrentInfo = GlobalGameSettings.Load().Player;
+		StoreSave("autosave", SceneToLoad.lobby);
+		EngineHost.RegisterScene("LobbySceneMobile", LobbyScene.Build);
+		EngineHost.LoadScene("LobbySceneMobile");
+		EngineHost.RunFrames(2);
+
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(2);
+		Click("Canvas/EscapeMenu(Clone)/KrevetRoot/SaveGame");
+		SaveGameScreen save = Object.FindObjectOfType<SaveGameScreen>();
+		save.slots[1].SlotClick();
+		save.input.text = "mine";
+		Click("SaveScreen/input/Save");
+		SaveController.Instance.Load("mine");
+		Assert.Equal(SceneToLoad.lobby, SceneController.Instance.sceneToLoad);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

@@ -26,4 +26,15 @@ public class SaveControllerTests : TestEngine
 		Assert.Single(bag);
 		Assert.Equal(Item.ItemType.Equipment, bag[0].Type);
 	}
+
+	[Fact]
+	public void ACopyOfASaveSharesItsMapCasesAndBase()
+	{
+		var info = new PlayerSaveInfo();
+		var copy = new PlayerSaveInfo(info);
+		Assert.Same(info.MapNodes, copy.MapNodes);
+		Assert.Same(info.cases, copy.cases);
+		Assert.Same(info.interactiveObjects, copy.interactiveObjects);
+		Assert.Same(info.baseState, copy.baseState);
+	}
 }
