@@ -31,9 +31,7 @@ public class AdvicePopup : MonoBehaviour {
 		if (timer < disappearTime) {
 			transform.localPosition = Vector3.Lerp(positionStart, positionEnd, timer / disappearTime);
 			if (timer > 0.6f * disappearTime) {
-				// The fade divides by a fixed 0.4 rather than 0.4 * disappearTime, so it finishes
-				// at the end only when disappearTime is 1.
-				GetComponent<CanvasGroup>().alpha = Mathf.Lerp(1, 0, (timer - 0.6f * disappearTime) / 0.4f);
+				GetComponent<CanvasGroup>().alpha = Mathf.Lerp(1, 0, (timer - 0.6f * disappearTime) / (0.4f * disappearTime));
 			}
         } else {
 			Destroy(this.gameObject);

@@ -118,9 +118,12 @@ public class CustomParallax : MonoBehaviour
             {
                 layerSaveState.holderPoses.Add(layers[i].objects[j].transform.localPosition.x);
 
-                // Assumes every holder of a normal layer has a tile child; only the trajectory
-                // layer allows empty holders.
-                string tileName = layers[i].objects[j].transform.GetChild(0).name;
+                // A layer that loading left empty (fewer than four prefabs) has no tile child.
+                string tileName = string.Empty;
+                if (layers[i].objects[j].transform.childCount > 0)
+                {
+                    tileName = layers[i].objects[j].transform.GetChild(0).name;
+                }
                 tileName = tileName.Replace("(Clone)", string.Empty);
                 layerSaveState.holderTileMapping.Add(tileName);
             }
@@ -313,7 +316,7 @@ public class CustomParallax : MonoBehaviour
             obj.AddComponent<RectTransform>();
             obj.transform.parent = root;
             // Numbering continues from the previous tile so names keep rising across the seam.
-            obj.name = "p" + (trajectory.points.Length - 1 + i);
+            obj.name = "p" + (trajectory.points.Length + i);
             obj.layer = LayerMask.NameToLayer("UI");
             obj.transform.position = newTrajectory.points[i].transform.position;
             obj.transform.localScale = Vector3.one;
@@ -396,8 +399,8 @@ public class CustomParallax : MonoBehaviour
         transform.position = layer.lastPosition + new Vector3(-scrollTimeOut, 0f, 0f);
 
         // Once the root has moved past two tile widths, the leftmost holder is reused as the new
-        // rightmost.
-        if (layer.layerRoot.transform.localPosition.x < -(CustomParallaxLayer.TileWidth * 2))
+        // rightmost; a layer that loading left empty has no tile to reuse.
+        if (layer.layerRoot.transform.localPosition.x < -(CustomParallaxLayer.TileWidth * 2) && layer.objects[layer.curObjectIndex].transform.childCount > 0)
         {
             layer.lastLoaded = (layer.lastLoaded + 1) % layer.tilePrefabs.Length;
             Destroy(layer.objects[layer.curObjectIndex].transform.GetChild(0).gameObject);

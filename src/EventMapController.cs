@@ -225,10 +225,11 @@ public class EventMapController : MonoBehaviour
 		if (isNewLine)
 		{
 			// A new line starts in its own scenery with armor and shield at zero and HP refilled
-			// to the maximum.
+			// to the maximum. The flag stays cleared, so the autosave below resumes the line
+			// rather than starting it again.
 			ChangeParallax("JParPr25End/####0.4.CapsuleParallax");
 			SaveController.Instance.CurrentInfo.interactiveObjects.Clear();
-			SaveController.Instance.CurrentInfo.isNewLine = true;
+			SaveController.Instance.CurrentInfo.isNewLine = false;
 			Player.Parametrs.SetParametr(UnitParametrs.Armor, 0);
 			Player.Parametrs.SetParametr(UnitParametrs.Shield, 0);
 			Player.Parametrs.SetParametr(UnitParametrs.HpCurrent, Player.Parametrs.GetParametr(UnitParametrs.HpMax));
@@ -581,11 +582,12 @@ public class EventMapController : MonoBehaviour
 	
 	public void OnNodeComplete()
 	{
-		// With no moves left the player is sent home; execution still continues, and
-		// OnReturnToHouse guards against a second scene load with _startSave.
+		// With no moves left the player is sent home, with no autosave or next-stop button after
+		// it; OnReturnToHouse guards against a second scene load with _startSave.
 		if (Player.Parametrs.GetParametr(UnitParametrs.MovesCurrent) <= 0)
 		{
 			OnReturnToHouse();
+			return;
 		}
 		
 		if (CurrentNode == null)

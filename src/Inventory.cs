@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the bag's item cells, both owned items and journey-bag shadows, and answers count and cost
-/// queries against them plus the saved travel items.
+/// queries against them (cost queries against the owned cells) plus the saved travel items.
 /// </summary>
 public class Inventory : MonoBehaviour {
 
@@ -327,10 +327,9 @@ public class Inventory : MonoBehaviour {
 		if (count <= 0)
 			return;
 
-		// This merge also matches shadow cells, so adding an item that exists only as a shadow
-		// increases the shadow's count.
+		// Shadow cells are skipped, so an item that exists only as a shadow gets its own cell.
 		foreach (var existing in itemList) {
-			if(existing.item.External_id == it.External_id && existing.item.Type == it.Type)
+			if(!existing.journeyBagShadow && existing.item.External_id == it.External_id && existing.item.Type == it.Type)
 			{
 				existing.AddMoreItems(count);
 				if(OnItemAdd != null)
@@ -455,7 +454,7 @@ public class Inventory : MonoBehaviour {
 	{
 		for (int i = 0; i < itemList.Count; i++) {
 			InventoryItem ii = itemList[i];
-			if(ii.item.External_id == itemID && ii.item.Type == itemType)
+			if(!ii.journeyBagShadow && ii.item.External_id == itemID && ii.item.Type == itemType)
 			{
 				bool isSpecItem = false;
 				
@@ -570,7 +569,7 @@ public class Inventory : MonoBehaviour {
 	public bool CheckResource(int resID, int count){
 		bool hasNoRes = true;
 		for (int i = 0; i < itemList.Count; i++) {
-			if(resID == itemList[i].item.External_id && itemList[i].item.Type == Item.ItemType.Resource)
+			if(!itemList[i].journeyBagShadow && resID == itemList[i].item.External_id && itemList[i].item.Type == Item.ItemType.Resource)
 			{
 				hasNoRes = false;
 				if(itemList[i].itemCount < count){
@@ -590,7 +589,7 @@ public class Inventory : MonoBehaviour {
 	public bool CheckItem(int itemID, Item.ItemType typ, int count)
 	{
 		for (int i = 0; i < itemList.Count; i++) {
-			if(itemID == itemList[i].item.External_id && itemList[i].item.Type == typ)
+			if(!itemList[i].journeyBagShadow && itemID == itemList[i].item.External_id && itemList[i].item.Type == typ)
 			{
 				if(itemList [i].itemCount < count) {
 					

@@ -137,9 +137,8 @@ public class InventoryItem : MonoBehaviour {
 			itemIcon.sprite = Resources.Load<Sprite> (it.ImagePath);
 		}
 		
-		// Only cells whose prefab has a counter background swap its sprite; this path casts to
-		// Resource without a null check.
-		if (counterBack != null) {
+		// Only resources in cells whose prefab has a counter background swap its sprite.
+		if (counterBack != null && it is Resource) {
 			Resource res = it as Resource;
 			switch (res.External_id) {
 			case 172:

@@ -55,6 +55,7 @@ public class InventorySlider : MonoBehaviour {
 				transform.localPosition = new Vector3(startPos.x + dist,startPos.y,startPos.z);
 
 			}else{
+				transform.localPosition = new Vector3(startPos.x + (isOpened?-distance:distance),startPos.y,startPos.z);
 				isOpened = !isOpened ;
 				isMoving = false;
 			}

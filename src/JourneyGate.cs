@@ -464,6 +464,8 @@ public class JourneyGate : MonoBehaviour
 						break;
 					}
 				}
+				// A full bag takes no new row.
+				exit = true;
 			}
 			
 		}

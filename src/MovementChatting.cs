@@ -63,7 +63,9 @@ public class MovementChatting : MonoBehaviour {
 		timer = 0f;
 		CharReplicaLabel.text = string.Empty;
 		// The first press of the skip button finishes the typing. SkipTyping then rewires the
-		// button so the next press closes the bubble.
+		// button so the next press closes the bubble. A bubble still open or typing is dropped first.
+		StopAllCoroutines();
+		skipButt.onClick.RemoveAllListeners();
 		skipButt.onClick.AddListener(SkipTyping);
 		skipButt.gameObject.SetActive(true);
 		StartCoroutine(TypeText());

@@ -139,7 +139,7 @@ public class PlayerItems
 
         foreach (Item element in PlayerEquipments)
         {
-            if (element.GetId() == item.GetId())
+            if (element.GetId() == item.GetId() && element.Type == item.Type)
             {
                 // Adds one unit at a time while the next unit keeps total weight strictly below
                 // the max. Example: max 10, current 8, weight 1, count 3 gives only one more unit.
@@ -151,6 +151,7 @@ public class PlayerItems
                         element.AddItem(1);
                     }
                 }
+                EventMapController.Instance.Player.Parametrs.SetParametr(UnitParametrs.WeightCurrent, GetCurrentWeight());
                 if (item is Resource)
                 {
                     Resource r = item as Resource;
@@ -211,7 +212,7 @@ public class PlayerItems
             }
         }
         
-        // Current weight is refreshed only on this new-stack path.
+        // Current weight is refreshed on this new-stack path as on the held-stack path above.
         EventMapController.Instance.Player.Parametrs.SetParametr(UnitParametrs.WeightCurrent, GetCurrentWeight());
         if (item is Resource)
         {
@@ -310,9 +311,8 @@ public class PlayerItems
                 {
                     PlayerEquipments[i].AddItem(-equipment.GetCount());
                 }
-                // Returning here skips the weight refresh below, which runs only when no match was
-                // found.
-                return;
+                // Leaves the loop for the weight refresh below.
+                break;
             }
         }
         EventMapController.Instance.Player.Parametrs.SetParametr(UnitParametrs.WeightCurrent, GetCurrentWeight());

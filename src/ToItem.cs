@@ -102,7 +102,8 @@ public class ToItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Copies the new use count into the first matching saved travel item, so the charge persists.
+	/// Copies the new use count into the slot and the first matching saved travel item, so the charge
+	/// persists.
 	/// Hides the "can charge" marker once full.
 	/// </summary>
 	private void OnChargeChanged()
@@ -113,6 +114,7 @@ public class ToItem : MonoBehaviour
 			return;
 		}
 		Equipment equipment = item as Equipment;
+		chargeLevel = equipment.GetUseCount();
 		foreach (ItemData travelItem in SaveController.Instance.GetTravelItems())
 		{
 			if (travelItem.Type == Item.ItemType.Equipment && travelItem.ItemId == item.External_id)

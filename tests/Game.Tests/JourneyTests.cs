@@ -346,6 +346,11 @@ public class JourneyTests : TestEngine
 		Assert.Equal(29, Stat(map, UnitParametrs.WeightCurrent));
 		map.Player.Items.AddEquipment(new ItemData(Metal, Item.ItemType.Resource, 5));
 		Assert.Equal(27, Count(map, Metal, Item.ItemType.Resource));
+		// Dropping some and picking up more keep the carried weight.
+		map.RemoveItem(new ItemData(Metal, Item.ItemType.Resource, 10));
+		Assert.Equal(19, Stat(map, UnitParametrs.WeightCurrent));
+		map.Player.Items.AddEquipment(new ItemData(Metal, Item.ItemType.Resource, 5));
+		Assert.Equal(24, Stat(map, UnitParametrs.WeightCurrent));
 		EngineHost.RunFrame();
 		Assert.Equal(Language.Get("res_metal"), map.journeyPopup.GetComponentInChildren<DamageIconElement>().nameLabel.text);
 
@@ -467,8 +472,54 @@ public class JourneyTests : TestEngine
 		Assert.Equal(0, Stat(map, UnitParametrs.Shield));
 		Assert.Equal(Scenery.NewLineDialog, DialogController.Instance.CurrentDialog.Id);
 		PlayerSaveInfo save = Autosave();
-		Assert.True(save.isNewLine);
+		Assert.False(save.isNewLine);
 		Assert.Equal("JParPr25End/####0.4.CapsuleParallax", save.parallaxPrefab);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>A background layer with fewer than four tiles, which loading leaves empty: the autosave
+	/// and a scroll past two tile widths go on.</summary>
+	[Fact]
+	public void SceneryLayerWithFewerThanFourTilesSavesAndScrolls()
+	{
+		EventMapController map = NewGame();
+		var thin = new CustomParallaxLayer { tilePrefabs = map.parallax.layers[0].tilePrefabs.Take(2).ToArray(), speed = 1 };
+		thin.layerRoot = Build.UI("Thin", map.parallax.transform);
+		thin.objects = Enumerable.Range(0, 4).Select(i => Build.UI("Holder" + i, thin.layerRoot.transform)).ToArray();
+		map.parallax.layers = new[] { map.parallax.layers[0], thin };
+		EndStop();
+		Assert.Equal("", Autosave().parallaxState.layerSaves[1].holderTileMapping[0]);
+		map.parallax.UpdateLayers(CustomParallaxLayer.TileWidth * 3);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>The base's bag screen: a full bag takes no new row; an item brought home keeps its own
+	/// cell beside a bag shadow; an equipment fits a cell with a counter background.</summary>
+	[Fact]
+	public void FullBagTakesNoNewRowAndBaseCellsStayOwned()
+	{
+		MenuScenes.PersistentObjects();
+		PlayerSaveInfo info = GlobalGameSettings.Load().Player;
+		info.baseState.isEmpty = false;
+		info.baseState.inventory.Add(new ItemData(Rifle, Item.ItemType.Equipment, 1));
+		foreach (int id in new[] { 701, 702, 703, 43, Pistol })
+			info.TravelItems.Add(new ItemData(id, Item.ItemType.Equipment, 1));
+		SaveController.Instance.CurrentInfo = info;
+		EngineHost.LoadScene("LobbyScene");
+		EngineHost.RunFrames(2);
+		Inventory inventory = Clock.Instance.inventory;
+		Click(GameObject.Find("Canvas/Buttons/Bike"));
+		JourneyGate gate = Object.FindObjectOfType<JourneyGate>();
+		Click(gate.fromHolder.GetComponentInChildren<FromItem>().gameObject);
+		Assert.Equal(6, gate.toHolder.GetComponentsInChildren<ToItem>().Length);
+		Assert.Contains(inventory.GetItemList(), d => d.ItemId == Rifle);
+
+		inventory.AddJourneybagShadow(new ItemData(Metal, Item.ItemType.Resource, 2));
+		inventory.AddItems(DataBaseManager.GetElement(Metal, DataType.Resources, false) as Item, 3);
+		Assert.Contains(inventory.GetItemList(), d => d.ItemId == Metal && d.Count == 3);
+		InventoryItem cell = Object.Instantiate(inventory.specItemPrefab).GetComponent<InventoryItem>();
+		cell.SetupNewItem(DataBaseManager.GetElement(Rifle, DataType.Equipment, false) as Item, 1);
+		Assert.Equal("1", cell.itemCountText.text);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
