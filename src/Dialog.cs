@@ -41,6 +41,9 @@ public class Dialog: IDataBase
     {
         Id = dialog.Id;
         Name = dialog.Name;
+        DialogImagePath = dialog.DialogImagePath;
+        CharacterReplica = dialog.CharacterReplica;
+        finalReplica = dialog.finalReplica;
         Nodes = dialog.Nodes;
         deletedNodes = dialog.deletedNodes;
         isSkipDialog = dialog.isSkipDialog;

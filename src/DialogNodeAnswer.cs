@@ -77,16 +77,17 @@ public class DialogNodeAnswer : DialogNodeBase
     }
 
     /// <summary>
-    /// Copy constructor used by Duplicate; NeedItems and NeedParametr share the same list instances
-    /// with the source node.
+    /// Copy constructor used by Duplicate; NeedItems and NeedParametr are new lists holding the
+    /// source node's entries.
     /// </summary>
     public DialogNodeAnswer(DialogNodeAnswer node) : base(node)
     {
         Type = NodeType.Answer;
         Text = node.Text;
-        NeedItems = node.NeedItems;
-        NeedParametr = node.NeedParametr;
+        NeedItems = new List<ItemData>(node.NeedItems);
+        NeedParametr = new List<NeedUnitParametrs>(node.NeedParametr);
         NeedGold = node.NeedGold;
+        characterReward = node.characterReward;
 
         artefact = node.artefact;
         fight = node.fight;

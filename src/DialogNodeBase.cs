@@ -88,14 +88,13 @@ public class DialogNodeBase
     }
 
     /// <summary>
-    /// Targets is shared with the source node, not copied, so changing exits on one changes them on
-    /// the other.
+    /// Targets is copied, so changing exits on one node leaves the other's as they are.
     /// </summary>
     public DialogNodeBase(DialogNodeBase node)
     {
         State = node.State;
         Id = node.Id;
-        Targets = node.Targets;
+        Targets = new List<int>(node.Targets);
         Type = node.Type;
         Rect = node.Rect;
     }

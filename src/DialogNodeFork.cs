@@ -32,7 +32,7 @@ public class DialogNodeFork : DialogNodeBase
 	public DialogNodeFork(DialogNodeFork node) : base(node)
 	{
 		Type = NodeType.Fork;
-		choiseList = node.choiseList;
+		choiseList = node.choiseList.ConvertAll(c => new ForkChoise { imgPath = c.imgPath, choiseText = c.choiseText, passedResID = c.passedResID, targetNodeID = c.targetNodeID });
 	}
 
 	public override DialogNodeBase Duplicate()

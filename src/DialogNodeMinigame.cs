@@ -29,12 +29,12 @@ public class DialogNodeMinigame : DialogNodeBase {
     }
 
     /// <summary>
-    /// stepList is shared with the source node, not copied.
+    /// stepList is a new list holding the source node's steps.
     /// </summary>
     public DialogNodeMinigame(DialogNodeMinigame node) : base(node)
     {
         Type = NodeType.Minigame;
-        stepList = node.stepList;
+        stepList = new List<MinigameStep>(node.stepList);
         mainText = node.mainText;
         tries = node.tries;
     }
@@ -69,8 +69,9 @@ public class DialogNodeMinigame : DialogNodeBase {
                     steps += " s" + i + "^" + stepList[i].stepText + " |";
                 }
 
-                // With an empty stepList, steps has length 0, so this Remove throws.
-                steps = steps.Remove(steps.Length - 1, 1);
+                // With an empty stepList, steps stays empty.
+                if (steps.Length > 0)
+                    steps = steps.Remove(steps.Length - 1, 1);
 
                 arr.Add("d" + dialog.Id + "_n" + Id + "_f1", mainText);
                 arr.Add("d" + dialog.Id + "_n" + Id + "_f2", steps);
@@ -108,7 +109,7 @@ public class DialogNodeMinigame : DialogNodeBase {
                     int key = int.Parse(value[0].Replace(" s", string.Empty));
                     if (stepList.Count > key)
                     {
-                        stepList[key].stepText = value[1];
+                        stepList[key].stepText = value[1].TrimEnd(' ');
                     }
                 }
             } catch (Exception)

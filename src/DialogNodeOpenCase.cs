@@ -28,8 +28,11 @@ public class DialogNodeOpenCase : DialogNodeBase
         : base( node )
     {
         Type = NodeType.OpenCase;
-        // The duplicate shares the source's Items list, so changing one node's items changes both.
-        Items = node.Items;
+        // The duplicate gets its own Items list, so changing one node's items leaves the other's.
+        Items = new List<ItemData>( node.Items );
+        isRandom = node.isRandom;
+        minItems = node.minItems;
+        maxItems = node.maxItems;
     }
 
     public override void OnStartNode( Dialog dialog )

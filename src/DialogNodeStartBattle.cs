@@ -50,12 +50,20 @@ public class DialogNodeStartBattle : DialogNodeBase
         : base( node )
     {
         Type = NodeType.StartBattle;
-        Equipment = node.Equipment;
+        Equipment = new List<UnlockItemAction>( node.Equipment );
         MaxHp = node.MaxHp;
         Armor = node.Armor;
         Shield = node.Shield;
         enemyStrikesFirst = node.enemyStrikesFirst;
         enemyAvatar = node.enemyAvatar;
+        monsterName = node.monsterName;
+        isRandomMonster = node.isRandomMonster;
+        isStrong = node.isStrong;
+        strongKoeff = node.strongKoeff;
+        enemyPrefab = node.enemyPrefab;
+        backgroundPrefab = node.backgroundPrefab;
+        battleEn = node.battleEn;
+        monsterEn = node.monsterEn;
     }
 
     public override DialogNodeBase Duplicate()

@@ -40,8 +40,9 @@ public class DialogNodeTrophy : DialogNodeBase
         trophyImagePath = node.trophyImagePath;
         trophyName = node.trophyName;
         trophyDescription = node.trophyDescription;
-        // The duplicate shares the same ItemData object with the source.
-        Item = node.Item;
+        isItem = node.isItem;
+        // The duplicate gets its own copy of the source's ItemData.
+        Item = new ItemData( node.Item );
     }
 
     public override DialogNodeBase Duplicate()

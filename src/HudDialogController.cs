@@ -215,7 +215,8 @@ public class HudDialogController : MonoBehaviour
     } 
 
     /// <summary>
-    /// StopAllCoroutines also cancels any pending DestroyRewardPool started by this component.
+    /// StopAllCoroutines stops only this component's coroutines; DestroyRewardPool runs on the pool
+    /// itself, so closing the dialog still destroys it.
     /// </summary>
     public void CloseDialog()
     {
@@ -326,7 +327,7 @@ public class HudDialogController : MonoBehaviour
         Debug.Log("Inventory res count: " + itemCount);
         List<ItemData> generatedItems = pool.GenerateReward(itemCount, minItemCount, maxItemCount);
         Debug.Log("IReward size: " + generatedItems.Count);
-		StartCoroutine(DestroyRewardPool(rewardRoot));
+		pool.StartCoroutine(DestroyRewardPool(rewardRoot));
         foreach (var item in generatedItems)
         {
             IDataBase data = DataBaseManager.GetElement(item.ItemId, Item.ItemTypeToDataType(item.Type)); 

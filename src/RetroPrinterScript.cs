@@ -494,13 +494,13 @@ public class RetroPrinterScript : MonoBehaviour
 						openTags.Add(currentTag);
 					}
 					else if (currentTag.Contains("</color>"))
-						openTags.Remove (openTags.Single(r => r.Contains("<color=")));
+						openTags.Remove (openTags.LastOrDefault(r => r.Contains("<color=")));
 					else if (currentTag.Contains("</b>"))
-						openTags.Remove (openTags.Single(r => r.Contains("<b>")));
+						openTags.Remove (openTags.LastOrDefault(r => r.Contains("<b>")));
 					else if (currentTag.Contains("</i>"))
-						openTags.Remove (openTags.Single(r => r.Contains("<i>")));
+						openTags.Remove (openTags.LastOrDefault(r => r.Contains("<i>")));
 					else if (currentTag.Contains("</size>"))
-						openTags.Remove (openTags.Single(r => r.Contains("<size=")));
+						openTags.Remove (openTags.LastOrDefault(r => r.Contains("<size=")));
 					
 					currentTag = string.Empty;
 					
@@ -529,8 +529,8 @@ public class RetroPrinterScript : MonoBehaviour
 						}
 						else
 						{
-							// Splitting on an empty separator array splits on whitespace.
-							var amountLine = currentLine.Split (string.Empty.ToCharArray ()).ToList ();
+							// Splits on spaces only, so newlines carried from empty lines stay.
+							var amountLine = currentLine.Split (' ').ToList ();
 							if (amountLine.Count() <= 1) //This is the case of a word that is longer than the amount of lines
 							{
 								currentLine = AddClosingTags(openTags, currentLine); //Since this is only a word, it may have tags in it. We add the character then empty it to start over
@@ -558,6 +558,7 @@ public class RetroPrinterScript : MonoBehaviour
 			//We make sure we properly close all the remaining tags and we add that line to the list to finish the wrapping
 			currentLine = AddClosingTags(openTags, currentLine);
 			returnList.Add(currentLine);
+			currentLine = string.Empty;
 		}
 		
 		return returnList;
@@ -568,9 +569,9 @@ public class RetroPrinterScript : MonoBehaviour
 	/// </summary>
 	string AddClosingTags(List<string> openTags, string line)
 	{
-		// Same list, not a copy: Reverse reorders the caller's openTags, which the caller then
-		// uses to reopen tags.
-		var tags = openTags;
+		// A copy: Reverse must not reorder the caller's openTags, which the caller then uses to
+		// reopen tags.
+		var tags = new List<string>(openTags);
 		tags.Reverse();
 		foreach (string tag in tags)
 		{

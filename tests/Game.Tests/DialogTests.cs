@@ -182,7 +182,7 @@ public class DialogTests : TestEngine
 		Assert.True(Hud.minigameRoot.activeSelf);
 		Assert.Equal(DialogText("d65_n1_f1"), game.mainText.text);
 		string[] steps = DialogText("d65_n1_f2").Split('^', '|');
-		Assert.Equal(steps[1], game.stepText.text);
+		Assert.Equal(steps[1].TrimEnd(' '), game.stepText.text);
 		Assert.Equal(Language.Get("minigame_tries") + " 1", game.triesCounterLabel.text);
 		Assert.True(game.leftButton.interactable);
 		Assert.Equal("1", game.leftCount.text);
@@ -358,5 +358,58 @@ public class DialogTests : TestEngine
 		Assert.Equal(new[] { Chip, Key, Medkit }, pool.GenerateReward(5, 3, 3).Select(r => r.ItemId).OrderBy(i => i));
 		Assert.Contains(Key, SaveController.Instance.CurrentInfo.uniqueResourcesGathered);
 		Assert.Equal(new[] { Chip, Medkit }, pool.GenerateReward(5, 3, 3).Select(r => r.ItemId).OrderBy(i => i));
+	}
+
+	[Fact]
+	public void PrinterWrapsEachLineAloneAndReopensNestedTagsInOrder()
+	{
+		JourneyTests.NewGame();
+		RetroPrinterScript printer = Hud.retroTyper;
+		printer.lineWrap = true;
+		printer.charactersPerLine = 4;
+		printer.SetText("one\n<b><i>abc def</i></b></b>");
+		Assert.Equal(new[] { "one", "<b><i>abc</i></b>", "<b><i>def</i></b></b>" }, printer.FullText);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>The copies that an editor makes: every field goes over and the lists are the copy's own.</summary>
+	[Fact]
+	public void DuplicatesKeepTheirFieldsAndOwnTheirListsAndAMinigameWithoutStepsCollectsItsTexts()
+	{
+		var answer = new DialogNodeAnswer { characterReward = CharacterReward.GOODWILL, Targets = { 1, 2 } };
+		var answerCopy = (DialogNodeAnswer)answer.Duplicate();
+		answerCopy.Targets[0] = 3;
+		answerCopy.NeedItems.Add(new ItemData());
+		answerCopy.NeedParametr.Add(new NeedUnitParametrs());
+		Assert.Equal(CharacterReward.GOODWILL, answerCopy.characterReward);
+		Assert.Equal(new[] { 1, 2 }, answer.Targets);
+		Assert.Empty(answer.NeedItems);
+		Assert.Empty(answer.NeedParametr);
+
+		var fork = new DialogNodeFork { choiseList = { new ForkChoise { choiseText = "left", targetNodeID = 4 } } };
+		var forkCopy = (DialogNodeFork)fork.Duplicate();
+		forkCopy.choiseList[0].choiseText = "right";
+		Assert.Equal(4, forkCopy.choiseList[0].targetNodeID);
+		Assert.Equal("left", fork.choiseList[0].choiseText);
+
+		var battle = new DialogNodeStartBattle { monsterName = "bandit", isRandomMonster = true, isStrong = true, strongKoeff = 2,
+			enemyPrefab = "enemy", backgroundPrefab = "back", battleEn = BattleBackEnum.Oasis, monsterEn = MonsterVisual.Robot };
+		var battleCopy = (DialogNodeStartBattle)battle.Duplicate();
+		battleCopy.Equipment.Add(new UnlockItemAction());
+		Assert.Equal(new object[] { "bandit", true, true, 2f, "enemy", "back", BattleBackEnum.Oasis, MonsterVisual.Robot },
+			new object[] { battleCopy.monsterName, battleCopy.isRandomMonster, battleCopy.isStrong, battleCopy.strongKoeff,
+				battleCopy.enemyPrefab, battleCopy.backgroundPrefab, battleCopy.battleEn, battleCopy.monsterEn });
+		Assert.Empty(battle.Equipment);
+
+		Assert.True(((DialogNodeTrophy)new DialogNodeTrophy { isItem = true }.Duplicate()).isItem);
+		var openCase = (DialogNodeOpenCase)new DialogNodeOpenCase { isRandom = true, minItems = 1, maxItems = 3 }.Duplicate();
+		Assert.Equal(new object[] { true, 1, 3 }, new object[] { openCase.isRandom, openCase.minItems, openCase.maxItems });
+
+		var dialog = new Dialog { Id = 5, DialogImagePath = "stranger", CharacterReplica = "hello", finalReplica = "bye",
+			Nodes = new System.Collections.Generic.List<DialogNodeBase> { new DialogNodeMinigame() } };
+		var dialogCopy = new Dialog(dialog);
+		Assert.Equal(new[] { "stranger", "hello", "bye" }, new[] { dialogCopy.DialogImagePath, dialogCopy.CharacterReplica, dialogCopy.finalReplica });
+		var ids = new System.Collections.Generic.List<int> { 0 };
+		Assert.Equal(string.Empty, dialog.CollectTextFields(ref ids, DialogNodeState.Any)["d5_n0_f2"]);
 	}
 }
