@@ -37,8 +37,8 @@ public class Blurrer : MonoBehaviour {
     public float blurTime;
     public float maxBlurValue;
     /// <summary>
-    /// Once the blur has finished, reopening a panel does not restart it; only a close that runs
-    /// while no blur is in progress clears this flag.
+    /// Once the blur has finished, reopening a panel does not restart it; a close clears this
+    /// flag and stops a blur in progress.
     /// </summary>
     private bool alreadyBlurred = false;
     private bool isBlurring = false;
@@ -65,17 +65,16 @@ public class Blurrer : MonoBehaviour {
     private void BlurBackground() {
         if (!alreadyBlurred) {
             blurrredBack.material.SetFloat("_Size", 0);
+            blurTimer = 0;
             isBlurring = true;
         } 
     }
 
     private void CancelBlur() {
-        // A close during a running blur leaves the size and flag unchanged, so the blur finishes
-        // and stays on.
-        if (!isBlurring) {
-            blurrredBack.material.SetFloat("_Size", 0);
-            alreadyBlurred = false;
-        }
+        // A close during a running blur stops it too, so the lobby is not left blurred.
+        isBlurring = false;
+        blurrredBack.material.SetFloat("_Size", 0);
+        alreadyBlurred = false;
     }
 
     public void OnClose() {

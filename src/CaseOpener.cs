@@ -61,10 +61,13 @@ public class CaseOpener : MonoBehaviour {
       
         caseList.Add(cs);
 
-        // A newly added case becomes the selected one straight away.
-        ChangeCurIndex(caseList.Count - 1);
+        // A newly added case becomes the selected one straight away, unless a spin runs or its
+        // drop waits to be taken: then the opened case stays selected for TakeDrop.
+        if (!isCrafting && playerDrop == null) {
+            ChangeCurIndex(caseList.Count - 1);
 
-        OnCaseSelect(caseList[selectedIndex]);
+            OnCaseSelect(caseList[selectedIndex]);
+        }
     }
 
     private void ChangeCurIndex(int index) {
@@ -225,8 +228,10 @@ public class CaseOpener : MonoBehaviour {
 
 
 
+        playerDrop = null;
+
         // selectedIndex still points at the opened case, because selection is locked while the
-        // spin runs.
+        // spin runs and until the drop is taken.
         caseList.RemoveAt(selectedIndex);
 
         if (caseList.Count > 0) {

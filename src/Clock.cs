@@ -109,9 +109,9 @@ public class Clock : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		// Ticks fire roughly once per second; the leftover time is dropped on reset, so each tick
-		// takes slightly more than one second.
-		if (timer > 1.0)
+		// Ticks fire roughly once per tickTime; the leftover time is dropped on reset, so each tick
+		// takes slightly more than tickTime.
+		if (timer > tickTime)
 		{
 			timer = 0.0f;
 			if (generator.GeneratorState()) 

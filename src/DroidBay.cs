@@ -143,6 +143,8 @@ public class DroidBay : ModuleBase
             Destroy(it.gameObject);
         }
         _programs.Clear();
+        selectedProgram = null;
+        OnWorkersChange();
     }
 
     void OnWorkersChange()
@@ -225,8 +227,8 @@ public class DroidBay : ModuleBase
 
     public void CraftWorkerDroid()
     {
-        // The limit is checked by equality, so a total already above max still passes.
-        if(workersTotal != workersMax)
+        // A total at or above the maximum, e.g. after loading a lower maximum, stops the craft.
+        if(workersTotal < workersMax)
         {
             if(mainClock.inventory.CheckResources(_workerCost))
             {
@@ -307,7 +309,8 @@ public class DroidBay : ModuleBase
                 mainClock.inventory.RemoveResourceSet(pr.program.GetResourceCost());
                 Resource newResource = DataBaseManager.GetElement(pr.program.OutResourceID, DataType.Resources) as Resource;
                 mainClock.inventory.AddItems(newResource, pr.program.OutputCount * pr.GetDroidCount());
-                StarStoryAnalytics.Instance.SendCraftDroid(newResource.GetName(), pr.program.OutputCount * pr.GetDroidCount());
+                if(StarStoryAnalytics.Instance != null)
+                    StarStoryAnalytics.Instance.SendCraftDroid(newResource.GetName(), pr.program.OutputCount * pr.GetDroidCount());
                 droidPopup.PushMessage(newResource, pr.program.OutputCount * pr.GetDroidCount());
             }
 

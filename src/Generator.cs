@@ -280,10 +280,8 @@ public override void OnModuleOff()
 
         int bcount = 0;
         int btr = batteries;
-        while (btr >= nextIncPrice)
+        while (btr >= nextIncPrice && bcount + chargeLevel < MaxChargeLevel)
         {
-            // The cap is checked only at a price boundary, so MaxChargeLevel is enforced only when
-            // it falls on a multiple of PriceIncStep.
             if (incPriceDelta == 0)
             {
                 if (bcount + chargeLevel == MaxChargeLevel){
@@ -291,6 +289,8 @@ public override void OnModuleOff()
                 }
                 nextIncPrice += PriceIncDelta;
                 incPriceDelta = PriceIncStep;
+                // The raised price is checked against the batteries left before it is paid.
+                continue;
             }
             bcount++;
             btr -= nextIncPrice;

@@ -63,15 +63,17 @@ public class LobbyColorCorrection : MonoBehaviour {
 		disabledState.selectiveToColor = correctionScript.selectiveToColor;
 	}
 	/// <summary>
-	/// Resets the shared timer, so calling again mid-transition restarts the blend from
-	/// disabledState.
+	/// Resets the shared timer and stops the other direction, so calling again mid-transition
+	/// restarts the blend from disabledState.
 	/// </summary>
 	public void EnableGenerator () {
 		isStarting = true;
+		isFading = false;
 		fTimer = 0;
 	}
 	public void DisableGenerator () {
 		isFading = true;
+		isStarting = false;
 		fTimer = 0;
 	}
 	// Update is called once per frame
@@ -81,10 +83,11 @@ public class LobbyColorCorrection : MonoBehaviour {
 			fTimer += Time.deltaTime;
 			if (fTimer < transitionTime) {
 				// Lerp clamps its factor, so percent is fTimer / transitionTime in 0..1; 0.5 s
-				// into a 2 s transition gives 0.25. With transitionTime 0 no blending frame runs.
+				// into a 2 s transition gives 0.25. With transitionTime 0 only the end state is set.
 				float percent = Mathf.Lerp (0, 1, fTimer / transitionTime);
 				UpdateCorrectionScript (disabledState, enabledState, percent);
 			} else {
+				UpdateCorrectionScript (disabledState, enabledState, 1);
 				isStarting = false;
 			}
 		}
@@ -95,6 +98,7 @@ public class LobbyColorCorrection : MonoBehaviour {
 				// Reverse direction: starts from enabledState and moves toward disabledState.
 				UpdateCorrectionScript (enabledState, disabledState, percent);
 			} else {
+				UpdateCorrectionScript (enabledState, disabledState, 1);
 				isFading = false;
 			}
 		}

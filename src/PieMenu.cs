@@ -304,7 +304,7 @@ public class PieMenu : MonoBehaviour {
             else {
                 PopFront();
                 foreach (PieMenuElement pme in elements) {
-                    pme.staticRadian = pme.staticRadian - oldStep;
+                    pme.currentRadian = pme.staticRadian = pme.staticRadian - oldStep;
                     pme.transform.localPosition = RadianToPos(pme.staticRadian);
                 }
                 needToPop = false;

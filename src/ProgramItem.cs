@@ -47,7 +47,7 @@ public class ProgramItem : MonoBehaviour
         if (droidCount == 0 && value > 0)
         {
             //статус1 горит
-            statusImage.color = new Color(0, 0, 0, 1);
+            statusImage.color = new Color(255, 255, 255, 1);
         }
         droidCount += value;
         droidCountText.text = droidCount.ToString();

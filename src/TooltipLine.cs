@@ -36,6 +36,8 @@ public class TooltipLine : MonoBehaviour
 		}
 		text.text = PassiveEffect.GetEffectName(param);
 		count.text = value.ToString();
+		text.color = clear;
+		count.color = clear;
 	}
 
 	/// <summary>

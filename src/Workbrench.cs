@@ -140,6 +140,8 @@ public class Workbrench : ModuleBase
 	/// </summary>
 	public void HideTechnologyTree()
 	{
+		isOpeningTech = false;
+		isPopping = false;
 		technologyRoot.alpha = 0f;
 		technologyRoot.blocksRaycasts = false;
 		foreach (var VARIABLE in technologyTree)
@@ -650,13 +652,13 @@ public class Workbrench : ModuleBase
 	}
 
 	/// <summary>
-	/// This is called on every Tick while a recipe's costs are listed, so row colours and the
-	/// button track the inventory live. With no cost rows it does nothing and leaves the button as
+	/// This is called on every Tick while a recipe is selected, so row colours and the button
+	/// track the inventory live. With no recipe selected it does nothing and leaves the button as
 	/// it was.
 	/// </summary>
 	private void RefreshCost()
 	{
-		if (costList.Count > 0)
+		if (activeRec != null)
 		{
 			bool allOk = true;
 			foreach (var VARIABLE in costList)

@@ -174,6 +174,18 @@ public class LobbyTests : TestEngine
 		Assert.Equal(0, gen.chargeParent.childCount);
 		Assert.False(gen.juvebox.music.isPlaying);
 		Assert.InRange(curves.saturation, 0f, 0.1f);
+
+		// Power back on while the fade to grey still runs turns the look back toward the powered one.
+		Click("Canvas/Buttons/NoCharge");
+		EngineHost.RunFrames(40);
+		Ticks(LobbyScene.DecreaseTimer - 1);
+		Assert.True(EngineHost.RunUntil(() => gen.noEnergyBlocker.activeSelf));
+		EngineHost.RunFrames(15);
+		Click("Canvas/Buttons/NoCharge");
+		EngineHost.RunFrames(5);
+		float saturation = curves.saturation;
+		EngineHost.RunFrames(5);
+		Assert.True(curves.saturation > saturation);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -219,15 +231,26 @@ public class LobbyTests : TestEngine
 		Workbrench bench = clock.workbrench;
 		Assert.Equal(new[] { true, false, true, true }, new[] { bench.menu.weaponButton, bench.menu.nadeButton, bench.menu.healButton, bench.menu.gadgetButton }.Select(b => b.activeSelf));
 
+		// A close after the backdrop's fade but before the blur's end clears the blur.
+		Click("Canvas/Buttons/Workbench");
+		EngineHost.RunFrames(12);
+		Click("CloseButton");
+		EngineHost.RunFrames(10);
+		Assert.Equal(0f, GameObject.Find("Canvas/BlurredBack").GetComponent<Image>().material.GetFloat("_Size"));
 		Click("Canvas/Buttons/Workbench");
 		Click("Canvas/Workbrench/Menu/Gadgets");
-		EngineHost.RunFrames(15);
+		EngineHost.RunFrames(25);
 		PieMenu pie = bench.menu.contentMenu;
 		Assert.Equal(Enumerable.Range(110, 8), pie.elements.Select(e => e.transform.GetComponent<ReciepeItem>().reciepeID));
 		Assert.True(pie.slideButtons[1].activeSelf);
+		Vector3 second = pie.elements[1].transform.localPosition;
 		Click("Canvas/Workbrench/Menu/SlideRight");
 		EngineHost.RunFrames(15);
 		Assert.Equal(Enumerable.Range(111, 8), pie.elements.Select(e => e.transform.GetComponent<ReciepeItem>().reciepeID));
+		// Sliding back puts the items where they were.
+		Click("Canvas/Workbrench/Menu/SlideLeft");
+		EngineHost.RunFrames(15);
+		Assert.InRange(Vector3.Distance(second, pie.elements[1].transform.localPosition), 0f, 0.01f);
 
 		Click("Canvas/Workbrench/Menu/Weapons");
 		EngineHost.RunFrames(15);
@@ -295,11 +318,15 @@ public class LobbyTests : TestEngine
 		Click("Canvas/DroidBay/Interface/Program0/programRoot");
 		Click("Canvas/DroidBay/Interface/selectedButtons/AddDroid");
 		Click("Canvas/DroidBay/Interface/selectedButtons/AddDroid");
-		Assert.Equal(new[] { 2, 1 }, new[] { bay.GetProgramItemList()[0].GetDroidCount(), bay.GetDroidCurrentCount() });
+		ProgramItem slot = bay.GetProgramItemList()[0];
+		Color lit = slot.statusImage.color;
+		Assert.Equal(new[] { 2, 1 }, new[] { slot.GetDroidCount(), bay.GetDroidCurrentCount() });
 		// Running the program once turns its cost (2 metal) into its output (1 chip).
 		Click("Canvas/DroidBay/Interface/Program0/Approve");
 		Assert.Equal(new[] { 4, 2 }, new[] { Count(clock, Metal), Count(clock, Chip) });
-		// Its droids pay out every gainTime ticks: the cost once, the output for each droid.
+		// Its droids pay out every gainTime ticks: the cost once, the output for each droid (with no
+		// analytics service too).
+		typeof(StarStoryAnalytics).GetProperty("Instance").SetValue(null, null);
 		Ticks(LobbyScene.DroidGainTime);
 		Assert.Equal(new[] { 2, 4 }, new[] { Count(clock, Metal), Count(clock, Chip) });
 
@@ -309,6 +336,10 @@ public class LobbyTests : TestEngine
 		Assert.Equal(new[] { 1, 1 }, new[] { Count(clock, Medkit, Item.ItemType.Equipment), Count(clock, Metal) });
 		Click("Canvas/DroidBay/Interface/selectedButtons/RemoveDroid");
 		Assert.Equal(2, bay.GetDroidCurrentCount());
+		// Droids added at once to an empty slot light it as one at a time does.
+		Click("Canvas/DroidBay/Interface/selectedButtons/RemoveDroid");
+		slot.AddDroids(2);
+		Assert.Equal(lit, slot.statusImage.color);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -408,9 +439,13 @@ public class LobbyTests : TestEngine
 		EngineHost.RunFrames(5 * 30 + 2);
 		Assert.Equal(Language.Get("res_metal"), opener.name.text);
 		Assert.Equal(Language.Get("case_opener_take"), opener.openButton.GetComponentInChildren<Text>().text);
+		// A case added while the drop waits leaves the opened case selected for the take.
+		Click("CloseButton");
+		Click("Canvas/Buttons/TestAddBatteries");
+		Click("Canvas/Buttons/Capsules");
 		Click("Canvas/CaseOpener/Open");
-		Assert.InRange(Count(clock, Metal) - 10, 1, 2);
-		Assert.Equal(new[] { 1 }, opener.caseList.Select(c => c.caseID));
+		Assert.InRange(Count(clock, Metal) - 20, 1, 2);
+		Assert.Equal(new[] { 1, 3 }, opener.caseList.Select(c => c.caseID));
 		Assert.Equal(Language.Get("case_locked"), opener.name.text);
 		Assert.Empty(EngineHost.Exceptions);
 	}
