@@ -53,7 +53,7 @@ public class DamageIconElement : MonoBehaviour {
                 {
                     countLabel.fontStyle = FontStyle.Bold;
                     outline.effectDistance = new Vector2(4, 4);
-                    outline.effectColor = new Color(0, 0, 0, 130);
+                    outline.effectColor = new Color(0, 0, 0, 130 / 255f);
                 }
                 else if (ef.Delta == value)
                 {
@@ -64,7 +64,7 @@ public class DamageIconElement : MonoBehaviour {
                 {
                     countLabel.fontStyle = FontStyle.Normal;
                     outline.effectDistance = new Vector2(3, 3);
-                    outline.effectColor = new Color(214, 214, 214, 120);
+                    outline.effectColor = new Color(214 / 255f, 214 / 255f, 214 / 255f, 120 / 255f);
                 }
                 // Only the first icon entry matching the stat is used.
                 break;
@@ -74,7 +74,7 @@ public class DamageIconElement : MonoBehaviour {
 
     /// <summary>
     /// Sign and colour come from count: above zero gets "+" and positiveColor, zero or below gets
-    /// the negative style.
+    /// negativeColor, and below zero a "-".
     /// </summary>
     public void OnCreate(string text, int count, Sprite image, Color clr)
     {
@@ -88,7 +88,7 @@ public class DamageIconElement : MonoBehaviour {
         else
         {
             countLabel.color = negativeColor;
-            countLabel.text = "-";
+            countLabel.text = count < 0 ? "-" : string.Empty;
         }
         countLabel.text += Mathf.Abs(count).ToString();
         nameLabel.color = clr;

@@ -87,10 +87,9 @@ public class DamagePopup : MonoBehaviour {
 
                     if (messageList[i].timer > disStartTimer)
                     {
-                        // The fade divides by a fixed 0.4 s instead of the remaining time, so
-                        // alpha hits 0 at disStartTimer + 0.4 and then goes negative until
+                        // Alpha falls from 1 to 0 over the rest of disappearTime, reaching 0 at
                         // removal.
-                        messageList[i].cGroup.alpha = Mathf.Lerp(1, 0, (messageList[i].timer - disStartTimer) / 0.4f);
+                        messageList[i].cGroup.alpha = Mathf.Lerp(1, 0, (messageList[i].timer - disStartTimer) / (disappearTime - disStartTimer));
                     }
                 }
                 else if (messageList[i].timer == 0 && messageList[i].isShowing)

@@ -165,7 +165,7 @@ public class EquipElement : MonoBehaviour {
         if (isPlayer) {
             //  Если ход игрока
             if (battleController.IsPlayerStep()) {
-                if (stepsToReuse != 0) {
+                if (stepsToReuse == 0) {
                     Button.interactable = true;
                     IconImage.color = Button.colors.normalColor;
                 }

@@ -86,11 +86,12 @@ public class MainCharBattleSound : MonoBehaviour {
 	void Update() {
 		if(idleFading) {
 			idleFadeTimer += Time.deltaTime;
-			// Volume drops linearly over one second, so after 0.25 s it is 0.75. It is only set
-			// while the timer is under 1, so the last value written stays slightly above zero.
+			// Volume drops linearly over one second, so after 0.25 s it is 0.75; at one second it
+			// is set to zero and the fade ends.
 			if(idleFadeTimer<1f){
 				idleSource.volume = 1f - idleFadeTimer;
 			}else{
+				idleSource.volume = 0f;
 				idleFading = false;
 			}
 		}

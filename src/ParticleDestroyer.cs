@@ -11,9 +11,9 @@ public class ParticleDestroyer : MonoBehaviour {
 	void Start(){
 		ParticleSystem ps = GetComponent<ParticleSystem>();
 		// Looping or missing particle systems have no natural end, so they fall back to five
-		// seconds.
+		// seconds; otherwise the last particles live out their lifetime after the emission.
 		if (ps != null && !ps.loop) {
-			destroyTime = ps.duration;
+			destroyTime = ps.duration + ps.startLifetime;
 		} else {
 			destroyTime = 5;
 		}

@@ -21,9 +21,9 @@ public class lightScript : MonoBehaviour
 	void Update () {
 		if(Impact)
 		{
-			// Each frame removes 0.0049/deltaTime, about 0.29 at 60 fps, so 7 lasts roughly 24
-			// frames.
-			gameObject.GetComponent<Light>().intensity -= 1/Time.deltaTime*Sqr*0.0001f;
+			// Each second removes 0.36*Sqr, about 17.6, so 7 lasts roughly 0.4 s (24 frames at
+			// 60 fps).
+			gameObject.GetComponent<Light>().intensity -= Time.deltaTime*Sqr*0.36f;
 			if(gameObject.GetComponent<Light>().intensity <= 0)
 			{
 				Destroy(gameObject);

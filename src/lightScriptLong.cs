@@ -21,9 +21,9 @@ public class lightScriptLong : MonoBehaviour
 	void Update () {
 		if(Impact)
 		{
-			// Each frame removes 0.00125/deltaTime, about 0.075 at 60 fps, so 5 lasts roughly 67
-			// frames.
-			gameObject.GetComponent<Light>().intensity -= 1/Time.deltaTime*Sqr*0.00005f;
+			// Each second removes 0.18*Sqr, 4.5, so 5 lasts roughly 1.1 s (67 frames at 60
+			// fps).
+			gameObject.GetComponent<Light>().intensity -= Time.deltaTime*Sqr*0.18f;
 			if(gameObject.GetComponent<Light>().intensity <= 0)
 			{
 				Destroy(gameObject);

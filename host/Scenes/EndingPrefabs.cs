@@ -141,6 +141,7 @@ public static class EndingPrefabs
 		flash.AddComponent<lightScript>();
 		ParticleSystem particles = global::Build.Add<ParticleSystem>("Particles", go.transform);
 		particles.duration = 2f;
+		particles.startLifetime = 1f;
 		particles.gameObject.AddComponent<ParticleDestroyer>();
 
 		Button next = global::Build.Button("EndingContinue", go.transform, screen.OnContinueClick);

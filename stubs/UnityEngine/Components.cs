@@ -158,6 +158,7 @@ namespace UnityEngine
 	{
 		public bool loop;
 		public float duration = 1f;
+		public float startLifetime = 5f;
 		float playStarted = -1;
 
 		public bool isPlaying { get { return playStarted >= 0 && (loop || Time.time - playStarted < duration); } }

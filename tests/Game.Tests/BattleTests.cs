@@ -219,6 +219,8 @@ public class BattleTests : TestEngine
 		Assert.True(EngineHost.RunUntil(() => battle.IsPlayerStep() && shocker.Button.interactable));
 		Assert.False(rifle.Button.interactable);
 		Assert.Equal(1, rifle.stepsToReuse);
+		rifle.OnUpdate();
+		Assert.False(rifle.Button.interactable);
 		// The number keys follow the slots (the pistol first): the shocker is 5 until the acid bomb goes.
 		Input.PressKey(KeyCode.Alpha5);
 		Assert.True(EngineHost.RunUntil(() => !battle.IsPlayerStep()));
@@ -308,10 +310,37 @@ public class BattleTests : TestEngine
 	}
 
 	[Fact]
-	public void JourneyPopupShowsALossWithOneMinus()
+	public void JourneyPopupShowsALossWithOneMinusAndZeroWithNone()
 	{
 		EventMapController map = JourneyTests.NewGame();
 		map.journeyPopup.PushMessage(UnitParametrs.ScramCurrent, -5);
-		Assert.Equal("-5", map.journeyPopup.GetComponentInChildren<DamageIconElement>(true).countLabel.text);
+		map.journeyPopup.PushMessage(UnitParametrs.ScramCurrent, 0);
+		Assert.Equal(new[] { "-5", "0" }, map.journeyPopup.GetComponentsInChildren<DamageIconElement>(true).Select(e => e.countLabel.text));
+	}
+
+	/// <summary>A hit's flash fades by time at any frame rate and holds in a pause, as does the final cutscene's
+	/// long one; an ending screen's particles live out their lifetime after the emission.</summary>
+	[Fact]
+	public void FlashesFadeByTimeAndParticlesLiveOutTheirLifetime()
+	{
+		EventMapController map = Map();
+		Use(Start(Ambush), Pistol);
+		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<lightScript>() != null));
+		lightScript flash = Object.FindObjectOfType<lightScript>();
+		EngineHost.RunFrame(0);
+		EngineHost.RunFrames(24, 1f / 120);
+		Assert.False(flash == null);
+		EngineHost.RunFrames(6);
+		Assert.True(flash == null);
+
+		map.InstantiatePrefab(EndingPrefabs.EndCutscene, false);
+		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<lightScriptLong>() != null));
+		lightScriptLong longFlash = Object.FindObjectOfType<lightScriptLong>();
+		EngineHost.RunFrames(36);
+		Assert.True(longFlash == null);
+		map.InstantiatePrefab(EndingPrefabs.EndingScreen + 801, false);
+		EngineHost.RunFrames(75);
+		Assert.NotNull(Object.FindObjectOfType<EndingScreen>().GetComponentInChildren<ParticleSystem>());
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }
