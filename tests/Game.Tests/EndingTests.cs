@@ -174,7 +174,7 @@ public class EndingTests : TestEngine
 		EndCutscene cutscene = map.prefabHolderGlobal.GetComponentInChildren<EndCutscene>();
 		EngineHost.RunFrames(30);
 		Assert.InRange(cutscene.blackFade.color.a, 0.4f, 0.6f);
-		EngineHost.RunFrames(65);
+		EngineHost.RunFrames(45);
 		Assert.True(cutscene.animationParent.activeSelf);
 		Assert.InRange(cutscene.animationParent.GetComponentInChildren<Light>().intensity, 0.1f, 4.9f);
 		Assert.True(EngineHost.RunUntil(() => cutscene.button.activeSelf));
