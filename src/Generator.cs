@@ -284,6 +284,9 @@ public override void OnModuleOff()
         {
             if (incPriceDelta == 0)
             {
+                if (bcount + chargeLevel == MaxChargeLevel){
+                    return bcount;
+                }
                 nextIncPrice += PriceIncDelta;
                 incPriceDelta = PriceIncStep;
                 // The raised price is checked against the batteries left before it is paid.

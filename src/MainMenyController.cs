@@ -17,7 +17,7 @@ public class MainMenyController : MonoBehaviour {
 
     void ChangeLang() {
 
-        Language.SwitchLanguage(LanguageCode.RU);
+        Language.SwitchLanguage(LanguageCode.EN);
         DataBaseManager.ChangeDBName("StarStoryEn");
     }
 

@@ -41,7 +41,8 @@ public class MenuTests : TestEngine
 		Assert.Equal(2560, Screen.width);
 		Assert.True(Screen.fullScreen);
 		Assert.True(PlayerPrefs.HasKey("very_first_run"));
-		Assert.Equal(LanguageCode.RU, Language.CurrentLanguage());
+		// The texts are English, as the database that the menu selects.
+		Assert.Equal(LanguageCode.EN, Language.CurrentLanguage());
 		Assert.Equal("StarStoryEn", DataBaseManager.GetDBName());
 		Assert.Equal("autosave", SaveController.Instance.CurrentInfo.SaveName);
 
