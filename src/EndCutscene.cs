@@ -73,8 +73,8 @@ public class EndCutscene : MonoBehaviour {
 		// Phase one, from 0 to fadeTimer: alpha rises to 1. With fadeTimer 2, at timer 1 alpha is
 		// 0.5.
 		if (timer > 0 && timer <= fadeTimer) {
-			float ppp = Mathf.Lerp (0, 1, (timer / (fadeTimer)));
-			blackFade.color = new Color (0, 0, 0, ppp);
+			float alpha = Mathf.Lerp (0, 1, timer / fadeTimer);
+			blackFade.color = new Color (0, 0, 0, alpha);
 		}
 		// Phase two, from fadeTimer to twice that: the animation is shown under full black, then
 		// alpha falls back to 0.
@@ -83,14 +83,14 @@ public class EndCutscene : MonoBehaviour {
 				animationParent.SetActive (true);
 			}
 
-			float ppp = Mathf.Lerp (1, 0, (timer - fadeTimer) / (fadeTimer));
-			blackFade.color = new Color (0, 0, 0, ppp);
+			float alpha = Mathf.Lerp (1, 0, (timer - fadeTimer) / fadeTimer);
+			blackFade.color = new Color (0, 0, 0, alpha);
 		}
 		// Alpha is not clamped here, but Lerp clamps t, so the text stays at 1 after one more
 		// fadeTimer.
 		if (timer > 2*fadeTimer + textDelay) {
-			float ppp = Mathf.Lerp (0, 1, (timer - 2*fadeTimer - textDelay) / (fadeTimer));
-			textGroup.alpha = ppp;
+			float alpha = Mathf.Lerp (0, 1, (timer - 2*fadeTimer - textDelay) / fadeTimer);
+			textGroup.alpha = alpha;
 		}
 
 		// The activeSelf check keeps this from adding the credits listener again on later frames.

@@ -59,8 +59,8 @@ public class Ending : MonoBehaviour {
 	public void HideTooltip(){
 		// Removes every ending tooltip under the holder, not only this entry's, so none are left
 		// behind.
-		EndingTooltip[] toltips = GameObject.Find ("tooltipHolder").GetComponentsInChildren<EndingTooltip> ();
-		foreach (EndingTooltip tooltip in toltips) {
+		EndingTooltip[] tooltips = GameObject.Find ("tooltipHolder").GetComponentsInChildren<EndingTooltip> ();
+		foreach (EndingTooltip tooltip in tooltips) {
 			Destroy (tooltip.gameObject);
 		}
 		blockerImage.transform.GetChild (0).gameObject.SetActive (false);
