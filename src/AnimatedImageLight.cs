@@ -15,7 +15,7 @@ public class AnimatedImageLight : MonoBehaviour {
 	private float timer;
 
 	void Start () {
-		var newImg = (GameObject)Instantiate(imgToAnimate.gameObject);
+		var newImg = Instantiate(imgToAnimate.gameObject);
 		newImg.transform.parent = transform;
 		// First sibling renders beneath the original image.
 		newImg.transform.SetAsFirstSibling();

@@ -19,7 +19,7 @@ public class FPSMonitor : MonoBehaviour {
         else
         {
             //This code will break if you set your m_refreshTime to 0, which makes no sense.
-            m_lastFramerate = (float)m_frameCounter / m_timeCounter;
+            m_lastFramerate = m_frameCounter / m_timeCounter;
             label.text = "FPS: " + Mathf.Ceil(m_lastFramerate).ToString();
             m_frameCounter = 0;
             m_timeCounter = 0.0f;

@@ -29,7 +29,7 @@ public class MainMenyController : MonoBehaviour {
     }
 
     private void AddSave(string saveName) {
-        GameObject go = Instantiate(SaveElementRef) as GameObject;
+        GameObject go = Instantiate(SaveElementRef);
         go.transform.SetParent(SavesRoot);
         // The local transform is reset after parenting so each button sits at the root's origin
         // with unit scale.

@@ -41,7 +41,7 @@ public class MobileMenu : MonoBehaviour {
 	}
 
 	public void InstantiateHall () {
-		GameObject go = Instantiate(endingHallPrefab) as GameObject;
+		GameObject go = Instantiate(endingHallPrefab);
 		go.transform.SetParent(transform);
 		go.transform.SetAsLastSibling();
 		RectTransform rTrans = go.GetComponent<RectTransform>();

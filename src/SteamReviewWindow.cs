@@ -11,13 +11,13 @@ public class SteamReviewWindow : MonoBehaviour
 	{
 		if (SteamManager.GetInstance().noSteamVersion)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
 	public void OnLaterClick()
 	{
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	/// <summary>
@@ -28,7 +28,7 @@ public class SteamReviewWindow : MonoBehaviour
 		ItemData item = new ItemData(513, Item.ItemType.Resource, 1);
 		EventMapController.Instance.Player.Items.AddEquipment(item);
 		Application.OpenURL("steam://store/610310");
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	public void OnBuyClick()
@@ -41,7 +41,7 @@ public class SteamReviewWindow : MonoBehaviour
 			Application.OpenURL("steam://store/610310");
 			return;
 		}
-		UnityEngine.Debug.Log("IN BROWSER");
+		Debug.Log("IN BROWSER");
 		Application.OpenURL("http://store.steampowered.com/app/610310/Star_Story_The_Horizon_Escape/");
 	}
 
