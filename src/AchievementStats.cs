@@ -169,7 +169,7 @@ public class AchievementStats
             return;
         }
 
-        bool addNew = false;
+        bool found = false;
         // Adds to the local tally for this resource or starts a new entry, so each ID appears at
         // most once.
         foreach (GainedResource item in gainedResources)
@@ -177,14 +177,14 @@ public class AchievementStats
             if (item.resourceID == id)
             {
                 item.count += count;
-                addNew = true;
+                found = true;
                 break;
             }
         }
 
         // The local list is only updated when Steam is active, because the guards return before
         // this.
-        if (!addNew)
+        if (!found)
         {
             gainedResources.Add(new GainedResource(id, count));
         }

@@ -30,9 +30,9 @@ public class DynamicGlow : MonoBehaviour {
             // Abs of sine gives pulses from minAlpha to maxAlpha; the period is PI / speed
             // seconds.
             float val = Mathf.Abs(Mathf.Sin(timer * speed));
-            float progress = Mathf.Lerp(minAlpha, maxAlpha, val);
+            float alpha = Mathf.Lerp(minAlpha, maxAlpha, val);
             // RGB stays from Start; only alpha pulses.
-            img.color = new Color(startColor.r, startColor.g, startColor.b, progress);
+            img.color = new Color(startColor.r, startColor.g, startColor.b, alpha);
 
         }
     }

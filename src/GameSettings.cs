@@ -29,13 +29,13 @@ public class GameSettings : MonoBehaviour
 		musicSlider.minValue = -20;
 		musicSlider.maxValue = -3;
 
-		float v = 0;
-		mixer.GetFloat ("MasterVolume", out v);
-		volSlider.value = v;
+		float masterVolume = 0;
+		mixer.GetFloat ("MasterVolume", out masterVolume);
+		volSlider.value = masterVolume;
 
-		float a = 0;
-		mixer.GetFloat ("JourneyMusic", out a);
-		musicSlider.value = a;
+		float musicVolume = 0;
+		mixer.GetFloat ("JourneyMusic", out musicVolume);
+		musicSlider.value = musicVolume;
 
 		// level keeps the chosen master volume so that unmuting can restore it.
 		level = volSlider.value;
