@@ -90,8 +90,7 @@ public class ColorCorrectionManager : MonoBehaviour
                             prevParticles = currentParticles;
                             if (states[i].particlesPrefab != null)
                             {
-                                GameObject newParticles;
-                                newParticles = GameObject.Instantiate(states[i].particlesPrefab);
+                                GameObject newParticles = GameObject.Instantiate(states[i].particlesPrefab);
                                 newParticles.transform.parent = particlesPrefabRoot;
                                 newParticles.transform.localScale = Vector3.one;
                                 newParticles.transform.localPosition = Vector3.zero;
