@@ -207,9 +207,9 @@ public class SaveController : MonoBehaviour
 						GameObject[] gs = SceneManager.GetActiveScene ().GetRootGameObjects ();
 						foreach (GameObject g in gs) {
 							if (g.name == "Canvas") {
-								GameObject prefab = Instantiate (Resources.Load ("EscapeMenu", typeof(GameObject))) as GameObject;
-								prefab.transform.parent = g.transform;
-								RectTransform rTr = prefab.transform as RectTransform;
+								GameObject escapeMenu = Instantiate (Resources.Load ("EscapeMenu", typeof(GameObject))) as GameObject;
+								escapeMenu.transform.parent = g.transform;
+								RectTransform rTr = escapeMenu.transform as RectTransform;
 								rTr.SetAsLastSibling ();
 								rTr.localScale = Vector3.one;
 								rTr.anchoredPosition = new Vector2 (0, 0);
