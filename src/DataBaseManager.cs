@@ -189,9 +189,9 @@ public class DataBaseManager
 
                 // Each locale line is tab separated: a key such as a letter, a dialog number, an
                 // underscore and a text id, then Russian text, then English text.
-                TextAsset mydata = Resources.Load("locale") as TextAsset;
-                string[] data = mydata.text.Split(new char[] { '\n' });
-                foreach (var line in data)
+                TextAsset locale = Resources.Load("locale") as TextAsset;
+                string[] lines = locale.text.Split(new char[] { '\n' });
+                foreach (var line in lines)
                 {
                     try
                     {
