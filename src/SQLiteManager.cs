@@ -611,14 +611,14 @@ public class SQLiteManager
                     {
                         while (reader.Read())
                         {
-                            Program gear = new Program();
-                            gear.ProgramId = int.Parse(reader[0].ToString());
-                            gear.OutResourceID = int.Parse(reader[1].ToString());
-                            gear.ResourceCostID = int.Parse(reader[2].ToString());
-                            gear.OutputCount = int.Parse(reader[3].ToString());
-                            gear.Name = reader[4].ToString();
-                            gear.ImagePath = reader[5].ToString();
-                            result.Add(gear);
+                            Program program = new Program();
+                            program.ProgramId = int.Parse(reader[0].ToString());
+                            program.OutResourceID = int.Parse(reader[1].ToString());
+                            program.ResourceCostID = int.Parse(reader[2].ToString());
+                            program.OutputCount = int.Parse(reader[3].ToString());
+                            program.Name = reader[4].ToString();
+                            program.ImagePath = reader[5].ToString();
+                            result.Add(program);
 
                         }
                     }
@@ -634,13 +634,13 @@ public class SQLiteManager
         }
 
         // As with recipes, each program costs one extra query for its resource set.
-        foreach (Program g in result)
+        foreach (Program program in result)
         {
-            Dictionary<Item, int> pairs = GetResourcesSet(g.ResourceCostID);
+            Dictionary<Item, int> pairs = GetResourcesSet(program.ResourceCostID);
             foreach (var pair in pairs)
             {
                 ReciepePrice item = new ReciepePrice(pair.Key, pair.Value, false);
-                g.AddResourceToCost(item);
+                program.AddResourceToCost(item);
             }
         }
         return result.ToArray();
@@ -707,14 +707,14 @@ public class SQLiteManager
                     {
                         while (reader.Read())
                         {
-                            BaseImprovement gear = new BaseImprovement();
-                            gear.ImprovementID = int.Parse(reader[0].ToString());
-                            gear.Type = (BaseImprovementType)int.Parse(reader[1].ToString());
-                            gear.Delta = int.Parse(reader[2].ToString());
-                            gear.Name = reader[3].ToString();
-                            gear.ImagePath = reader[4].ToString();
-                            gear.Description = reader[5].ToString();
-                            result.Add(gear);
+                            BaseImprovement improvement = new BaseImprovement();
+                            improvement.ImprovementID = int.Parse(reader[0].ToString());
+                            improvement.Type = (BaseImprovementType)int.Parse(reader[1].ToString());
+                            improvement.Delta = int.Parse(reader[2].ToString());
+                            improvement.Name = reader[3].ToString();
+                            improvement.ImagePath = reader[4].ToString();
+                            improvement.Description = reader[5].ToString();
+                            result.Add(improvement);
 
                         }
                     }
@@ -1236,9 +1236,7 @@ public class SQLiteManager
         str = str.Replace("{", string.Empty);
         str = str.Replace("}", string.Empty);
         string[] arr = str.Split(new char[] { ',' });
-        int[] array = Array.ConvertAll<string, int>(arr, int.Parse);
-
-        return array;
+        return Array.ConvertAll(arr, int.Parse);
     }
     /// <summary>
     /// Single active effect by id. Unlike GetAllActiveEffects, stat_id is parsed from text here, so
@@ -1330,7 +1328,7 @@ public class SQLiteManager
     public Program GetProgram(int programID)
     {
         string query = string.Format("select id, out_resource_id, resource_to_craft, output_count, name, icon_path FROM program WHERE id = {0}", programID);
-        Program gear = new Program();
+        Program program = new Program();
         using (SqliteConnection connection = new SqliteConnection(connectionString))
         {
             using (SqliteCommand command = new SqliteCommand(query, connection))
@@ -1342,12 +1340,12 @@ public class SQLiteManager
                     {
                         while (reader.Read())
                         {
-                            gear.ProgramId = int.Parse(reader[0].ToString());
-                            gear.OutResourceID = int.Parse(reader[1].ToString());
-                            gear.ResourceCostID = int.Parse(reader[2].ToString());
-                            gear.OutputCount = int.Parse(reader[3].ToString());
-                            gear.Name = reader[4].ToString();
-                            gear.ImagePath = reader[5].ToString();
+                            program.ProgramId = int.Parse(reader[0].ToString());
+                            program.OutResourceID = int.Parse(reader[1].ToString());
+                            program.ResourceCostID = int.Parse(reader[2].ToString());
+                            program.OutputCount = int.Parse(reader[3].ToString());
+                            program.Name = reader[4].ToString();
+                            program.ImagePath = reader[5].ToString();
                         }
                     }
                     catch (Exception ex)
@@ -1361,13 +1359,13 @@ public class SQLiteManager
 
         }
 
-        Dictionary<Item, int> pairs = GetResourcesSet(gear.ResourceCostID);
+        Dictionary<Item, int> pairs = GetResourcesSet(program.ResourceCostID);
         foreach (var pair in pairs)
         {
             ReciepePrice item = new ReciepePrice(pair.Key, pair.Value, false);
-            gear.AddResourceToCost(item);
+            program.AddResourceToCost(item);
         }
-        return gear;
+        return program;
     }
 
     /// <summary>
@@ -1476,14 +1474,12 @@ public class SQLiteManager
         SqliteConnection connection = new SqliteConnection(connectionString);
         connection.Open();
 
-        string arg = json;
-
         // The table name is formatted in because identifiers cannot be bound as parameters. The
         // JSON value itself is bound through @description.
         string sql = string.Format("update {0} SET description = @description", "game_parameter");
         Debug.Log(sql);
         SqliteCommand command = new SqliteCommand(sql, connection);
-        command.Parameters.AddWithValue("@description", arg);
+        command.Parameters.AddWithValue("@description", json);
         command.ExecuteNonQuery();
 
         // Dispose is the only cleanup, and it runs only if ExecuteNonQuery returns normally.
