@@ -936,9 +936,7 @@ public class PostgreManager
 		str = str.Replace("}", string.Empty);
 		string[] arr = str.Split(',');
 		
-		int[] result = Array.ConvertAll(arr, int.Parse);
-
-		return result;
+		return Array.ConvertAll(arr, int.Parse);
 	}
 
 	/// <summary>
@@ -1070,19 +1068,19 @@ public class PostgreManager
 		var command = new Npgsql.NpgsqlCommand(query, connection);
 		connection.Open();
 		Npgsql.NpgsqlDataReader data = command.ExecuteReader();
-		List<PassiveEffect> aes = new List<PassiveEffect>();
+		List<PassiveEffect> effects = new List<PassiveEffect>();
 		try
 		{
 			while (data.Read())
 			{
-				PassiveEffect ae = new PassiveEffect();
-				ae.EffectID = (int)data["id"];
-				ae.Delta = (int)data["delta"];
-				ae.StatID = (UnitParametrs)(int)data["stat_id"];
-				ae.Name = data["name"].ToString();
-				ae.ImagePath = data["icon_path"].ToString();
-				ae.Description = data["description"].ToString();
-				aes.Add(ae);
+				PassiveEffect effect = new PassiveEffect();
+				effect.EffectID = (int)data["id"];
+				effect.Delta = (int)data["delta"];
+				effect.StatID = (UnitParametrs)(int)data["stat_id"];
+				effect.Name = data["name"].ToString();
+				effect.ImagePath = data["icon_path"].ToString();
+				effect.Description = data["description"].ToString();
+				effects.Add(effect);
 			}
 		}
 		catch(Exception ex)
@@ -1091,7 +1089,7 @@ public class PostgreManager
 			return null;
 		}
 		connection.Close();
-		return aes.ToArray();
+		return effects.ToArray();
 	}
 
 	/// <summary>
@@ -1219,7 +1217,7 @@ public class PostgreManager
 		var command = new Npgsql.NpgsqlCommand(query, connection);
 		connection.Open();
 		Npgsql.NpgsqlDataReader data = command.ExecuteReader();
-		Resource res = new Resource();;
+		Resource res = new Resource();
 		try
 		{
 			while (data.Read())
@@ -1503,17 +1501,17 @@ public class PostgreManager
 		var command = new Npgsql.NpgsqlCommand(query, connection);
 		connection.Open();
 		Npgsql.NpgsqlDataReader data = command.ExecuteReader();
-		PassiveEffect ae = new PassiveEffect();
+		PassiveEffect effect = new PassiveEffect();
 		try
 		{
 			while (data.Read())
 			{
-				ae.EffectID = (int)data[0];
-				ae.Delta = (int)data[1];
-				ae.StatID = (UnitParametrs)(int)data[2];
-				ae.Name = data[3].ToString();
-				ae.ImagePath = data[4].ToString();
-				ae.Description = data[5].ToString();
+				effect.EffectID = (int)data[0];
+				effect.Delta = (int)data[1];
+				effect.StatID = (UnitParametrs)(int)data[2];
+				effect.Name = data[3].ToString();
+				effect.ImagePath = data[4].ToString();
+				effect.Description = data[5].ToString();
 			}
 		}
 		catch(Exception ex)
@@ -1522,7 +1520,7 @@ public class PostgreManager
 			return null;
 		}
 		connection.Close();
-		return ae;
+		return effect;
 	}
 
 	public Dialog GetDialog(int dialID)
@@ -1722,7 +1720,7 @@ public class PostgreManager
 		var command = new Npgsql.NpgsqlCommand(query, connection);
 		connection.Open();
 		Npgsql.NpgsqlDataReader data = command.ExecuteReader();
-		Dictionary<Item, int> set = new Dictionary<Item, int>();;
+		Dictionary<Item, int> set = new Dictionary<Item, int>();
 		try
 		{
 			while (data.Read())
