@@ -176,7 +176,7 @@ public class DataBaseManager
             case DataType.Program:
                 return SQLiteManager.GetProgram(id);
             case DataType.PassiveEffect:
-                return SQLiteManager.GetlPassiveEffect(id);
+                return SQLiteManager.GetPassiveEffect(id);
             case DataType.BaseImprovement:
                 return SQLiteManager.GetBaseImprovement(id);
             case DataType.ActiveEffect:

@@ -1494,7 +1494,7 @@ public class PostgreManager
 	/// <summary>
 	/// Returns a default object if no row matches and null on a read error.
 	/// </summary>
-	public PassiveEffect GetlPassiveEffect(int effectID)
+	public PassiveEffect GetPassiveEffect(int effectID)
 	{
 		var connection = new Npgsql.NpgsqlConnection(connectionString);
 		string query = String.Format("select id, delta, stat_id, name, icon_path, description from passive_effect WHERE id = {0}", effectID);

@@ -1285,7 +1285,7 @@ public class SQLiteManager
     /// The column order differs from GetAllPassiveEffects: name comes before icon_path and
     /// description. The indexes below follow this query's order, not the other one.
     /// </summary>
-    public PassiveEffect GetlPassiveEffect(int effectID)
+    public PassiveEffect GetPassiveEffect(int effectID)
     {
         string query = string.Format("select id, delta, stat_id, name, icon_path, description from passive_effect WHERE id = {0}", effectID);
         PassiveEffect eff = new PassiveEffect();

@@ -49,7 +49,7 @@ public class ContentDatabaseTests : TestEngine
 			case DataType.Gear: return pg.GetGear(id);
 			case DataType.Reciepe: return pg.GetReciepe(id);
 			case DataType.Program: return pg.GetProgram(id);
-			case DataType.PassiveEffect: return pg.GetlPassiveEffect(id);
+			case DataType.PassiveEffect: return pg.GetPassiveEffect(id);
 			case DataType.BaseImprovement: return pg.GetBaseImprovement(id);
 			case DataType.ActiveEffect: return pg.GetActiveEffect(id);
 			default: return pg.GetALLDialogs().SingleOrDefault(d => d.Id == id) ?? new Dialog();
