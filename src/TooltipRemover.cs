@@ -21,24 +21,20 @@ public class TooltipRemover : MonoBehaviour
 		// The HUD references below are used only in this scene.
 		if (SceneManager.GetActiveScene().name == "GlobalMapMobile")
 		{
-			System.Collections.Generic.List<ItemElement> items = EventMapController.Instance.Items;
-			foreach (ItemElement itemElement in items)
+			foreach (ItemElement itemElement in EventMapController.Instance.Items)
 			{
 				itemElement.HideApproveButton();
 			}
-			System.Collections.Generic.List<EquipElement> playerEquipments = DialogController.Instance.DialogHud.battleController.PlayerEquipments;
-			foreach (EquipElement equipElement in playerEquipments)
+			foreach (EquipElement equipElement in DialogController.Instance.DialogHud.battleController.PlayerEquipments)
 			{
 				equipElement.HideApproveButton();
 			}
-			items = DialogController.Instance.DialogHud.ItemsElements;
-			foreach (ItemElement itemElement2 in items)
+			foreach (ItemElement itemElement in DialogController.Instance.DialogHud.ItemsElements)
 			{
-				itemElement2.HideApproveButton();
+				itemElement.HideApproveButton();
 			}
 		}
-		RolloverTooltip[] array = rolovers;
-		foreach (RolloverTooltip rolloverTooltip in array)
+		foreach (RolloverTooltip rolloverTooltip in rolovers)
 		{
 			rolloverTooltip.HideTooltip();
 		}
