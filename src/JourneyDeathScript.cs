@@ -32,13 +32,13 @@ public class JourneyDeathScript : MonoBehaviour
 			{
 				// At 1 second the backdrop alpha is 0.45; it reaches 0.9 only in the else branch
 				// below.
-				float ti = Mathf.Lerp(0f,0.9f,youDiedTimer/2f);
-				youDiedBack.color = new Color(255f,255f,255f,ti);
+				float backAlpha = Mathf.Lerp(0f,0.9f,youDiedTimer/2f);
+				youDiedBack.color = new Color(255f,255f,255f,backAlpha);
 				if(youDiedTimer > 1f)
 				{
 					// Text alpha runs 0 to 1 between seconds 1 and 2, e.g. 0.5 at 1.5 seconds.
-					float ti2 = Mathf.Lerp(0f,1f,youDiedTimer-1f);
-					youDiedText.color = new Color(255f,255f,255f,ti2);
+					float textAlpha = Mathf.Lerp(0f,1f,youDiedTimer-1f);
+					youDiedText.color = new Color(255f,255f,255f,textAlpha);
 				}
 			}
 			else

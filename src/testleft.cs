@@ -10,7 +10,7 @@ public class testleft : MonoBehaviour {
 	void Update () {
 		// Moves left at 50 local units per second whatever the frame rate; z is forced to 0 every
 		// frame.
-		var gg = transform.localPosition.x - Time.deltaTime * 50;
-		transform.localPosition = new Vector3(gg, transform.localPosition.y, 0);
+		var x = transform.localPosition.x - Time.deltaTime * 50;
+		transform.localPosition = new Vector3(x, transform.localPosition.y, 0);
 	}
 }
