@@ -234,9 +234,9 @@ public class JourneyObject : MonoBehaviour
 	public void TakeResultItem()
 	{
 		// The int overload of Random.Range excludes its upper bound, hence +1: min 1 and max 4 give 1 to 4.
-		ItemData t = new ItemData((int)randomResult.itemID,Item.DataTypeToItemType(randomResult.itemType),Random.Range((int)randomResult.itemMinCount,(int)randomResult.itemMaxCount + 1));
-		Debug.Log("Case: "+t.ItemId+" "+t.Type.ToString());
-		EventMapController.Instance.Player.Items.AddEquipment(t);
+		ItemData drop = new ItemData(randomResult.itemID,Item.DataTypeToItemType(randomResult.itemType),Random.Range(randomResult.itemMinCount,randomResult.itemMaxCount + 1));
+		Debug.Log("Case: "+drop.ItemId+" "+drop.Type.ToString());
+		EventMapController.Instance.Player.Items.AddEquipment(drop);
 		SaveController.Instance.CurrentInfo.achievementStats.AddObjectInteraction();
 		SetJourneyObjectPassed();
 	}
@@ -244,7 +244,7 @@ public class JourneyObject : MonoBehaviour
 	#region Left choise
 	public void LeftClicked()
 	{
-		EventMapController.Instance.Player.Items.AddEquipment(new ItemData(leftIt as Item));
+		EventMapController.Instance.Player.Items.AddEquipment(new ItemData(leftIt));
 		SetJourneyObjectPassed();
 		SaveController.Instance.CurrentInfo.achievementStats.AddObjectInteraction();
 		HideTooltip();
@@ -278,7 +278,7 @@ public class JourneyObject : MonoBehaviour
 	public void RightClicked()
 	{
 		SaveController.Instance.CurrentInfo.achievementStats.AddObjectInteraction();
-		EventMapController.Instance.Player.Items.AddEquipment(new ItemData(rightIt as Item));
+		EventMapController.Instance.Player.Items.AddEquipment(new ItemData(rightIt));
 		SetJourneyObjectPassed();
 		HideTooltip();
 	}
