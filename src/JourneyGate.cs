@@ -177,17 +177,17 @@ public class JourneyGate : MonoBehaviour
 
 		foreach(ItemData item in SaveController.Instance.GetTravelItems())
 		{
-			Item equip;
+			Item dbItem;
 			bool specialExit = false;
 			if(item.Type == Item.ItemType.Equipment)
 			{
-				equip = DataBaseManager.GetElement(item.ItemId, DataType.Equipment, false) as Equipment;
+				dbItem = DataBaseManager.GetElement(item.ItemId, DataType.Equipment, false) as Equipment;
 			}
 			else
 			{
-				equip = DataBaseManager.GetElement(item.ItemId, DataType.Resources, false) as Resource;
+				dbItem = DataBaseManager.GetElement(item.ItemId, DataType.Resources, false) as Resource;
 
-				Resource r = equip as Resource;
+				Resource r = dbItem as Resource;
 				// Invisible resources and character items are kept in the travel save but get no
 				// row in the bag list.
 				specialExit = r.invisible || (r.specialItem && r.specialType == ResourceSpecialType.character);
@@ -222,16 +222,16 @@ public class JourneyGate : MonoBehaviour
 	{
 		// Shifts the lower window by bag row count: up to 6 rows no shift, 7 to 13 down 200, 14 or
 		// more down 400.
-		int item = toHolder.GetComponentsInChildren<ToItem>().Length;
-		if(item <= 6)
+		int rowCount = toHolder.GetComponentsInChildren<ToItem>().Length;
+		if(rowCount <= 6)
 		{
 			downWindow.localPosition = startDownPos;
 		}
-		else if(item > 6 && item < 14)
+		else if(rowCount > 6 && rowCount < 14)
 		{
 			downWindow.localPosition = new Vector3(startDownPos.x,startDownPos.y-200f,startDownPos.z);
 		}
-		else if(item >= 14)
+		else if(rowCount >= 14)
 		{
 			downWindow.localPosition = new Vector3(startDownPos.x,startDownPos.y-400f,startDownPos.z);
 		}
@@ -296,7 +296,7 @@ public class JourneyGate : MonoBehaviour
 			}
 		}
 
-		GameObject obj = (GameObject)Instantiate(fromPrefab);
+		GameObject obj = Instantiate(fromPrefab);
 		obj.transform.parent = fromHolder.transform;
 		obj.transform.localScale = Vector3.one;
 		FromItem fromIt = obj.GetComponent<FromItem>();
@@ -325,7 +325,7 @@ public class JourneyGate : MonoBehaviour
 			special = r.specialItem && r.specialType == ResourceSpecialType.gadget;
 		}
 
-		GameObject obj = (GameObject)Instantiate(toPrefab);
+		GameObject obj = Instantiate(toPrefab);
 		// Gadget resources go into the separate gadget holder, so they do not count toward the row
 		// count used for window position and bag limit.
 		obj.transform.parent = special? toGadgetHolder.transform:toHolder.transform;
@@ -354,7 +354,7 @@ public class JourneyGate : MonoBehaviour
 			Resource r = it as Resource;
 			special = r.specialItem && r.specialType == ResourceSpecialType.gadget;
 		}
-		GameObject obj = (GameObject)Instantiate(toPrefab);
+		GameObject obj = Instantiate(toPrefab);
 		obj.transform.parent = special? toGadgetHolder.transform:toHolder.transform;
 		obj.transform.localScale = Vector3.one;
 		ToItem toIt = obj.GetComponent<ToItem>();
