@@ -326,8 +326,7 @@ public class EventMapController : MonoBehaviour
 			{
 				foreach (int id in info.PassiveEffects)
 				{
-					IDataBase dataBase = DataBaseManager.GetElement(id, DataType.PassiveEffect);
-					PassiveEffect effect = dataBase as PassiveEffect;
+					PassiveEffect effect = DataBaseManager.GetElement(id, DataType.PassiveEffect) as PassiveEffect;
 					if (effect != null)
 					{
 						Player.Parametrs.AddParametr(effect.StatID, effect.Delta);
@@ -366,8 +365,7 @@ public class EventMapController : MonoBehaviour
 
 			foreach (int id in GlobalGameSettings.Player.PassiveEffects)
 			{
-				IDataBase dataBase = DataBaseManager.GetElement(id, DataType.PassiveEffect);
-				PassiveEffect effect = dataBase as PassiveEffect;
+				PassiveEffect effect = DataBaseManager.GetElement(id, DataType.PassiveEffect) as PassiveEffect;
 				if (effect != null)
 				{
 					Player.Parametrs.AddParametr(effect.StatID, effect.Delta);
@@ -405,8 +403,7 @@ public class EventMapController : MonoBehaviour
 				{
 					foreach (int id in SaveController.Instance.CurrentInfo.PassiveEffects)
 					{
-						IDataBase dataBase = DataBaseManager.GetElement(id, DataType.PassiveEffect);
-						PassiveEffect effect = dataBase as PassiveEffect;
+						PassiveEffect effect = DataBaseManager.GetElement(id, DataType.PassiveEffect) as PassiveEffect;
 						if (effect != null)
 						{
 							Player.Parametrs.AddParametr(effect.StatID, effect.Delta);
@@ -573,9 +570,8 @@ public class EventMapController : MonoBehaviour
 		adviceTimer = 0;
 		isIdle = true;
 
-		string saveName = "autosave";
 		if(!blockAutosave)
-			GameSavingProcedure(saveName, true);
+			GameSavingProcedure("autosave", true);
 		else
 			blockAutosave = false;
 	}
@@ -671,7 +667,7 @@ public class EventMapController : MonoBehaviour
 
 		// Characters use the "GameObject" layer unless the new scenery's root sits on the "UI"
 		// layer.
-		ChangeCharacterLayer(LayerMask.LayerToName(pref.layer) == "UI" ? false : true);
+		ChangeCharacterLayer(LayerMask.LayerToName(pref.layer) != "UI");
 		parallaxChanged                       = true;
 
 		if (parallax.music != null)
@@ -1235,7 +1231,7 @@ public class EventMapController : MonoBehaviour
 			addPar = EquipRoot;
 		}
 
-		GameObject pref = Instantiate(isCharacter ? CharacterRef : InventaryRef) as GameObject;
+		GameObject pref = Instantiate(isCharacter ? CharacterRef : InventaryRef);
 		pref.transform.SetParent(addPar);
 		pref.transform.localPosition = Vector3.zero;
 		pref.transform.localRotation = Quaternion.identity;
@@ -1260,7 +1256,7 @@ public class EventMapController : MonoBehaviour
 	{
 		SaveController.Instance.CurrentInfo.cases.Add(cs.caseID);
 		
-		GameObject pref = Instantiate(CaseRef) as GameObject;
+		GameObject pref = Instantiate(CaseRef);
 		pref.transform.SetParent(ResourceRoot);
 		pref.transform.localPosition = Vector3.zero;
 		pref.transform.localRotation = Quaternion.identity;
@@ -1274,9 +1270,7 @@ public class EventMapController : MonoBehaviour
 
 	public void ShowMobileMenu()
 	{
-		GameObject[]     objectsOnScene = SceneManager.GetActiveScene().GetRootGameObjects();
-
-		foreach (GameObject go in objectsOnScene)
+		foreach (GameObject go in SceneManager.GetActiveScene().GetRootGameObjects())
 		{
 			if (go.name == "Canvas")
 			{
@@ -1316,8 +1310,7 @@ public class EventMapController : MonoBehaviour
 		if (!_startSave)
 		{
 			_startSave = true;
-			IDataBase equipment = DataBaseManager.GetElement(GlobalGameSettings.DefaultWeapon, DataType.Equipment);
-			Equipment equip = equipment as Equipment;
+			Equipment equip = DataBaseManager.GetElement(GlobalGameSettings.DefaultWeapon, DataType.Equipment) as Equipment;
 
 			// The default weapon is taken out of the travel items before the map is saved and the
 			// lobby is loaded.
