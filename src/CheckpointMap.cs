@@ -52,8 +52,7 @@ public class CheckpointMap : MonoBehaviour {
         if (!lastOpened) {
             EventMapController.Instance.GenerateMap(checkpointID);
         } else {
-            var lastNode = EventMapController.Instance.CurrentNode;
-            EventMapController.Instance.LastNode = lastNode;
+            EventMapController.Instance.LastNode = EventMapController.Instance.CurrentNode;
             EventMapController.Instance.SetNextNode();
         }
 
