@@ -394,9 +394,9 @@ public class CustomParallax : MonoBehaviour
     {
         // The speed factor gives the parallax: a layer at speed 0.5 moves half as far as the
         // delta.
-        float scrollTimeOut = xDelta * layer.speed;
+        float layerShift = xDelta * layer.speed;
         RectTransform transform = layer.layerRoot.transform as RectTransform;
-        transform.position = layer.lastPosition + new Vector3(-scrollTimeOut, 0f, 0f);
+        transform.position = layer.lastPosition + new Vector3(-layerShift, 0f, 0f);
 
         // Once the root has moved past two tile widths, the leftmost holder is reused as the new
         // rightmost; a layer that loading left empty has no tile to reuse.
@@ -416,7 +416,7 @@ public class CustomParallax : MonoBehaviour
             layer.objects[(layer.curObjectIndex + 3) % 4].transform.localPosition -= new Vector3(CustomParallaxLayer.TileWidth, 0, 0);
             layer.layerRoot.transform.localPosition = new Vector3(-CustomParallaxLayer.TileWidth, 0, 0);
             // Rebases lastPosition so the same delta next frame reproduces the position just set.
-            layer.lastPosition = new Vector3(layer.layerRoot.transform.position.x + (scrollTimeOut), layer.layerRoot.transform.position.y, 0);
+            layer.lastPosition = new Vector3(layer.layerRoot.transform.position.x + layerShift, layer.layerRoot.transform.position.y, 0);
             layer.curObjectIndex = (layer.curObjectIndex + 1) % 4;
         }
     }

@@ -53,9 +53,9 @@ public class NewItemLight : MonoBehaviour {
             if (timer < lightValue) {
                 // Peak alpha shrinks linearly to 0 over lightValue seconds; the sine gives about
                 // 15/π ≈ 4.8 blinks across that span.
-                var minNew = Mathf.Lerp(1, 0, timer / lightValue);
+                var peakAlpha = Mathf.Lerp(1, 0, timer / lightValue);
                 var blink = Mathf.Abs(Mathf.Sin((timer / lightValue) * 15));
-                var lerpVal = Mathf.Lerp(0, minNew, blink);
+                var lerpVal = Mathf.Lerp(0, peakAlpha, blink);
                 img.color = new Color(255f, 255f, 255f, lerpVal);
             }
             else {
