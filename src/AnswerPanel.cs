@@ -52,7 +52,7 @@ public class AnswerPanel : MonoBehaviour
     {
         ClearAnswers();
 
-        float w = 0;
+        float lines = 0;
 
         foreach(DialogNodeAnswer answer in answers)
         {
@@ -71,17 +71,17 @@ public class AnswerPanel : MonoBehaviour
                 bool isAvail = answer.PlayerHaveItems() && answer.HaveGold() && answer.HaveParametrs();
                 // OnCreate returns this answer's height share; the total sets how far the panel
                 // rises.
-                w += dAnswer.OnCreate(answer, isAvail, answer.GetFlags(),answer.NeedItems);
+                lines += dAnswer.OnCreate(answer, isAvail, answer.GetFlags(),answer.NeedItems);
                 dAnswer.SetWidth(0f);
                 // Hidden until the slide ends, when ShowAllAnswers turns them on.
-                go.gameObject.SetActive(false);
+                go.SetActive(false);
             }
         }
 
         startPos = gameObject.transform.localPosition;
-        // Measured from the fixed start, not the current position, e.g. w = 2 gives y = -170 - 250
+        // Measured from the fixed start, not the current position, e.g. lines = 2 gives y = -170 - 250
         // = -420.
-        endPos = startLocalPos - (new Vector3(0f, 125f * w, 0f));
+        endPos = startLocalPos - (new Vector3(0f, 125f * lines, 0f));
         StartMovement();
     }
 
@@ -94,11 +94,11 @@ public class AnswerPanel : MonoBehaviour
        }
     }
 
-    void ShowAllAnswers(bool st)
+    void ShowAllAnswers(bool show)
     {
         foreach(DialogAnswer dAnswer in Answers)
         {
-            dAnswer.gameObject.SetActive(st);
+            dAnswer.gameObject.SetActive(show);
         }
             
         expandingAnswers = true;
