@@ -7,16 +7,16 @@ public class Fork : MonoBehaviour {
     List<GameObject> children = new List<GameObject>();
     DialogNodeFork node;
 	
-    public void ShowFork(List<ForkChoise> choiseList, DialogNodeFork _nd)
+    public void ShowFork(List<ForkChoise> choiseList, DialogNodeFork forkNode)
     {
         // Previous choices are removed before building new ones, so repeated calls don't stack.
         // Destroy is deferred to the end of the frame.
-        foreach (GameObject temp in children)
+        foreach (GameObject child in children)
         {
-            GameObject.Destroy(temp);
+            GameObject.Destroy(child);
         }
         children.Clear();
-        node = _nd;
+        node = forkNode;
         foreach (ForkChoise fc in choiseList)
         {
             GameObject childItem = Instantiate(forkElementPrefab);

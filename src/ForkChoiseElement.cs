@@ -7,7 +7,7 @@ public class ForkChoiseElement : MonoBehaviour {
     public GameObject openedRoot;
     int exitID;
 
-    public void SetupNewItem(int requirementID, int exitNodeID, string _choiseext, string imgPath) {
+    public void SetupNewItem(int requirementID, int exitNodeID, string text, string imgPath) {
         // openedRoot shows only if the player holds the required resource item. Text and exit are
         // set either way.
         Item item = EventMapController.Instance.Player.Items.GetEquipment(requirementID, Item.ItemType.Resource);
@@ -16,7 +16,7 @@ public class ForkChoiseElement : MonoBehaviour {
         else
             openedRoot.SetActive(true);
 
-        choiseText.text = _choiseext;
+        choiseText.text = text;
         // An empty imgPath keeps the prefab's sprite.
         if (!string.IsNullOrEmpty(imgPath))
             choisePic.sprite = Resources.Load<Sprite>(imgPath);

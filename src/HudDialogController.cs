@@ -493,10 +493,10 @@ public class HudDialogController : MonoBehaviour
         trophyRoot.SetActive(false);
     }
 
-    public void ShowFork(List<ForkChoise> lst, DialogNodeFork _nd)
+    public void ShowFork(List<ForkChoise> choiseList, DialogNodeFork forkNode)
     {
         forkRoot.SetActive(true);
-        fork.ShowFork(lst, _nd);
+        fork.ShowFork(choiseList, forkNode);
     }
 
     public void CloseFork()
