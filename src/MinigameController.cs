@@ -89,7 +89,7 @@ public class MinigameController : MonoBehaviour {
 	public void RunCurrentStep() {
 		// Each step adds a placeholder to the results row. ChoiseMade destroys it and adds the
 		// answered result in its place.
-		questionMark = Instantiate(stepResultReference) as GameObject;
+		questionMark = Instantiate(stepResultReference);
 		questionMark.transform.SetParent(stepsResultHolder);
 		questionMark.transform.localPosition = Vector3.zero;
 		questionMark.transform.localScale = Vector3.one;
@@ -150,7 +150,7 @@ public class MinigameController : MonoBehaviour {
 	}
 
 	public void ShowNotEnoughAdvice(bool isLeft) {
-		GameObject go = Instantiate(advicePrefab) as GameObject;
+		GameObject go = Instantiate(advicePrefab);
 		go.transform.parent = isLeft ? leftIcon.transform : rightIcon.transform;
 		go.transform.localScale = Vector3.one;
 		go.GetComponent<AdvicePopup>().SetupNewAdvice("NOT ENOUGH ITEMS");
@@ -193,7 +193,7 @@ public class MinigameController : MonoBehaviour {
 			Destroy(questionMark);
 		}
 		HideTooltip ();
-		GameObject go = Instantiate(stepResultReference) as GameObject;
+		GameObject go = Instantiate(stepResultReference);
 		go.transform.SetParent(stepsResultHolder);
 		go.transform.localPosition = Vector3.zero;
 		go.transform.localScale = Vector3.one;
@@ -274,10 +274,9 @@ public class MinigameController : MonoBehaviour {
 	void ClearSteps() {
 		// GetComponentsInChildren includes the holder itself, hence the name check. Any descendant
 		// that shares the holder's name is also kept.
-		Transform[] tarr = stepsResultHolder.GetComponentsInChildren<Transform>();
-		foreach(Transform go in tarr) {
-			if(go.name!=stepsResultHolder.gameObject.name) {
-				Destroy(go.gameObject);
+		foreach(Transform child in stepsResultHolder.GetComponentsInChildren<Transform>()) {
+			if(child.name!=stepsResultHolder.gameObject.name) {
+				Destroy(child.gameObject);
 			}
 		}
 	}
