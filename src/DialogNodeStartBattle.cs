@@ -134,9 +134,8 @@ public class DialogNodeStartBattle : DialogNodeBase
 
         if ( !canAttackByEquipment )
         {
-            var def = DataBaseManager.GetElement( EventMapController.Instance.GlobalGameSettings.DefaultWeapon, DataType.Equipment, false );
-            var ite = def as Equipment;
-            EventMapController.Instance.Player.Items.AddEquipment( new ItemData( ite ) );
+            var defaultWeapon = DataBaseManager.GetElement( EventMapController.Instance.GlobalGameSettings.DefaultWeapon, DataType.Equipment, false ) as Equipment;
+            EventMapController.Instance.Player.Items.AddEquipment( new ItemData( defaultWeapon ) );
         }
     }
 
