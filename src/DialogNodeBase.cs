@@ -189,7 +189,7 @@ public class DialogNodeBase
                 return node;
             case NodeType.HaveItem:
                 // This case tests this rather than node, unlike every other case.
-                if (!((this) is DialogNodeHaveItem))
+                if (!(this is DialogNodeHaveItem))
                 {
                     return new DialogNodeHaveItem(node);
                 }
