@@ -24,20 +24,19 @@ public class TooltipLine : MonoBehaviour
 	public void OnCreate(UnitParametrs param, int value)
 	{
 		count.gameObject.SetActive(true);
-		Color clear = new Color(0f, 0f, 0f, 1f);
-		DamageEffectIcon[] array = effectIcons;
-		foreach (DamageEffectIcon damageEffectIcon in array)
+		Color textColor = new Color(0f, 0f, 0f, 1f);
+		foreach (DamageEffectIcon damageEffectIcon in effectIcons)
 		{
 			if (damageEffectIcon.effect == param)
 			{
 				img.sprite = damageEffectIcon.icon;
-				clear = damageEffectIcon.textColor;
+				textColor = damageEffectIcon.textColor;
 			}
 		}
 		text.text = PassiveEffect.GetEffectName(param);
 		count.text = value.ToString();
-		text.color = clear;
-		count.color = clear;
+		text.color = textColor;
+		count.color = textColor;
 	}
 
 	/// <summary>
@@ -46,8 +45,7 @@ public class TooltipLine : MonoBehaviour
 	/// </summary>
 	public void OnCreate(ActiveEffect ef)
 	{
-		DamageEffectIcon[] array = effectIcons;
-		foreach (DamageEffectIcon damageEffectIcon in array)
+		foreach (DamageEffectIcon damageEffectIcon in effectIcons)
 		{
 			if (damageEffectIcon.effect == ef.StatID)
 			{
@@ -85,15 +83,12 @@ public class TooltipLine : MonoBehaviour
 		// Durations of 1 turn are omitted. Stun already shows its turns.
 		if (ef.StatID != UnitParametrs.StunTime && ef.Duration > 1)
 		{
-			Text text2 = this.text;
-			text2.text = text2.text + " " + string.Format(Language.Get("effect_turns_text"), ef.Duration);
+			text.text += " " + string.Format(Language.Get("effect_turns_text"), ef.Duration);
 		}
 		// Chance is appended only below 100, e.g. "(30%)".
 		if (ef.Chance < 100)
 		{
-			Text text2 = this.text;
-			string text3 = text2.text;
-			text2.text = text3 + "(" + ef.Chance + "%)";
+			text.text += "(" + ef.Chance + "%)";
 		}
 	}
 }
