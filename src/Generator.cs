@@ -337,7 +337,7 @@ public override void OnModuleOff()
 
     private void AddSharged()
     {
-        GameObject go = Instantiate(chargePrefab) as GameObject;
+        GameObject go = Instantiate(chargePrefab);
         go.transform.parent = chargeParent;
 
         go.transform.localScale = new Vector3(1, 1, 1);

@@ -24,7 +24,7 @@ public class RequirementTooltip : MonoBehaviour
         Canvas canvas = GetComponentInParent<Canvas>();
 
         Vector2 pos;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, (Vector2)Input.mousePosition, canvas.worldCamera, out pos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, Input.mousePosition, canvas.worldCamera, out pos);
 
         Vector3 myPos = new Vector3(pos.x, pos.y, 0);
 

@@ -326,7 +326,7 @@ public class ScrapPile : ModuleBase
 			pileButton.GetComponent<Image>().enabled = true;
 			pileButton.GetComponent<Button>().interactable = true;
 		}
-		GameObject instance = Instantiate (gearPrefab) as GameObject;
+		GameObject instance = Instantiate (gearPrefab);
 		instance.transform.parent = contentRoot;
 		instance.transform.localScale = Vector3.one;
 		instance.transform.localPosition = Vector3.zero;

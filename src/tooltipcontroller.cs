@@ -59,7 +59,7 @@ public class tooltipcontroller : MonoBehaviour {
 		// Hide first, so the old instance is destroyed before curTooltip is overwritten; otherwise
 		// it would stay on the canvas with nothing tracking it.
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(equipTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(equipTooltipReference);
 		// The cast throws InvalidCastException if the prefab root has no RectTransform.
 		curTooltip = (RectTransform)tempTooltip.transform;
 		// Parenting to the enclosing Canvas draws it above the panel that asked for it. If no
@@ -80,7 +80,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowReciepeTooltip(Reciepe rec)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(reciepeTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(reciepeTooltipReference);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		tempTooltip.transform.parent = GetComponentInParent<Canvas>().transform;
 		tempTooltip.transform.SetAsLastSibling();
@@ -93,7 +93,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowEffectTooltip(ActiveEffect ef,int dur)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(effectTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(effectTooltipReference);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		tempTooltip.transform.parent = GetComponentInParent<Canvas>().transform;
 		tempTooltip.transform.SetAsLastSibling();
@@ -106,7 +106,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowGearTooltip(Gear eq,ScrapPile _pl)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(gearTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(gearTooltipReference);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		tempTooltip.transform.parent = GetComponentInParent<Canvas>().transform;
 		tempTooltip.transform.SetAsLastSibling();
@@ -119,7 +119,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowProgramTooltip(ProgramItem prog)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(programTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(programTooltipReference);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		tempTooltip.transform.parent = GetComponentInParent<Canvas>().transform;
 		tempTooltip.transform.SetAsLastSibling();
@@ -135,7 +135,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowEquipTooltip(EquipElement eq)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(equipTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(equipTooltipReference);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		tempTooltip.transform.parent = GetComponentInParent<Canvas>().transform;
 		tempTooltip.transform.SetAsLastSibling();
@@ -151,7 +151,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowCaseTooltip(CaseElementLobby cs)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(caseTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(caseTooltipReference);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		tempTooltip.transform.parent = GetComponentInParent<Canvas>().transform;
 		tempTooltip.transform.SetAsLastSibling();
@@ -165,7 +165,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowCaseTooltip(CaseElement cs)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(caseTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(caseTooltipReference);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		tempTooltip.transform.parent = GetComponentInParent<Canvas>().transform;
 		tempTooltip.transform.SetAsLastSibling();
@@ -191,7 +191,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowResourceTooltip(Resource res)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(resTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(resTooltipReference);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		tempTooltip.transform.parent = GetComponentInParent<Canvas>().transform;
 		tempTooltip.transform.SetAsLastSibling();
@@ -208,7 +208,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowRequirementTooltip(Resource res)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(requirementTooltipReference));
+		GameObject tempTooltip = GameObject.Instantiate(requirementTooltipReference);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		tempTooltip.transform.parent = GetComponentInParent<Canvas>().transform;
 		tempTooltip.transform.SetAsLastSibling();
@@ -225,7 +225,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowHealthTooltip(bool isEnemy)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(hpTooltip));
+		GameObject tempTooltip = GameObject.Instantiate(hpTooltip);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		curTooltip.parent = isEnemy ? hpEanchor : hpPanchor;
 		curTooltip.localScale = Vector3.one;
@@ -236,7 +236,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowScrapTooltip()
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(scrapTooltip));
+		GameObject tempTooltip = GameObject.Instantiate(scrapTooltip);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		curTooltip.parent = scrapAnchor;
 		curTooltip.localScale = Vector3.one;
@@ -247,7 +247,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowGadgetTooltip()
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(gadgetTooltip));
+		GameObject tempTooltip = GameObject.Instantiate(gadgetTooltip);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		curTooltip.parent = gadAnchor;
 		curTooltip.localScale = Vector3.one;
@@ -261,7 +261,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowEquipTooltip()
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(equipTuultip));
+		GameObject tempTooltip = GameObject.Instantiate(equipTuultip);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		curTooltip.parent = eqAnchor;
 		curTooltip.localScale = Vector3.one;
@@ -272,7 +272,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowSheildTooltip(bool isEnemy)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(shieldTooltip));
+		GameObject tempTooltip = GameObject.Instantiate(shieldTooltip);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		curTooltip.parent = isEnemy ? shEanchor : shPanchor;
 		curTooltip.localScale = Vector3.one;
@@ -283,7 +283,7 @@ public class tooltipcontroller : MonoBehaviour {
 	public void ShowArmorTooltip(bool isEnemy)
 	{
 		HideTooltip();
-		GameObject tempTooltip = (GameObject)(GameObject.Instantiate(armorTooltip));
+		GameObject tempTooltip = GameObject.Instantiate(armorTooltip);
 		curTooltip = (RectTransform)tempTooltip.transform;
 		curTooltip.parent = isEnemy ? arEanchor : arPanchor;
 		curTooltip.localScale = Vector3.one;
