@@ -106,9 +106,9 @@ public class Workbrench : ModuleBase
 			if (techOpenTimer < 0.3f)
 			{
 				float scale = Mathf.Lerp(0, 1f, techOpenTimer / 0.3f);
-				foreach (var VARIABLE in technologyTree)
+				foreach (var node in technologyTree)
 				{
-					VARIABLE.transform.localScale = new Vector3(scale, scale, 1);
+					node.transform.localScale = new Vector3(scale, scale, 1);
 				}
 			}
 			else
@@ -117,9 +117,9 @@ public class Workbrench : ModuleBase
 				techOpenTimer = 0f;
 				// The final scale is set to exactly 1, because the lerp stops short of 1 on the
 				// last frame under 0.3 s.
-				foreach (var VARIABLE in technologyTree)
+				foreach (var node in technologyTree)
 				{
-					VARIABLE.transform.localScale = new Vector3(1, 1, 1);
+					node.transform.localScale = new Vector3(1, 1, 1);
 				}
 			}
 		}
@@ -144,9 +144,9 @@ public class Workbrench : ModuleBase
 		isPopping = false;
 		technologyRoot.alpha = 0f;
 		technologyRoot.blocksRaycasts = false;
-		foreach (var VARIABLE in technologyTree)
+		foreach (var node in technologyTree)
 		{
-			VARIABLE.transform.localScale = new Vector3(0, 0, 1);
+			node.transform.localScale = new Vector3(0, 0, 1);
 		}
 
 		techTreeBackgrounds.fillAmount = 0f;
@@ -155,9 +155,9 @@ public class Workbrench : ModuleBase
 	private void ShowLocked(bool state)
 	{
 		showLockedReciepes = state;
-		foreach (var VARIABLE in recList)
+		foreach (var recItem in recList)
 		{
-			VARIABLE.UpdateUnlockedState(craftedReciepes, showLockedReciepes);
+			recItem.UpdateUnlockedState(craftedReciepes, showLockedReciepes);
 		}
 
 		FilterReciepes(types);
@@ -203,17 +203,17 @@ public class Workbrench : ModuleBase
 			activeReciepes = new List<PieMenuElement>();
 
 		activeReciepes.Clear();
-		foreach (var VARIABLE in recList)
+		foreach (var recItem in recList)
 		{
 			bool canShow = false;
 			switch (filter)
 			{
 				case FilterState.weapon:
-					if (VARIABLE.reciepe.ItType == DataType.Equipment)
+					if (recItem.reciepe.ItType == DataType.Equipment)
 					{
 						// The cast with `as` yields null if the database entry is not Equipment.
 						// The property access after it then throws.
-						Equipment eq = DataBaseManager.GetElement(VARIABLE.reciepe.ItemID, DataType.Equipment, false) as
+						Equipment eq = DataBaseManager.GetElement(recItem.reciepe.ItemID, DataType.Equipment, false) as
 							Equipment;
 						if (eq.Rechargable)
 							canShow = true;
@@ -221,9 +221,9 @@ public class Workbrench : ModuleBase
 
 					break;
 				case FilterState.nade:
-					if (VARIABLE.reciepe.ItType == DataType.Equipment)
+					if (recItem.reciepe.ItType == DataType.Equipment)
 					{
-						Equipment eq = DataBaseManager.GetElement(VARIABLE.reciepe.ItemID, DataType.Equipment, false) as
+						Equipment eq = DataBaseManager.GetElement(recItem.reciepe.ItemID, DataType.Equipment, false) as
 							Equipment;
 						if (eq.EquipType == EquipmentType.grenade)
 							canShow = true;
@@ -231,9 +231,9 @@ public class Workbrench : ModuleBase
 
 					break;
 				case FilterState.gadget:
-					if (VARIABLE.reciepe.ItType == DataType.Resources)
+					if (recItem.reciepe.ItType == DataType.Resources)
 					{
-						Resource gadg = DataBaseManager.GetElement(VARIABLE.reciepe.ItemID, DataType.Resources, false) as
+						Resource gadg = DataBaseManager.GetElement(recItem.reciepe.ItemID, DataType.Resources, false) as
 							Resource;
 						if (gadg.specialItem && gadg.specialType == ResourceSpecialType.gadget)
 							canShow = true;
@@ -241,9 +241,9 @@ public class Workbrench : ModuleBase
 
 					break;
 				case FilterState.consum:
-					if (VARIABLE.reciepe.ItType == DataType.Equipment)
+					if (recItem.reciepe.ItType == DataType.Equipment)
 					{
-						Equipment eq = DataBaseManager.GetElement(VARIABLE.reciepe.ItemID, DataType.Equipment, false) as
+						Equipment eq = DataBaseManager.GetElement(recItem.reciepe.ItemID, DataType.Equipment, false) as
 							Equipment;
 						if (eq.EquipType == EquipmentType.heal)
 							canShow = true;
@@ -251,28 +251,28 @@ public class Workbrench : ModuleBase
 
 					break;
 				case FilterState.technology:
-					if (VARIABLE.reciepe.ItType == DataType.BaseImprovement ||
-					   VARIABLE.reciepe.ItType == DataType.Gear ||
-					   VARIABLE.reciepe.ItType == DataType.PassiveEffect ||
-					   VARIABLE.reciepe.ItType == DataType.Program)
+					if (recItem.reciepe.ItType == DataType.BaseImprovement ||
+					   recItem.reciepe.ItType == DataType.Gear ||
+					   recItem.reciepe.ItType == DataType.PassiveEffect ||
+					   recItem.reciepe.ItType == DataType.Program)
 						canShow = true;
 
 					break;
 			}
 
 			// This runs after the category switch, so it overrides any match.
-			if (!showLockedReciepes && VARIABLE.GetUnlockedState() == REC_STATE.LOCKED)
+			if (!showLockedReciepes && recItem.GetUnlockedState() == REC_STATE.LOCKED)
 				canShow = false;
 
-			if (canShow && VARIABLE.reciepe.reciepeHolder == RECIEPE_HOLDER.Workbrench)
+			if (canShow && recItem.reciepe.reciepeHolder == RECIEPE_HOLDER.Workbrench)
 			{
-				activeReciepes.Add(new PieMenuElement(VARIABLE.gameObject.transform));
+				activeReciepes.Add(new PieMenuElement(recItem.gameObject.transform));
 			}
 
 			// All workbench recipe objects are hidden first. The pie menu is expected to activate
 			// only the ones it places.
-			if (VARIABLE.reciepe.reciepeHolder == RECIEPE_HOLDER.Workbrench)
-				VARIABLE.gameObject.SetActive(false);
+			if (recItem.reciepe.reciepeHolder == RECIEPE_HOLDER.Workbrench)
+				recItem.gameObject.SetActive(false);
 		}
 
 		ShowPieMenu();
@@ -366,14 +366,14 @@ public class Workbrench : ModuleBase
 	private void ClearActiveReciepe()
 	{
 		activeRec = null;
-		foreach (var VARIABLE in recList)
+		foreach (var recItem in recList)
 		{
-			VARIABLE.SetSelectedState(false);
+			recItem.SetSelectedState(false);
 		}
 
-		foreach (var VARIABLE in costList)
+		foreach (var cost in costList)
 		{
-			Destroy(VARIABLE.gameObject);
+			Destroy(cost.gameObject);
 		}
 
 		costList.Clear();
@@ -393,9 +393,9 @@ public class Workbrench : ModuleBase
 		UpdateCost(activeRec.reciepe);
 
 		//clear effect lines
-		foreach (var VARIABLE in craftEffectLines)
+		foreach (var line in craftEffectLines)
 		{
-			Destroy(VARIABLE);
+			Destroy(line);
 		}
 
 		craftEffectLines.Clear();
@@ -451,22 +451,22 @@ public class Workbrench : ModuleBase
 			go2.GetComponentInChildren<Text>().text = Language.Get("workbench_required");
 			craftEffectLines.Add(go2);
 
-			foreach (var VARIABLE in pr.GetResourceCost())
+			foreach (var price in pr.GetResourceCost())
 			{
-				Item r = DataBaseManager.GetElement(VARIABLE.ResourceId, DataType.Resources, false) as Item;
+				Item r = DataBaseManager.GetElement(price.ResourceId, DataType.Resources, false) as Item;
 				GameObject go3 = Instantiate(craftCostLine);
 				go3.transform.parent = craftEffectHolder;
 				go3.transform.SetAsLastSibling();
 				go3.transform.localScale = Vector3.one;
 				ResourceCostLine rc1 = go3.GetComponent<ResourceCostLine>();
-				rc1.SetupNewItem(r, VARIABLE.Count);
+				rc1.SetupNewItem(r, price.Count);
 				craftEffectLines.Add(go3);
 			}
 		}
 
 		if (item.reciepe.ItType == DataType.Gear)
 		{
-			Gear pr = DataBaseManager.GetElement(item.reciepe.ItemID, DataType.Gear, false) as Gear;
+			Gear gear = DataBaseManager.GetElement(item.reciepe.ItemID, DataType.Gear, false) as Gear;
 			GameObject go = Instantiate(craftTextLine);
 			go.transform.parent = craftEffectHolder;
 			go.transform.SetAsLastSibling();
@@ -476,7 +476,7 @@ public class Workbrench : ModuleBase
 				Destroy(loc);
 			go.GetComponentInChildren<Text>().text = Language.Get("workbench_produces");
 			craftEffectLines.Add(go);
-			Resource res = DataBaseManager.GetElement(pr.OutResourceID, DataType.Resources, false) as Resource;
+			Resource res = DataBaseManager.GetElement(gear.OutResourceID, DataType.Resources, false) as Resource;
 
 
 			GameObject go1 = Instantiate(craftCostLine);
@@ -484,7 +484,7 @@ public class Workbrench : ModuleBase
 			go1.transform.SetAsLastSibling();
 			go1.transform.localScale = Vector3.one;
 			ResourceCostLine rc = go1.GetComponent<ResourceCostLine>();
-			rc.SetupNewItem(res, pr.MinCount, pr.MaxCount);
+			rc.SetupNewItem(res, gear.MinCount, gear.MaxCount);
 			craftEffectLines.Add(go1);
 
 			GameObject go2 = Instantiate(craftTextLine);
@@ -494,7 +494,7 @@ public class Workbrench : ModuleBase
 			TextLocale loc1 = go2.GetComponentInChildren<TextLocale>();
 			if (loc1 != null)
 				Destroy(loc1);
-			go2.GetComponentInChildren<Text>().text = Language.Get("workbench_production_time") + pr.TimeToGain.ToString();
+			go2.GetComponentInChildren<Text>().text = Language.Get("workbench_production_time") + gear.TimeToGain.ToString();
 			craftEffectLines.Add(go2);
 
 			
@@ -506,9 +506,9 @@ public class Workbrench : ModuleBase
 				PassiveEffect;
 
 
-			// empt becomes true when at least one equipment or resource recipe lists this passive
+			// unlocksItems becomes true when at least one equipment or resource recipe lists this passive
 			// effect as an unlock requirement. The heading line is only added in that case.
-			bool empt = false;
+			bool unlocksItems = false;
 			foreach (var s in DataBaseManager.GetElements(DataType.Reciepe))
 			{
 				Reciepe v = s as Reciepe;
@@ -517,7 +517,7 @@ public class Workbrench : ModuleBase
 					if (v.ItType == DataType.Equipment || v.ItType == DataType.Resources)
 					{
 						Item st = DataBaseManager.GetElement(v.ItemID, v.ItType, false) as Item;
-						empt = true;
+						unlocksItems = true;
 						GameObject go4 = Instantiate(craftCostLine);
 						go4.transform.parent = craftEffectHolder;
 						go4.transform.SetAsLastSibling();
@@ -529,7 +529,7 @@ public class Workbrench : ModuleBase
 				}
 			}
 
-			if (empt)
+			if (unlocksItems)
 			{
 				// SetAsFirstSibling puts each new line on top. Inserting the heading, then the
 				// stat line, then the parameters title gives the displayed order: title, stat,
@@ -564,11 +564,11 @@ public class Workbrench : ModuleBase
 			craftEffectLines.Add(go1);
 		}
 
-		foreach (var VARIABLE in recList)
+		foreach (var recItem in recList)
 		{
-			if (VARIABLE.reciepe.ReciepeId != item.reciepe.ReciepeId)
+			if (recItem.reciepe.ReciepeId != item.reciepe.ReciepeId)
 			{
-				VARIABLE.SetSelectedState(false);
+				recItem.SetSelectedState(false);
 			}
 		}
 
@@ -594,42 +594,41 @@ public class Workbrench : ModuleBase
 		craftWindowName.text = data.GetName();
 		craftWindowDescr.text = ReciepeItem.GetItemDescription(data, rec.ItType);
 		itemIcon.sprite = Resources.Load<Sprite>(data.GetIconPath());
-		var np = rec.GetResourceCost();
-		foreach (var VARIABLE in costList)
+		foreach (var cost in costList)
 		{
-			Destroy(VARIABLE.gameObject);
+			Destroy(cost.gameObject);
 		}
 
 		costList.Clear();
-		foreach (var p in np)
+		foreach (var p in rec.GetResourceCost())
 		{
-			GameObject pr;
+			GameObject go;
 			Resource res = DataBaseManager.GetElement(p.ResourceId, DataType.Resources, false) as Resource;
 			if (res.specialItem && res.specialType == ResourceSpecialType.character)
 			{
-				pr = Instantiate(specCostPrefab);
+				go = Instantiate(specCostPrefab);
 			}
 			else
 			{
-				pr = Instantiate(costPrefab);
+				go = Instantiate(costPrefab);
 			}
 
 
-			pr.transform.parent = costHolder.transform;
-			pr.transform.localScale = Vector3.one;
-			CostItem st = pr.GetComponent<CostItem>();
-			st.SetupNewItem(p);
-			costList.Add(st);
+			go.transform.parent = costHolder.transform;
+			go.transform.localScale = Vector3.one;
+			CostItem costItem = go.GetComponent<CostItem>();
+			costItem.SetupNewItem(p);
+			costList.Add(costItem);
 		}
 
 		if (rec.KnowledgeCost > 0)
 		{
-			GameObject pr = Instantiate(costPrefab);
-			pr.transform.parent = costHolder.transform;
-			pr.transform.localScale = Vector3.one;
-			CostItem st = pr.GetComponent<CostItem>();
-			st.SetupNewItem(rec.KnowledgeCost);
-			costList.Add(st);
+			GameObject go = Instantiate(costPrefab);
+			go.transform.parent = costHolder.transform;
+			go.transform.localScale = Vector3.one;
+			CostItem costItem = go.GetComponent<CostItem>();
+			costItem.SetupNewItem(rec.KnowledgeCost);
+			costList.Add(costItem);
 		}
 
 		RefreshCost();
@@ -637,13 +636,13 @@ public class Workbrench : ModuleBase
 
 	public List<ReciepeData> GetReciepeList()
 	{
-		List<ReciepeData> t = new List<ReciepeData>();
-		foreach (var VARIABLE in recList)
+		List<ReciepeData> reciepes = new List<ReciepeData>();
+		foreach (var recItem in recList)
 		{
-			t.Add(new ReciepeData(VARIABLE.reciepe.ReciepeId, VARIABLE.GetUnlockedState()));
+			reciepes.Add(new ReciepeData(recItem.reciepe.ReciepeId, recItem.GetUnlockedState()));
 		}
 
-		return t;
+		return reciepes;
 	}
 
 	public override void Tick()
@@ -661,20 +660,20 @@ public class Workbrench : ModuleBase
 		if (activeRec != null)
 		{
 			bool allOk = true;
-			foreach (var VARIABLE in costList)
+			foreach (var cost in costList)
 			{
-				if (!VARIABLE.IsKnowledge())
+				if (!cost.IsKnowledge())
 				{
-					bool h = mainClock.inventory.CheckItem(VARIABLE.resource.External_id, VARIABLE.resource.Type,
-						VARIABLE.cnt);
-					VARIABLE.SetState(h);
-					allOk &= h;
+					bool enough = mainClock.inventory.CheckItem(cost.resource.External_id, cost.resource.Type,
+						cost.cnt);
+					cost.SetState(enough);
+					allOk &= enough;
 				}
 				else
 				{
-					bool h = mainClock.paramHolder.GetCurrentKnowledge() >= VARIABLE.cnt;
-					VARIABLE.SetState(h);
-					allOk &= h;
+					bool enough = mainClock.paramHolder.GetCurrentKnowledge() >= cost.cnt;
+					cost.SetState(enough);
+					allOk &= enough;
 				}
 			}
 
@@ -697,9 +696,9 @@ public class Workbrench : ModuleBase
 	/// </summary>
 	public void ClearReciepeList()
 	{
-		foreach (var VARIABLE in recList)
+		foreach (var recItem in recList)
 		{
-			Destroy(VARIABLE.gameObject);
+			Destroy(recItem.gameObject);
 		}
 
 		recList.Clear();
@@ -720,25 +719,25 @@ public class Workbrench : ModuleBase
 	{
 		if (rec.reciepeHolder == RECIEPE_HOLDER.Generator)
 		{
-			foreach (var VARIABLE in technologyTree)
+			foreach (var node in technologyTree)
 			{
-				if (VARIABLE.reciepeID == rec.ReciepeId)
+				if (node.reciepeID == rec.ReciepeId)
 				{
-					VARIABLE.SetupNewItem();
-					VARIABLE.SetState(st);
+					node.SetupNewItem();
+					node.SetState(st);
 					// Crafted ids must be added before later recipes compute their state, because
 					// UpdateUnlockedState reads craftedReciepes. Load order therefore affects the
 					// initial unlocks.
 					if (st == REC_STATE.CRAFTED)
 					{
-						craftedReciepes.Add(VARIABLE.reciepeID);
+						craftedReciepes.Add(node.reciepeID);
 					}
 					else
 					{
-						VARIABLE.UpdateUnlockedState(craftedReciepes, showLockedReciepes);
+						node.UpdateUnlockedState(craftedReciepes, showLockedReciepes);
 					}
 
-					recList.Add(VARIABLE);
+					recList.Add(node);
 				}
 			}
 		}
@@ -815,11 +814,11 @@ public class Workbrench : ModuleBase
 	/// </summary>
 	public ReciepeItem GetReciepeItem(int itemID, DataType itType)
 	{
-		foreach (var VARIABLE in recList)
+		foreach (var recItem in recList)
 		{
-			if (VARIABLE.reciepe.ItemID == itemID && VARIABLE.reciepe.ItType == itType)
+			if (recItem.reciepe.ItemID == itemID && recItem.reciepe.ItType == itType)
 			{
-				return VARIABLE;
+				return recItem;
 			}
 		}
 
@@ -833,10 +832,10 @@ public class Workbrench : ModuleBase
 	/// </summary>
 	public void CraftReciepe(ReciepeItem item, bool fromCase = false)
 	{
-		bool h = item.reciepe.KnowledgeCost <= mainClock.paramHolder.GetCurrentKnowledge();
+		bool hasKnowledge = item.reciepe.KnowledgeCost <= mainClock.paramHolder.GetCurrentKnowledge();
 		// fromCase short-circuits the whole condition, so a case grant succeeds even with an empty
 		// inventory and zero knowledge.
-		if ((mainClock.inventory.CheckResources(item.reciepe.GetResourceCost()) && h) || fromCase)
+		if ((mainClock.inventory.CheckResources(item.reciepe.GetResourceCost()) && hasKnowledge) || fromCase)
 		{
 			if (item.reciepe.reciepeHolder == RECIEPE_HOLDER.Workbrench)
 			{
@@ -919,12 +918,12 @@ public class Workbrench : ModuleBase
 				// Unlock state is recomputed for every recipe after the new id is added. A recipe
 				// whose UnlockRequirement names this one can then leave LOCKED, and the category
 				// flags below can switch on.
-				foreach (var VARIABLE in recList)
+				foreach (var recItem in recList)
 				{
-					VARIABLE.UpdateUnlockedState(craftedReciepes, showLockedReciepes);
-					if (VARIABLE.GetUnlockedState() != REC_STATE.LOCKED)
+					recItem.UpdateUnlockedState(craftedReciepes, showLockedReciepes);
+					if (recItem.GetUnlockedState() != REC_STATE.LOCKED)
 					{
-						Item its = DataBaseManager.GetElement(VARIABLE.reciepe.ItemID, VARIABLE.reciepe.ItType, false) as
+						Item its = DataBaseManager.GetElement(recItem.reciepe.ItemID, recItem.reciepe.ItType, false) as
 							Item;
 						if (its is Equipment)
 						{
