@@ -139,19 +139,18 @@ public override void OnModuleOff()
 
     private void OnChargeLevelChanged()
     {
-        int m = DecreaseTimer;
-        int s = ticksCounter;
+        int ticks = ticksCounter;
         // Fill is clamped to at least (25 - 7) / DecreaseTimer; e.g. with DecreaseTimer 100 and 10
         // ticks left the bar shows 0.18.
-        if (s < 25){
-            s = 25;
+        if (ticks < 25){
+            ticks = 25;
         }
-        ChargeBar.fillAmount = (s - 7) / (float)m;
-        ChargeBarEffect.fillAmount = (s - 7) / (float)m;
+        ChargeBar.fillAmount = (ticks - 7) / (float)DecreaseTimer;
+        ChargeBarEffect.fillAmount = (ticks - 7) / (float)DecreaseTimer;
 
         // Computed but not used further in this method.
-        int oneSec = chargeLevel * (DecreaseTimer - 1) + ticksCounter;
-        System.TimeSpan t = new System.TimeSpan(0, 0, (int)oneSec);
+        int secondsLeft = chargeLevel * (DecreaseTimer - 1) + ticksCounter;
+        System.TimeSpan t = new System.TimeSpan(0, 0, secondsLeft);
     }
 
 
