@@ -46,7 +46,6 @@ public class CostItem : MonoBehaviour {
         // background.
         if (counterBack != null && resource is Resource)
         {
-            Resource res = resource as Resource;
             switch (resource.External_id)
             {
                 case 172:
