@@ -128,18 +128,18 @@ public class ParamHolder : ModuleBase {
     /// Deltas for the same stat are summed: two +2 armor effects show as one line "armor: 4".
     /// </summary>
     void RefreshStatModifyers() {
-        var SumEfefcts = new Dictionary<UnitParametrs, int>();
+        var summedEffects = new Dictionary<UnitParametrs, int>();
         foreach (PassiveEffect pe in _passiveEffects) {
-            if (SumEfefcts.ContainsKey(pe.StatID)) {
-                SumEfefcts[pe.StatID] += pe.Delta;
+            if (summedEffects.ContainsKey(pe.StatID)) {
+                summedEffects[pe.StatID] += pe.Delta;
             }
             else {
-                SumEfefcts.Add(pe.StatID, pe.Delta);
+                summedEffects.Add(pe.StatID, pe.Delta);
             }
         }
 
         statDescription.text = string.Empty;
-        foreach (var kvp in SumEfefcts) {
+        foreach (var kvp in summedEffects) {
             statDescription.text += kvp.Key.ToString() + ": " + kvp.Value.ToString() + "\n";
         }
     }
