@@ -154,18 +154,18 @@ public class BaseSaveRestore
         mainClock.scrapPile.SetProductionTimer(pileTimer);
 
         mainClock.workbrench.ClearReciepeList();
-        foreach (ReciepeData reciepe in workbrench)
+        foreach (ReciepeData reciepeData in workbrench)
         {
-            Reciepe reciep = DataBaseManager.GetElement(reciepe.reciepeID, DataType.Reciepe, false) as Reciepe;
-            mainClock.workbrench.AddReciepe(reciep, reciepe.state);
+            Reciepe reciepe = DataBaseManager.GetElement(reciepeData.reciepeID, DataType.Reciepe, false) as Reciepe;
+            mainClock.workbrench.AddReciepe(reciepe, reciepeData.state);
         }
         mainClock.workbrench.SetupMenu();
 
         mainClock.droidCraft.ClearDroidReciepes();
         foreach (int reciepeID in droidReciepeList)
         {
-            Reciepe reciep = DataBaseManager.GetElement(reciepeID, DataType.Reciepe, false) as Reciepe;
-            mainClock.droidCraft.AddReciepe(reciep);
+            Reciepe reciepe = DataBaseManager.GetElement(reciepeID, DataType.Reciepe, false) as Reciepe;
+            mainClock.droidCraft.AddReciepe(reciepe);
         }
 
         mainClock.droidBay.ClearProgramList();
@@ -188,13 +188,13 @@ public class BaseSaveRestore
             {
                 // Equipment is looked up from the database and its saved charge set before adding.
                 // Item types other than Equipment and Resource are skipped.
-                Equipment it = DataBaseManager.GetElement(item.ItemId, DataType.Equipment, false) as Equipment;
-                it.SetCurrentUses(item.chargeLevel);
-                mainClock.inventory.AddItems(it, item.Count);
+                Equipment equipment = DataBaseManager.GetElement(item.ItemId, DataType.Equipment, false) as Equipment;
+                equipment.SetCurrentUses(item.chargeLevel);
+                mainClock.inventory.AddItems(equipment, item.Count);
             }else if (item.Type == Item.ItemType.Resource)
             {
-                Resource Resource = DataBaseManager.GetElement(item.ItemId, DataType.Resources, false) as Resource;
-                mainClock.inventory.AddItems(Resource, item.Count);
+                Resource resource = DataBaseManager.GetElement(item.ItemId, DataType.Resources, false) as Resource;
+                mainClock.inventory.AddItems(resource, item.Count);
             }
         }
 
