@@ -68,7 +68,7 @@ public class PieMenu : MonoBehaviour {
 
     // Use this for initialization
 	void Start () {
-        rootTransform = base.gameObject.transform;
+        rootTransform = gameObject.transform;
 	}
 
     void PopFront() {
@@ -108,7 +108,7 @@ public class PieMenu : MonoBehaviour {
         lastElementRadian = middleRad + (elements.Count-1) * itemStep / 2;
 
         foreach (PieMenuElement pme in elements) {
-            pme.transform.parent = base.gameObject.transform;
+            pme.transform.parent = gameObject.transform;
             pme.transform.localPosition = Vector3.zero;
         }
         startIndex = 0;
@@ -194,7 +194,7 @@ public class PieMenu : MonoBehaviour {
         float x = Mathf.Cos((startRadian-singleRad) * Mathf.PI) * circleSize;
         float y = Mathf.Sin((startRadian-singleRad) * Mathf.PI) * circleSize;
 
-        el.transform.parent = base.gameObject.transform;
+        el.transform.parent = gameObject.transform;
         el.transform.localPosition = new Vector3(x, y, 0);
         el.transform.localScale = Vector3.one;
         el.transform.gameObject.SetActive(true);
@@ -225,7 +225,7 @@ public class PieMenu : MonoBehaviour {
 
         el.staticRadian = endRadian + singleRad;
 
-        el.transform.parent = base.gameObject.transform;
+        el.transform.parent = gameObject.transform;
         el.transform.localPosition = new Vector3(x, y, 0);
         el.transform.localScale = Vector3.one;
         el.transform.gameObject.SetActive(true);
