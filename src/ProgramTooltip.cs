@@ -98,7 +98,7 @@ public class ProgramTooltip : MonoBehaviour
         // Placement depends on the cursor's quadrant; a cursor exactly on an axis matches no
         // branch, so the tooltip stays where it was.
         int offsetBase = 30;
-        int smallOffsetBase = 85;
+        int upperLeftOffset = 85;
 
         // на нижней половинке
         if (centerPos.x > 0 && centerPos.y > 0)
@@ -108,7 +108,7 @@ public class ProgramTooltip : MonoBehaviour
         }
         else if (centerPos.x < 0 && centerPos.y > 0)
         {
-            itemTransform.localPosition = centerPos + new Vector3(smallOffsetBase, -smallOffsetBase, 0);
+            itemTransform.localPosition = centerPos + new Vector3(upperLeftOffset, -upperLeftOffset, 0);
         }
         else if (centerPos.x > 0 && centerPos.y < 0)
         { //на верхней половинке
