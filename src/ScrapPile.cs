@@ -355,11 +355,11 @@ public class ScrapPile : ModuleBase
 	}
 
 	public void ShowPieMenu () {
-		List<PieMenuElement> res = new List<PieMenuElement> ();
+		List<PieMenuElement> elements = new List<PieMenuElement> ();
 		foreach (GearElement el in gearList) {
-			res.Add(new PieMenuElement(el.gameObject.transform));
+			elements.Add(new PieMenuElement(el.gameObject.transform));
 		}
-		menu.SetupMenu (res);
+		menu.SetupMenu (elements);
 		isOpening = true;
 		timer = 0;
 	}
