@@ -787,8 +787,8 @@ public class Workbrench : ModuleBase
 
 				if (item is Resource)
 				{
-					Resource eq = item as Resource;
-					if (eq.specialItem && eq.specialType == ResourceSpecialType.gadget)
+					Resource resource = item as Resource;
+					if (resource.specialItem && resource.specialType == ResourceSpecialType.gadget)
 					{
 						hasGadgets = true;
 					}
@@ -947,8 +947,8 @@ public class Workbrench : ModuleBase
 
 						if (its is Resource)
 						{
-							Resource eq = its as Resource;
-							if (eq.specialItem && eq.specialType == ResourceSpecialType.gadget)
+							Resource resource = its as Resource;
+							if (resource.specialItem && resource.specialType == ResourceSpecialType.gadget)
 							{
 								spineObject.SetActive(true);
 								wbButton.GetComponent<Image>().enabled = true;
