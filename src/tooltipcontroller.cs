@@ -103,7 +103,7 @@ public class tooltipcontroller : MonoBehaviour {
 		ttip.SetupNewItem(ef,dur);
 	}
 
-	public void ShowGearTooltip(Gear eq,ScrapPile _pl)
+	public void ShowGearTooltip(Gear gear,ScrapPile _pl)
 	{
 		HideTooltip();
 		GameObject tempTooltip = GameObject.Instantiate(gearTooltipReference);
@@ -113,7 +113,7 @@ public class tooltipcontroller : MonoBehaviour {
 		tempTooltip.transform.localScale = Vector3.one;
 		tempTooltip.transform.localPosition = Vector2.zero;
 		GearTooltip ttip = tempTooltip.GetComponent<GearTooltip>();
-		ttip.SetupTooltip(eq,_pl);
+		ttip.SetupTooltip(gear,_pl);
 	}
 
 	public void ShowProgramTooltip(ProgramItem prog)
