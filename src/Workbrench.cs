@@ -516,14 +516,14 @@ public class Workbrench : ModuleBase
 				{
 					if (v.ItType == DataType.Equipment || v.ItType == DataType.Resources)
 					{
-						Item st = DataBaseManager.GetElement(v.ItemID, v.ItType, false) as Item;
+						Item unlockedItem = DataBaseManager.GetElement(v.ItemID, v.ItType, false) as Item;
 						unlocksItems = true;
 						GameObject go4 = Instantiate(craftCostLine);
 						go4.transform.parent = craftEffectHolder;
 						go4.transform.SetAsLastSibling();
 						go4.transform.localScale = Vector3.one;
 						ResourceCostLine rc2 = go4.GetComponent<ResourceCostLine>();
-						rc2.SetupNewItem(st);
+						rc2.SetupNewItem(unlockedItem);
 						craftEffectLines.Add(go4);
 					}
 				}
