@@ -326,7 +326,7 @@ public class ScrapPile : ModuleBase
 			pileButton.GetComponent<Image>().enabled = true;
 			pileButton.GetComponent<Button>().interactable = true;
 		}
-		GameObject instance = Instantiate (gearPrefab) as GameObject;
+		GameObject instance = Instantiate (gearPrefab);
 		instance.transform.parent = contentRoot;
 		instance.transform.localScale = Vector3.one;
 		instance.transform.localPosition = Vector3.zero;
@@ -355,11 +355,11 @@ public class ScrapPile : ModuleBase
 	}
 
 	public void ShowPieMenu () {
-		List<PieMenuElement> res = new List<PieMenuElement> ();
+		List<PieMenuElement> elements = new List<PieMenuElement> ();
 		foreach (GearElement el in gearList) {
-			res.Add(new PieMenuElement(el.gameObject.transform));
+			elements.Add(new PieMenuElement(el.gameObject.transform));
 		}
-		menu.SetupMenu (res);
+		menu.SetupMenu (elements);
 		isOpening = true;
 		timer = 0;
 	}
