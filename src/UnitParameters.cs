@@ -44,7 +44,7 @@ public class UnitParametrsData
 
         foreach (var n in names)
         {
-            SetParametr((UnitParametrs)(int)Enum.Parse(typeof(UnitParametrs), n), 1);
+            SetParametr((UnitParametrs)Enum.Parse(typeof(UnitParametrs), n), 1);
         }
         SetParametr(UnitParametrs.StunTime, 0);
         SetParametr(UnitParametrs.HpCurrent, maxHp);
