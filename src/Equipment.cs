@@ -104,8 +104,8 @@ public class Equipment : Item
         // For example, A 50%/1, B 100%/3 and C 100%/1 end up as C, B, A.
         var immidiateEffects = new List<ActiveEffect>();
         var immidiateDuratedEffects = new List<ActiveEffect>();
-        var effects2 = new List<ActiveEffect>();
-        var effects3 = new List<ActiveEffect>();
+        var chanceEffects = new List<ActiveEffect>();
+        var chanceDuratedEffects = new List<ActiveEffect>();
         foreach ( var it in effects )
         {
             if ( it.Chance >= 100 )
@@ -121,17 +121,17 @@ public class Equipment : Item
             {
                 if ( it.Duration > 1 )
                 {
-                    effects3.Add( it );
+                    chanceDuratedEffects.Add( it );
                 }
                 else
-                    effects2.Add( it );
+                    chanceEffects.Add( it );
             }
         }
 
         _activeEffects.AddRange( immidiateEffects );
         _activeEffects.AddRange( immidiateDuratedEffects );
-        _activeEffects.AddRange( effects2 );
-        _activeEffects.AddRange( effects3 );
+        _activeEffects.AddRange( chanceEffects );
+        _activeEffects.AddRange( chanceDuratedEffects );
     }
 
     /// <summary>
