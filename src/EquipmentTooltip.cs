@@ -154,21 +154,21 @@ public class EquipmentTooltip : MonoBehaviour {
 		RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, Input.mousePosition, canvas.worldCamera, out localPosition);
 		// hold position in temp variable
 		Vector3 tempPos = new Vector3(localPosition.x, localPosition.y, 0.0f);
-		int xOffst = 30;
-		int yOffst = 85;
+		int distance = 30;
+		int extraSpacing = 85;
 		if ( tempPos.x > 0 && tempPos.y > 0) {
-			transform.localPosition = tempPos + new Vector3 (-tr.rect.width - xOffst, -xOffst, 0);
+			transform.localPosition = tempPos + new Vector3 (-tr.rect.width - distance, -distance, 0);
 		}
 		else if(tempPos.x < 0 && tempPos.y > 0){
 			// Top-left quadrant uses an 85-unit offset both ways, not the 30 used in the other
 			// quadrants.
-			transform.localPosition = tempPos + new Vector3 (yOffst, -yOffst, 0);
+			transform.localPosition = tempPos + new Vector3 (extraSpacing, -extraSpacing, 0);
 		}
 		else if(tempPos.x > 0 && tempPos.y < 0){
-			transform.localPosition = tempPos + new Vector3 (-tr.rect.width - xOffst, tr.rect.height + xOffst, 0);
+			transform.localPosition = tempPos + new Vector3 (-tr.rect.width - distance, tr.rect.height + distance, 0);
 		}
 		else if(tempPos.x < 0 && tempPos.y < 0){
-			transform.localPosition = tempPos + new Vector3 (xOffst, tr.rect.height + xOffst, 0);
+			transform.localPosition = tempPos + new Vector3 (distance, tr.rect.height + distance, 0);
 		}
 	}
 
