@@ -28,12 +28,12 @@ public class WeaponAttacher : MonoBehaviour
 		sprite = Resources.Load<Sprite>(path);
 		// Bazooka sprites go into the "weapon2" slot; everything else goes into "weapon". The slot
 		// must exist in the skeleton.
-		slot = ((!isBazooka) ? "weapon" : "weapon2");
-		SkeletonRenderer component = GetComponent<SkeletonRenderer>();
+		slot = isBazooka ? "weapon2" : "weapon";
+		SkeletonRenderer skeletonRenderer = GetComponent<SkeletonRenderer>();
 		// A new loader and attachment are built on every call, using the sprite's name as the
 		// attachment name.
 		loader = new SpriteAttachmentLoader(sprite, Shader.Find("Sprites/Default"));
 		attachment = loader.NewRegionAttachment(null, sprite.name, string.Empty);
-		component.skeleton.FindSlot(slot).Attachment = attachment;
+		skeletonRenderer.skeleton.FindSlot(slot).Attachment = attachment;
 	}
 }
