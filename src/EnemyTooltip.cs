@@ -32,10 +32,10 @@ public class EnemyTooltip : MonoBehaviour {
 		ARtext.text = arm.ToString();
 		SHtext.text = sh.ToString();
 
-		foreach (UnlockItemAction eff in _enemyEquip){
+		foreach (UnlockItemAction equipUnlock in _enemyEquip){
 
 			// A null result here is passed on to SetupTooltip, which reads it at once.
-			Equipment equip = DataBaseManager.GetElement (eff.EquipmentId, DataType.Equipment, false) as Equipment;
+			Equipment equip = DataBaseManager.GetElement (equipUnlock.EquipmentId, DataType.Equipment, false) as Equipment;
 			GameObject temp = GameObject.Instantiate (equipTooltipRef);
 			temp.transform.parent = effectHolder;
 			temp.transform.SetAsLastSibling ();
