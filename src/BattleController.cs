@@ -486,7 +486,7 @@ public class BattleController : MonoBehaviour
     /// </summary>
     void SetPlayerEffect(List<ActiveEffect> effects)
     {
-        bool dmgArmor = false;
+        bool dmgFire = false;
         bool dmgShield = false;
         bool dmgCorros = false;
         bool dmgNeutr = false;
@@ -517,7 +517,7 @@ public class BattleController : MonoBehaviour
                         else
                             if (e.StatID == UnitParametrs.Damage)
                             {
-                                dmgArmor = true;
+                                dmgFire = true;
                             }
                             else
                                 if (e.StatID == UnitParametrs.DamageArmor)
@@ -548,12 +548,12 @@ public class BattleController : MonoBehaviour
         {
             playerEffectAnimator.AddAnimation(EffectAnimation.Neutral);
         }
-         //armor shield corros
-        else if (dmgArmor && dmgCorros && dmgShield)
+         //fire shield corros
+        else if (dmgFire && dmgCorros && dmgShield)
         {
             playerEffectAnimator.AddAnimation(EffectAnimation.FireShockCorrosion);
         }
-        else if (dmgArmor && dmgCorros)
+        else if (dmgFire && dmgCorros)
         {
             playerEffectAnimator.AddAnimation(EffectAnimation.FireCorrosion);
         }                                                 
@@ -561,11 +561,11 @@ public class BattleController : MonoBehaviour
         {
             playerEffectAnimator.AddAnimation(EffectAnimation.ShockCorrosion);
         }
-        else if (dmgArmor && dmgShield)
+        else if (dmgFire && dmgShield)
         {
             playerEffectAnimator.AddAnimation(EffectAnimation.FireShock);
         }
-        else if (dmgArmor)
+        else if (dmgFire)
         {
             playerEffectAnimator.AddAnimation(EffectAnimation.Fire);
         }   
@@ -604,7 +604,7 @@ public class BattleController : MonoBehaviour
 
     void SetEnemyEffect(List<ActiveEffect> effects)
     {
-        bool dmgArmor = false;
+        bool dmgFire = false;
         bool dmgShield = false;
         bool dmgCorros = false;
         bool dmgNeutr = false;
@@ -635,7 +635,7 @@ public class BattleController : MonoBehaviour
                         else
                             if (e.StatID == UnitParametrs.Damage)
                             {
-                                dmgArmor = true;
+                                dmgFire = true;
                             }
                             else
                                 if (e.StatID == UnitParametrs.DamageArmor)
@@ -666,12 +666,12 @@ public class BattleController : MonoBehaviour
         {
             enemyEffectAnimator.AddAnimation(EffectAnimation.Neutral);
         }
-        //armor shield corros
-        else if (dmgArmor && dmgCorros && dmgShield)
+        //fire shield corros
+        else if (dmgFire && dmgCorros && dmgShield)
         {
             enemyEffectAnimator.AddAnimation(EffectAnimation.FireShockCorrosion);
         }
-        else if (dmgArmor && dmgCorros)
+        else if (dmgFire && dmgCorros)
         {
             enemyEffectAnimator.AddAnimation(EffectAnimation.FireCorrosion);
         }
@@ -679,11 +679,11 @@ public class BattleController : MonoBehaviour
         {
             enemyEffectAnimator.AddAnimation(EffectAnimation.ShockCorrosion);
         }
-        else if (dmgArmor && dmgShield)
+        else if (dmgFire && dmgShield)
         {
             enemyEffectAnimator.AddAnimation(EffectAnimation.FireShock);
         }
-        else if (dmgArmor)
+        else if (dmgFire)
         {
             enemyEffectAnimator.AddAnimation(EffectAnimation.Fire);
         }
