@@ -108,7 +108,7 @@ public class ToItem : MonoBehaviour
 	/// </summary>
 	private void OnChargeChanged()
 	{
-		UnityEngine.Debug.Log("To charge changed");
+		Debug.Log("To charge changed");
 		if (!(item is Equipment))
 		{
 			return;
